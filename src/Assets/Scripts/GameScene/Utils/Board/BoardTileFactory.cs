@@ -1,0 +1,152 @@
+using System;
+using UnityEngine;
+using System.Collections.Generic;
+using GameScene.Data;
+using GameScene.Data.Board;
+using GameScene.Data.GameObject.Cubes;
+using GameScene.Utils.GameObject;
+
+namespace GameScene.Utils.Board
+{
+    public static class BoardTileFactory
+    {
+        public static GenericBoardTileData InitBoardTileFromSymbol(string symbol, int positionX, 
+            int positionY, List<BoardData.CubeChance> cubeChanceList)
+        {
+            bool isNormalBoard = false;
+
+            string[] symbolComponent = symbol.Split(',');
+            
+            foreach (string componentSymbol in symbolComponent)
+            {
+                if (BoardSymbolUtil.BoardSymbolDictionary.ContainsKey(componentSymbol))
+                {
+                    if (BoardSymbolUtil.BoardSymbolDictionary[componentSymbol] != null &&
+                        BoardSymbolUtil.BoardSymbolDictionary[componentSymbol].DataType == 
+                            BoardObjectType.ObjectType.Tile)
+                    {
+                        switch (BoardSymbolUtil.BoardSymbolDictionary[componentSymbol].Name.ToLowerInvariant())
+                        {
+                            case "normalboardtile":
+                                GenericBoardTileData tileDataResult = new NormalBoardTile();
+                                tileDataResult = GenerateNormalBoardTileComponent(symbolComponent, positionX, 
+                                                                                  positionY, cubeChanceList);
+                                return tileDataResult;
+
+                            case "empthyboardtile":
+                                GenericBoardTileData tileDataResultEmpty = new EmpthyBoardTile();
+                                tileDataResultEmpty = GenerateEmpthyBoardTileComponent(symbolComponent, positionX,
+                                                                                 positionY);
+                                return tileDataResultEmpty;
+                            case "empthyblockboardtile":
+                                GenericBoardTileData tileDataResultEmptyBlock = new EmpthyBlockBoardTile();
+                                tileDataResultEmptyBlock = GenerateEmpthyBlockBoardTileComponent(symbolComponent, positionX,
+                                                                                 positionY);
+                                return tileDataResultEmptyBlock;
+
+                            default:
+                                GenericBoardTileData defaultTileDataResult = new NormalBoardTile();
+                                defaultTileDataResult = GenerateNormalBoardTileComponent(symbolComponent, positionX,
+                                                                                         positionY, cubeChanceList);
+                                return defaultTileDataResult;
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+
+        private static NormalBoardTile GenerateNormalBoardTileComponent(string[] componentSymbol, 
+            int positionX, int positionY, List<BoardData.CubeChance> cubeChanceList)
+        {
+            NormalBoardTile result = new NormalBoardTile();
+            result.PositionInBoard = new Vector2(positionX, positionY);
+            List<CubeType> boardCubeChanceList = new List<CubeType>();
+
+            foreach (BoardData.CubeChance cubeChance in cubeChanceList)
+            {
+                for (int i = 0; i < cubeChance.GenerateChance; i ++)
+                {
+                    boardCubeChanceList.Add((CubeType)cubeChance.Type);
+                }
+            }
+
+            foreach (string component in componentSymbol)
+            {
+                string tmpComponent = null;
+                if (component.Contains("-"))
+                {
+                    tmpComponent = component.Substring(0,component.IndexOf('-') + 1);
+                }
+                else
+                {
+                    tmpComponent = component;
+                }
+                BoardObjectType objectType = BoardSymbolUtil.BoardSymbolDictionary[tmpComponent];
+                if (objectType != null)
+                {
+                    if (objectType.DataType == BoardObjectType.ObjectType.Cube)
+                    {
+                        try
+                        {
+                        	GenericCube cube;
+                        	CubeType t;
+							if (objectType.Name.ToLowerInvariant() == "randomcube")
+							{								
+								int count = boardCubeChanceList.Count;
+								int rand = UnityEngine.Random.Range(0, count);
+								if(rand >= count) rand = count - 1;
+								t = boardCubeChanceList[rand];
+							}
+							else 
+							{
+								t = (CubeType) Enum.Parse(typeof (CubeType), objectType.Name);
+							}
+						
+							CubeManager.inst.SpawnCubeInTile(t, result);
+							
+                        }
+                        catch (ArgumentException ae)
+                        {
+                            Debug.LogError(objectType.Name + " is not a member of the enumeration.");
+                        }
+                    }
+                    else if (objectType.DataType == BoardObjectType.ObjectType.Portal)
+                    {
+                        GenericPortal spawnedPortalData = GameObjectFactory
+                            .CreatePortalObjectFromName(objectType.Name, component);
+                        spawnedPortalData.PositionInBoard = result.PositionInBoard;
+                        result.PortalData = spawnedPortalData;
+
+                        if (spawnedPortalData is PortalIn)
+                        {
+                            PortalManager.AddPortalIn(spawnedPortalData);
+                        }
+                        else
+                        {
+                            PortalManager.AddPortalOut(spawnedPortalData);
+                        }
+                    }
+                }
+            }
+            return result;
+        }
+        
+        private static EmpthyBoardTile GenerateEmpthyBoardTileComponent(string[] componentSymbol,
+            int positionX, int positionY)
+        {
+            EmpthyBoardTile result = new EmpthyBoardTile();
+            result.PositionInBoard = new Vector2(positionX, positionY);
+            return result;
+        }
+
+        private static EmpthyBlockBoardTile GenerateEmpthyBlockBoardTileComponent(string[] componentSymbol,
+            int positionX, int positionY)
+        {
+            EmpthyBlockBoardTile result = new EmpthyBlockBoardTile();
+            result.PositionInBoard = new Vector2(positionX, positionY);
+            return result;
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum SWITCH_STATE
+{
+    ON = 0
+    ,
+    OFF
+
+}

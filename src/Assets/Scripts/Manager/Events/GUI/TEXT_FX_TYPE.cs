@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum TEXT_FX_TYPE
+{
+    WHAT = 0
+}

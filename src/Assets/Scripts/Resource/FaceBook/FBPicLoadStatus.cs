@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum FBPicLoadStatus
+{
+    UNLOAD = 0
+    ,
+    LOADING
+    ,
+    SUCCESS
+    ,
+}

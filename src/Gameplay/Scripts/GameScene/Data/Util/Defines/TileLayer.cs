@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum TileLayer
+{
+    Top = 0
+    ,
+    Mid
+    ,
+    Bottom
+}

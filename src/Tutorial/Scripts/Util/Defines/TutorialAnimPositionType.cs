@@ -1,0 +1,8 @@
+public enum TutorialAnimPositionType
+{
+    BottomLeft = 0
+    , 
+    Center
+    ,
+    TopLeft
+}

@@ -1,0 +1,46 @@
+public enum TutorialAnimSpriteType
+{
+    Bubble_Left = 0
+    ,
+    Level1
+    ,
+    Overlay
+    ,
+    Char_Apple_Left
+    ,
+    Level1_2
+    ,
+    Level2
+    ,
+    Level2_2
+    ,
+    Level3
+    ,
+    Level6_2
+    ,
+    Char_Bucket
+    ,
+    Bubble_Right
+    ,
+    Char_Apple_Right
+    ,
+    Bubble_Left_Large
+    ,
+    Bubble_Right_Large
+    ,
+    Char_Mask
+    ,
+    Char_Arrow
+    ,
+    Char_Arrow_Up
+    ,
+    Level6_3
+    ,
+    Bubble_Left_Level6
+    ,
+    Bubble_Left_Level11
+    ,
+    Level11
+    ,
+    Bubble_Left_Level3
+}

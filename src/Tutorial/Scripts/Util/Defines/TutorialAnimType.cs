@@ -1,0 +1,8 @@
+public enum TutorialAnimType
+{
+    Popup = 0
+    , 
+    Sprite
+    ,
+    Hint
+}

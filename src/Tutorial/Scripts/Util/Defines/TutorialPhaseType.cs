@@ -1,0 +1,6 @@
+public enum TutorialPhaseType
+{
+    Instruction = 0
+    ,
+    Quest
+}
