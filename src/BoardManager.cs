@@ -3,24 +3,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataID.Board;
-using DataID.Quest;
 using GameScene.Data.Board;
-using GameScene.Data.Board.Booster;
-using GameScene.Data.Board.Factory;
 using GameScene.Data.Board.Interface;
 using GameScene.Data.GameObject.Cubes;
 using GameScene.Data.GameObject.Obstacle;
-using GameScene.Utils.Board.Factory;
-using GameScene.Utils.Board.ItemPowerUp;
-using GameScene.Utils.Character.Monster;
 using GameScene.Utils.GameObject;
-using GameScene.Utils.Quest;
 using UnityEngine;
-using GameScene.Data.Board.ItemPowerUp;
-using GameScene.Utils.Board.Booster;
-using GameScene.Utils.Board.Factory3;
-using Application.Plate.Data;
 #endregion
 
 namespace GameScene.Utils.Board
@@ -106,7 +94,6 @@ namespace GameScene.Utils.Board
         private bool isInitTile;
         private bool isInitCube;
         private bool isInitObstacle;
-        private bool isAddNewTile;
         private Dictionary<int, int> cubeDropPointDictionary;
         private Dictionary<int, int> cubeButtomPointDictionary;
         private List<int> totalDropForEachColumn;
@@ -581,7 +568,7 @@ namespace GameScene.Utils.Board
                     {
                         if (boardData.TileList[y][x] as NormalBoardTile != null)
                             if ((boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1] != null)
-                                if ((int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type >= (int)CubeType.VBomb1 && (int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type <= (int)CubeType.SuperBomb4)
+                                if ((int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type >= (int)CubeType.AppleHBomb && (int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type <= (int)CubeType.ColorBomb)
                                 {
                                     TempBombSequencePool = null;
                                     int cubeType = -1;
@@ -611,7 +598,7 @@ namespace GameScene.Utils.Board
                     {
                         if (boardData.TileList[y][x] as NormalBoardTile != null)
                             if ((boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1] != null)
-                                if ((int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type >= (int)CubeType.VBomb1 && (int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type <= (int)CubeType.SuperBomb4)
+                                if ((int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type >= (int)CubeType.AppleHBomb && (int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type <= (int)CubeType.ColorBomb)
                                 {
                                     GUIManager.inst.UnSelectAllBooster();
 
@@ -640,7 +627,7 @@ namespace GameScene.Utils.Board
                 if (boardData.TileList[(int)posBottom.y][(int)posBottom.x] != null && boardData.TileList[(int)posBottom.y][(int)posBottom.x] is NormalBoardTile)
                 {
                     NormalBoardTile tile = (NormalBoardTile)boardData.TileList[(int)posBottom.y][(int)posBottom.x];
-                    if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.Mystery)
+                    if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.MangoSurroundBomb)
                         return (int)CubeManager.ChangeBombTypeToNormal(tile.LayerCubeData[1].Type);
                 }
             }
@@ -650,7 +637,7 @@ namespace GameScene.Utils.Board
                 if (boardData.TileList[(int)posRight.y][(int)posRight.x] != null && boardData.TileList[(int)posRight.y][(int)posRight.x] is NormalBoardTile)
                 {
                     NormalBoardTile tile = (NormalBoardTile)boardData.TileList[(int)posRight.y][(int)posRight.x];
-                    if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.Mystery)
+                    if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.MangoSurroundBomb)
                         return (int)CubeManager.ChangeBombTypeToNormal(tile.LayerCubeData[1].Type);
                 }
             }
@@ -660,7 +647,7 @@ namespace GameScene.Utils.Board
                 if (boardData.TileList[(int)posLeft.y][(int)posLeft.x] != null && boardData.TileList[(int)posLeft.y][(int)posLeft.x] is NormalBoardTile)
                 {
                     NormalBoardTile tile = (NormalBoardTile)boardData.TileList[(int)posLeft.y][(int)posLeft.x];
-                    if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.Mystery)
+                    if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.MangoSurroundBomb)
                         return (int)CubeManager.ChangeBombTypeToNormal(tile.LayerCubeData[1].Type);
                 }
             }
@@ -670,7 +657,7 @@ namespace GameScene.Utils.Board
                 if (boardData.TileList[(int)posTop.y][(int)posTop.x] != null && boardData.TileList[(int)posTop.y][(int)posTop.x] is NormalBoardTile)
                 {
                     NormalBoardTile tile = (NormalBoardTile)boardData.TileList[(int)posTop.y][(int)posTop.x];
-                    if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.Mystery)
+                    if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.MangoSurroundBomb)
                         return (int)CubeManager.ChangeBombTypeToNormal(tile.LayerCubeData[1].Type);
                 }
             }
@@ -688,12 +675,12 @@ namespace GameScene.Utils.Board
                 if (PathList[i].LayerCubeData[1] != null)
                 {
                     GenericCube cube = PathList[i].LayerCubeData[1];
-                    if (cube.Type >= CubeType.RedFruit && cube.Type <= CubeType.YellowFruit)
+                    if (cube.Type >= CubeType.Apple && cube.Type <= CubeType.Mango)
                         return (int)cube.Type;
                     else
                     {
                         CubeType cubeType = CubeManager.ChangeBombTypeToNormal(cube.Type);
-                        if (cubeType >= CubeType.RedFruit && cubeType <= CubeType.YellowFruit)
+                        if (cubeType >= CubeType.Apple && cubeType <= CubeType.Mango)
                             return (int)cubeType;
                     }
                 }

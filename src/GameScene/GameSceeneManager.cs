@@ -470,7 +470,7 @@ namespace GameScene
                         {
                             this.Pause();
                             //Sent a message to popup game score information board
-                            string conditionType = (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.Move) ? "Move" : "Time";
+                            string conditionType = (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount) ? "Move" : "Time";
                             PopupManager.inst.SpawnSpecialPopup(FailConfirmPopup.GetMatchedPopupType(GameTarget.Count, JellyMaxCount), conditionType, null);
                             break;
                         }
@@ -545,7 +545,7 @@ namespace GameScene
                     FlurryUtility.logEventWithParameters("CocktailSuccess", dict, false);
                     break;
                 case LevelData.OBJECTIVE.ReachScore:
-                    if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.Move)
+                    if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount)
                     {
                         dict.Add("ScoreObtained", GameSceeneManager.Score.ToString());
                         FlurryUtility.logEventWithParameters("MoveSuccess", dict, false);

@@ -605,8 +605,8 @@ public class LevelSelect : BaseScene
 				else 
 				{
 					MessageData gotoBrief = new MessageData();
-					gotoBrief.To = (uint)SCENE.BRIEF;
-					gotoBrief.From = (uint)SCENE.LEVEL_SELECT;
+					gotoBrief.To = (int)SCENE.BRIEF;
+					gotoBrief.From = (int)SCENE.LEVEL_SELECT;
 					gotoBrief.EventType = MessageData.MSG_TO_SCENE_EVENT;
 					gotoBrief.Data.Add(POPUP_TYPE.BRIEF);
 					SceneManager.inst.PushMessageData(gotoBrief);

@@ -82,10 +82,10 @@ public class FailConfirmPopup : BasePopup {
             offset ++;
         }
 
-        for (int i = offset; i <= GameSceeneManager.GameTarget.Count; i++) {
+        for (int i = 1; i <= GameSceeneManager.GameTarget.Count; i++) {
 
 
-            Transform objTarget = node.FindChild("Objective" + (i + 1));
+            Transform objTarget = node.FindChild("Objective" + (i + offset));
 
             if (objTarget != null) {
                 tk2dTextMesh curText = objTarget.FindChild("Text").GetComponent<tk2dTextMesh>();
@@ -108,7 +108,7 @@ public class FailConfirmPopup : BasePopup {
 
         }
 
-        boosterType = Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.Move ? (BoosterTypeDef.FiveMoreMove): (BoosterTypeDef.TenMoreSecond);
+        boosterType = Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount ? (BoosterTypeDef.FiveMoreMove): (BoosterTypeDef.TenMoreSecond);
 
         tk2dAnimatedSprite booster = node.FindChild("Panel1").FindChild("Booster").FindChild("Icon").GetComponent<tk2dAnimatedSprite>();
 
@@ -224,7 +224,7 @@ public class FailConfirmPopup : BasePopup {
     public void GetMore(bool success) {
         BoosterManager.inst.RemoveAllInGameBooster();
         if (success) {
-            if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.Move) {
+            if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount) {
                 GameSceeneManager.boardManager.GameConstraint += 5f;
                 FlurryCustomEventManager.inst.LogEventWithFurthestLevelNumberAndCurrentLevelAndPlayersCurrentGold("GetAddFiveMoves");
             } else {

@@ -7,6 +7,8 @@ using UnityEngine;
 
 public class Main : MonoBehaviour {
 
+	public enum APP_STATE { MenuScene, GameScene }
+
 	public static bool debugGenerateAllData = false;
 
 	/// <summary>The instance.</summary>

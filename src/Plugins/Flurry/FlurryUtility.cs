@@ -59,7 +59,7 @@ public class FlurryUtility : MonoBehaviour
         FlurryAndroid.logEvent (eventName, isTimed);
     }
 
-    static public void logEventWithParameters (string eventName, Dictionary<string, string> parameters, bool isTimed)
+    static public void logEventWithParameters (string eventName, Dictionary<string, string> parameters, bool isTimed = false)
     {
         Debug.LogWarning("FlurryUtility.logEventWithParameters EventName:" + eventName);
 

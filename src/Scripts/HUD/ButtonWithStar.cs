@@ -58,7 +58,7 @@ public class ButtonWithStar : Button
             string imgName = "node";
             if (lvlData.objective == LevelData.OBJECTIVE.ReachScore)
             {
-                if (lvlData.constraint == LevelData.CONSTRAINT.MOVE_COUNT)
+                if (lvlData.constraint == LevelData.CONSTRAINT.MoveCount)
                 {
                     imgName = "node2";
                 }
@@ -71,7 +71,7 @@ public class ButtonWithStar : Button
             {
                 imgName = "node4";
             }
-            else if (lvlData.objective == LevelData.OBJECTIVE.CollectItem)
+            else if (lvlData.objective == LevelData.OBJECTIVE.DestroyCube)
             {
                 imgName = "node3";
             }

@@ -19,9 +19,6 @@ public class PopupManager : MessageHandler {
 	{
 		inst = this;
 		DontDestroyOnLoad(this);
-	}
-	
-	void Start () {
 		popups = new List<BasePopup>();
 		desPopups = new List<BasePopup>();
 	}

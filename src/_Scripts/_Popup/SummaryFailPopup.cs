@@ -79,7 +79,7 @@ public class SummaryFailPopup : BasePopup {
                     var level = Main.inst.currentLevelData;
                     evtParams.Add("ScoreObtained", boardManager.Score.ToString());
                     evtParams.Add("ScoreLeftToWin", (Main.inst.currentLevelData.scoreTarget[0] - boardManager.Score).ToString());
-                    if (level.constraint == LevelData.CONSTRAINT.MoveAttack)
+                    if (level.constraint == LevelData.CONSTRAINT.MoveCount)
                     {
                         FlurryUtility.logEventWithParameters("MoveFail", evtParams);
                     }
@@ -103,7 +103,7 @@ public class SummaryFailPopup : BasePopup {
                     des = Localization.res.FailSand.ToUpper();
                     evtParams.Add("FailCause", "Constraint Expire");
                 }
-                else if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveAttack)
+                else if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount)
                 {
                     des = Localization.res.FailMoveScore.ToUpper();
                     evtParams.Add("FailCause", "Score");
@@ -129,7 +129,7 @@ public class SummaryFailPopup : BasePopup {
                     des = Localization.res.FailBringDown.ToUpper();
                     evtParams.Add("FailCause", "Constraint Expire");
                 }
-                else if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveAttack)
+                else if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount)
                 {
                     des = Localization.res.FailMoveScore.ToUpper();
                     evtParams.Add("FailCause", "Score");
@@ -155,7 +155,7 @@ public class SummaryFailPopup : BasePopup {
                             des = Localization.res.FailOrder.ToUpper();
                             evtParams.Add("FailCause", "Constraint Expire");
                         }
-                        else if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveAttack)
+                        else if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount)
                         {
                             des = Localization.res.FailMoveScore.ToUpper();
                             evtParams.Add("FailCause", "Score");
@@ -172,7 +172,7 @@ public class SummaryFailPopup : BasePopup {
                         evtParams.Add("FailCause", "Score");
                         evtParams.Add("ScoreObtained", boardManager.Score.ToString());
                         evtParams.Add("ScoreLeftToWin", (Main.inst.currentLevelData.scoreTarget[0] - boardManager.Score).ToString());
-                if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveAttack)
+                if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount)
                 {
                     des = Localization.res.FailMoveScore.ToUpper();
                     FlurryUtility.logEventWithParameters("MoveFail", evtParams);

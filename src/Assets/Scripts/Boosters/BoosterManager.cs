@@ -12,7 +12,7 @@ public class BoosterManager:MonoBehaviour {
 	private List<BoosterConfig> boosterConfigs;
 	public static BoosterManager inst;
 	
-	void Start() {
+	void Awake() {
  		inst = this;
 		currentBooster = currentBooster = new List<BoosterTypeDef>();
 	}

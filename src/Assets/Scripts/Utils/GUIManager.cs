@@ -62,7 +62,7 @@ public partial class GUIManager : MonoBehaviour {
 		plusButton = bottomGUI.FindChild("ButtonPlus").GetComponent<Button>();
 
 		tk2dTextMesh miniText = bottomGUI.FindChild("Gauge1").FindChild("Title").GetComponent<tk2dTextMesh>();
-		miniText.text = Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveLimit ? Localization.res.Move : Localization.res.TimeRemain;
+		miniText.text = Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount ? Localization.res.Move : Localization.res.TimeRemain;
 		miniText.Commit();
 
 		if (Main.inst.currentLevelData.objective == LevelData.OBJECTIVE.ReachScore) {
@@ -87,7 +87,7 @@ public partial class GUIManager : MonoBehaviour {
 			tk2dAnimatedSprite objImage = objDisplay.FindChild("Objective2").FindChild("Sprite").GetComponent<tk2dAnimatedSprite>();
 			
 			//Hard coded: 0 is jelly
-			if (Main.inst.currentLevelData.objective == LevelData.OBJECTIVE.CollectJelly) {
+			if (Main.inst.currentLevelData.objective == LevelData.OBJECTIVE.DestroyGel) {
 				objImage.Play("sand");
 			}
 			else {
@@ -99,7 +99,7 @@ public partial class GUIManager : MonoBehaviour {
 
 		//Rank Bar
 
-		if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveLimit) {
+		if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount) {
 			currentMove = Main.inst.currentLevelData.objConfig;
 		}
 
@@ -237,7 +237,7 @@ public partial class GUIManager : MonoBehaviour {
 					}
 				} 
 				
-				else if(Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveLimit) {
+				else if(Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount) {
 					int move = (int)GameScene.GameSceeneManager.GameConstraint;
 					timerText.text = move.ToString();
 					timerText.Commit();
@@ -256,7 +256,7 @@ public partial class GUIManager : MonoBehaviour {
 				SetBlenderSprite(percent);
 			}
 			
-			if(Main.inst.currentLevelData.objective == LevelData.OBJECTIVE.CollectJelly) {
+			if(Main.inst.currentLevelData.objective == LevelData.OBJECTIVE.DestroyGel) {
 				targetText.text = (GameScene.GameSceeneManager.JellyMaxCount - (GameScene.GameSceeneManager.JellyCount)) + "/" + GameScene.GameSceeneManager.JellyMaxCount;
 				targetText.Commit();
 			}
@@ -357,7 +357,7 @@ public partial class GUIManager : MonoBehaviour {
 			GameScene.GameSceeneManager.inst.Pause ();
 
 			string which = string.Empty;
-			if(Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveLimit ) {
+			if(Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount ) {
 				which = BoosterTypeDef.FiveMoreMove.ToString();
 				FlurryCustomEventManager.inst.LogEventWithFurthestLevelNumberAndCurrentLevelAndPlayersCurrentGold("SelectAddFiveMoves");
 			}else {

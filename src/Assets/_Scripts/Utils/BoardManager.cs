@@ -1,30 +1,12 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using UnityEngine.UI;
 using System.Collections.Generic;
 using GameScene.Data.Board;
-using GameScene.Data.Enums;
 
 using GameScene.Data.Board.Interface;
 using GameScene.Data.GameObject.Cubes;
-using Core;
-using GameScene.Data.MapData;
-using GameScene.Data.Singletons;
-using GameScene.Factories;
-using GameScene.Views;
-using GameScene.Data.GamePlay;
-using GameScene.Data.Level;
-using GameScene.Data.Templates;
 using System.Xml.Serialization;
-using GameScene.Data.Board.Tutorial;
-using P31RestKit;
-using GameScene.Data.GameObject.Cubes.Base;
-using GameScene.Data.GameObject.Cubes.Enum;
-using GameScene.Data.Level.Interface;
-using GameScene.Data.Level.SpinTile;
-using GameScene.Data.Board.BlockTile;
-using GameScene.Data.Enums.Board;
 
 namespace GameScene.Utils.Board
 {
@@ -34,7 +16,7 @@ namespace GameScene.Utils.Board
         
 		private void CheckBombCubeSequence(NormalBoardTile tile, int currentCubeType)
         {
-            GenericCube cubeLayer1 = tile.LayerCubeData[CubeLayerIndex.GAME_CONTENT];
+            GenericCube cubeLayer1 = tile.LayerCubeData[(int)TileLayer.Mid];
 			
 			IBombSequence bombSequenceData = null;
 			if (cubeLayer1.Type.ToString().Contains("SurroundBomb"))
@@ -60,14 +42,14 @@ namespace GameScene.Utils.Board
 						GenericBoardTileData currentTile = boardData.TileList[(int)tile.PositionInBoard.y + y][(int)tile.PositionInBoard.x + x];
 						if (currentTile is NormalBoardTile)
 						{
-							if (AllBlastListForCheck.Contains (currentTile) || currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT] == null)
+							if (AllBlastListForCheck.Contains (currentTile) || currentTile.LayerCubeData [(int)TileLayer.Mid] == null)
 								continue;
 							
 							if (currentTile is NormalBoardTile) {
 								
-								if (currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT] == null) {
-									if (currentTile.LayerCubeData [CubeLayerIndex.ON_TOP] != null) {
-										var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.ON_TOP].Type];
+								if (currentTile.LayerCubeData [(int)TileLayer.Mid] == null) {
+									if (currentTile.LayerCubeData [(int)TileLayer.Bottom] != null) {
+										var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Bottom].Type];
 										if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 											bombSequenceData.TileList.Add (currentTile);
 											bombSequenceData.TileRaduisList.Add (GetRadianceBlast (currentTile as NormalBoardTile));
@@ -75,9 +57,9 @@ namespace GameScene.Utils.Board
 									}
 
 								} else {
-									var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT].Type];
+									var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Mid].Type];
 									if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
-										if ((int)currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT].Type <= (int)CubeType.BLUE_CUBE) {
+										if ((int)currentTile.LayerCubeData [(int)TileLayer.Mid].Type <= (int)CubeType.Mango) {
 
 											TileNoneScoreList.Add (currentTile);
 
@@ -134,16 +116,16 @@ namespace GameScene.Utils.Board
 						if (AllBlastListForCheck.Contains (currentTile))
 							continue;
 						
-						if (currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT] == null) {
-							if (currentTile.LayerCubeData [CubeLayerIndex.ON_TOP] != null) {
-								var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.ON_TOP].Type];
+						if (currentTile.LayerCubeData [(int)TileLayer.Mid] == null) {
+							if (currentTile.LayerCubeData [(int)TileLayer.Bottom] != null) {
+								var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Bottom].Type];
 								if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 									rightTileList.Add (currentTile);
 								}
 							}
 						
 						} else {
-							var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT].Type];
+							var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Mid].Type];
 							if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 								rightTileList.Add (currentTile);
 							}
@@ -164,16 +146,16 @@ namespace GameScene.Utils.Board
 						if (AllBlastListForCheck.Contains (currentTile))
 							continue;
 						
-						if (currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT] == null) {
-							if (currentTile.LayerCubeData [CubeLayerIndex.ON_TOP] != null) {
-								var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.ON_TOP].Type];
+						if (currentTile.LayerCubeData [(int)TileLayer.Mid] == null) {
+							if (currentTile.LayerCubeData [(int)TileLayer.Bottom] != null) {
+								var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Bottom].Type];
 								if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 									leftTileList.Add (currentTile);
 								}
 							}
 						
 						} else {
-							var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT].Type];
+							var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Mid].Type];
 							if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 								leftTileList.Add (currentTile);
 							}
@@ -254,16 +236,16 @@ namespace GameScene.Utils.Board
 						if (AllBlastListForCheck.Contains (currentTile))
 							continue;
 						
-						if (currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT] == null) {
-							if (currentTile.LayerCubeData [CubeLayerIndex.ON_TOP] != null) {
-								var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.ON_TOP].Type];
+						if (currentTile.LayerCubeData [(int)TileLayer.Mid] == null) {
+							if (currentTile.LayerCubeData [(int)TileLayer.Bottom] != null) {
+								var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Bottom].Type];
 								if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 									downTileList.Add (currentTile);
 								}
 							}
 						
 						} else {
-							var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT].Type];
+							var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Mid].Type];
 							if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 								downTileList.Add (currentTile);
 							}
@@ -284,16 +266,16 @@ namespace GameScene.Utils.Board
 						if (AllBlastListForCheck.Contains (currentTile))
 							continue;
 						
-						if (currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT] == null) {
-							if (currentTile.LayerCubeData [CubeLayerIndex.ON_TOP] != null) {
-								var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.ON_TOP].Type];
+						if (currentTile.LayerCubeData [(int)TileLayer.Mid] == null) {
+							if (currentTile.LayerCubeData [(int)TileLayer.Bottom] != null) {
+								var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Bottom].Type];
 								if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 									upTileList.Add (currentTile);
 								}
 							}
 						
 						} else {
-							var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT].Type];
+							var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Mid].Type];
 							if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
 								upTileList.Add (currentTile);
 							}
@@ -363,7 +345,7 @@ namespace GameScene.Utils.Board
 				if (cubeTypeToBlast == -1) {
 					cubeTypeToBlast = GetSurroundCubeType (tile.PositionInBoard);
 				}
-				if (cubeTypeToBlast >= (int)CubeType.SURROUND_BOMB_RED && cubeTypeToBlast <= (int)CubeType.COLORFULL_VBOMB) {
+				if (cubeTypeToBlast >= (int)CubeType.AppleHBomb && cubeTypeToBlast <= (int)CubeType.MangoSurroundBomb) {
 
 					cubeTypeToBlast = (int)CubeManager.ChangeBombTypeToNormal ((CubeType)cubeTypeToBlast);
 				}
@@ -383,10 +365,10 @@ namespace GameScene.Utils.Board
 							
 								NormalBoardTile currentTile = boardData.TileList [y] [x] as NormalBoardTile;
 							
-								if (currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT] != null) {
-									int cubeTypeInCurrentTile = (int)currentTile.LayerCubeData [CubeLayerIndex.GAME_CONTENT].Type;
+								if (currentTile.LayerCubeData [(int)TileLayer.Mid] != null) {
+									int cubeTypeInCurrentTile = (int)currentTile.LayerCubeData [(int)TileLayer.Mid].Type;
 
-									if (cubeTypeInCurrentTile >= (int)CubeType.SURROUND_BOMB_RED && cubeTypeInCurrentTile <= (int)CubeType.COLORFULL_VBOMB) {
+									if (cubeTypeInCurrentTile >= (int)CubeType.AppleHBomb && cubeTypeInCurrentTile <= (int)CubeType.MangoSurroundBomb) {
 
 										cubeTypeInCurrentTile = (int)CubeManager.ChangeBombTypeToNormal ((CubeType)cubeTypeInCurrentTile);
 									}

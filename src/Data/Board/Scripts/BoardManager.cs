@@ -5,9 +5,7 @@ using System.Linq;
 using GameScene.Data.Board;
 using GameScene.Data.Board.Interface;
 using GameScene.Utils.Board;
-using GameScene.Scripts.Board;
 using GameScene.Data.GameObject.Cubes;
-using GameScene.Tutorial;
 
 namespace GameScene.Utils.Board
 {
@@ -90,13 +88,13 @@ namespace GameScene.Utils.Board
             CubeType combineType = PathList[0].LayerCubeData[1].Type;
             CubeType orgType = PathList[1].LayerCubeData[1].Type;
 
-            if (combineType >= CubeType.HBomb && combineType <= CubeType.CorberosBomb)
+            if (combineType >= CubeType.AppleHBomb && combineType <= CubeType.MangoVBomb)
             {
-                if (orgType >= CubeType.HBomb && orgType <= CubeType.CorberosBomb)
+                if (orgType >= CubeType.AppleHBomb && orgType <= CubeType.MangoVBomb)
                 {
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.CrossBomb);
                 }
-                else if (orgType >= CubeType.VBombMummy && orgType <= CubeType.CorberosBombMummy)
+                else if (orgType >= CubeType.AppleSurroundBomb && orgType <= CubeType.MangoSurroundBomb)
                 {
                     //combine grand cross
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.GrandCross);
@@ -107,9 +105,9 @@ namespace GameScene.Utils.Board
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.CrossColor);
                 }
             }
-            else if (combineType >= CubeType.VBombMummy && combineType <= CubeType.CorberosBombMummy)
+            else if (combineType >= CubeType.AppleSurroundBomb && combineType <= CubeType.MangoSurroundBomb)
             {
-                if (orgType >= CubeType.VBombMummy && orgType <= CubeType.CorberosBombMummy)
+                if (orgType >= CubeType.AppleSurroundBomb && orgType <= CubeType.MangoSurroundBomb)
                 {
                     //combine large bomb
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.LargeSurroundBomb);
@@ -119,7 +117,7 @@ namespace GameScene.Utils.Board
                     //combine bowl
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.DoubleColor);
                 }
-                else if (orgType >= CubeType.HBomb && orgType <= CubeType.CorberosBomb)
+                else if (orgType >= CubeType.AppleHBomb && orgType <= CubeType.MangoVBomb)
                 {
                     //combine grand cross
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.GrandCross);
@@ -127,7 +125,7 @@ namespace GameScene.Utils.Board
             }
             else if (combineType == CubeType.ColorBomb)
             {
-                if (orgType >= CubeType.VBombMummy && orgType <= CubeType.CorberosBombMummy)
+                if (orgType >= CubeType.AppleSurroundBomb && orgType <= CubeType.MangoSurroundBomb)
                 {
                     //combine bowl
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.DoubleColor);
@@ -137,7 +135,7 @@ namespace GameScene.Utils.Board
                     //combine screen bomb
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.ScreenBomb);
                 }
-                else if (orgType >= CubeType.HBomb && orgType <= CubeType.CorberosBomb)
+                else if (orgType >= CubeType.AppleHBomb && orgType <= CubeType.MangoVBomb)
                 {
                     //combine cross star
                     CheckBombCubeCombineSequence((NormalBoardTile)PathList[1], CubeType.CrossColor);
@@ -157,8 +155,8 @@ namespace GameScene.Utils.Board
                 CubeType combineType = PathList[0].LayerCubeData[1].Type;
                 CubeType orgType = PathList[1].LayerCubeData[1].Type;
 
-                if (combineType >= CubeType.HBomb && combineType <= CubeType.ColorBomb
-                    && orgType >= CubeType.HBomb && orgType <= CubeType.ColorBomb)
+                if (combineType >= CubeType.AppleHBomb && combineType <= CubeType.ColorBomb
+                    && orgType >= CubeType.AppleHBomb && orgType <= CubeType.ColorBomb)
                 {
                     return true;
                 }
@@ -298,11 +296,11 @@ namespace GameScene.Utils.Board
                 {
                     if (((NormalBoardTile)item).LineConnectObject != null)
                     {
-                        GameObject.Destroy(((NormalBoardTile)item).LineConnectObject.gameObject);
+                        Destroy(((NormalBoardTile)item).LineConnectObject.gameObject);
                     }
                     if (((NormalBoardTile)item).LineAnchorObject != null)
                     {
-                        GameObject.Destroy(((NormalBoardTile)item).LineAnchorObject.gameObject);
+                        Destroy(((NormalBoardTile)item).LineAnchorObject.gameObject);
                     }
                 }
             }
@@ -373,7 +371,7 @@ namespace GameScene.Utils.Board
                 consequenceobject.localPosition = fxConsequencePosition;
                 ConsequenceList.Add(PathList[0].PositionInBoard, consequenceobject);
 
-                GameObject.Destroy(PathList[0].LineAnchorObject.gameObject);
+                Destroy(PathList[0].LineAnchorObject.gameObject);
                 if (swapingCube.Count == 2)
                 {
                     BoosterManager.inst.UseInGameBooster(BoosterTypeDef.SwitchTwoFruits, ResultSwitchTwoFruits);
@@ -427,7 +425,7 @@ namespace GameScene.Utils.Board
                                 if (pathitem.LayerCubeData[0] == null)
                                 {
                                 CubeConfig config = CubeManager.inst.cubeConfigList[pathitem.LayerCubeData[(int)layeritem].Type];
-                                if (pathitem.LayerCubeData[(int)layeritem].Type > CubeType.SpecialMummy)
+                                if (pathitem.LayerCubeData[(int)layeritem].Type > CubeType.Mango)
                                 {
                                     if (config.CombineScore > 0)
                                     {
@@ -446,7 +444,7 @@ namespace GameScene.Utils.Board
                                 }
 
                                 #region play streak fx
-                                if (cubeType >= (int)CubeType.SpecialMummy)
+                                if (cubeType >= (int)CubeType.AppleHBomb)
                                 {
                                     if (pathitem.LayerCubeData[(int)layeritem].Type.ToString().Contains("SurroundBomb"))
                                     {
@@ -459,7 +457,7 @@ namespace GameScene.Utils.Board
                                     {
                                         if (!isCombine)
                                         {
-                                            SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.HORIZONTAL, trans.position.x, trans.position.y, 1);
+                                            SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.HORISONTAL, trans.position.x, trans.position.y, 1);
                                         }
                                     }
                                     else if (pathitem.LayerCubeData[(int)layeritem].Type.ToString().Contains("VBomb"))
@@ -526,7 +524,7 @@ namespace GameScene.Utils.Board
                 }
 
                 var tempCountFx = PathList.Count - 1;
-                while (PathList[tempCountFx].LayerCubeData[(int)TileLayer.Mid].Type > CubeType.SpecialMummy)
+                while (PathList[tempCountFx].LayerCubeData[(int)TileLayer.Mid].Type > CubeType.Mango)
                 {
                     tempCountFx--;
                     if (tempCountFx <= 0)
@@ -585,7 +583,7 @@ namespace GameScene.Utils.Board
                 }
 
                 #region move down
-                if (Main.inst.currentLevelData.constraint == LEVELCONSTRAINT.MOVUSED && !isRemoveingCubeBooster)
+                if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount && !isRemoveingCubeBooster)
                 {
                     GameConstraint--;
                     MoveUsed++;
@@ -617,7 +615,7 @@ namespace GameScene.Utils.Board
                     hitCube.DestroyNoScore();
                 }
 
-                if (PathList[PathList.Count - 1].LayerCubeData[(int)TileLayer.Mid].Type >= CubeType.HBomb && PathList[PathList.Count - 1].LayerCubeData[(int)TileLayer.Mid].Type <= CubeType.CorberosBombMummy)
+                if (PathList[PathList.Count - 1].LayerCubeData[(int)TileLayer.Mid].Type >= CubeType.AppleHBomb && PathList[PathList.Count - 1].LayerCubeData[(int)TileLayer.Mid].Type <= CubeType.MangoSurroundBomb)
                 {
                     cubeStr = CubeManager.ChangeBombTypeToNormal(PathList[PathList.Count - 1].LayerCubeData[(int)TileLayer.Mid].Type).ToString();
                 }

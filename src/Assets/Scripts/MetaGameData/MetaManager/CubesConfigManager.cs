@@ -19,7 +19,7 @@ public class CubesConfigData {
             c.IsBlockBlast = false;
             c.IsEmitBlastRd = false;
             c.TileLayer = "Mid";
-            c.DestroySwap = "null";
+            c.DestroySwap = string.Empty;
             c.BlastScore = 60;
             c.CombineScore = 60;
             cubesConfig.Add(c);

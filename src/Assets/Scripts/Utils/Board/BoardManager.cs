@@ -367,10 +367,15 @@ namespace GameScene.Utils.Board
 		{
 			yield return new WaitForSeconds(0.5f);
 			CubeManager.inst.DeSpawnCube(cube);
+			CountGameTarget(typeName);
+		}
+
+		private void CountGameTarget(string typeName)
+		{
 			var targets = System.Enum.GetValues(typeof(LevelData.TARGET_TYPE));
 			foreach(LevelData.TARGET_TYPE target in targets)
 			{
-				if(target.ToString().ToLower() == typeName)
+				if(target.ToString().ToLower() == typeName && Main.inst.currentLevelData.targetType.Contains(target))
 				{
 					GameTarget[Main.inst.currentLevelData.targetType.IndexOf(target)] ++;
 					currentObjective--;
@@ -644,7 +649,7 @@ namespace GameScene.Utils.Board
 						FlurryCustomEventManager.inst.LogEventWithFurthestLevelNumberAndCurrentLevelAndPlayersCurrentGold("GetVHBombBoost");
 						break;
 					case BoosterTypeDef.FiveMoreMove:
-						if(Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.Moves)
+						if(Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.MoveCount)
 						{
 							GameConstraint += 5f;
 						}
@@ -742,6 +747,7 @@ namespace GameScene.Utils.Board
 
 		private void ReplaceBombBooster(BoosterTypeDef booster)
 		{
+			if(!boardData.TileList.Exists(row => row.Exists(t => t is NormalBoardTile && t.LayerCubeData[1] != null && t.LayerCubeData[0] == null && (int)t.LayerCubeData[1].Type <= 6))) return;
 			UnityEngine.Random.seed = System.DateTime.Now.Second;
 			var posX = UnityEngine.Random.Range(0,9);
 			var posY = UnityEngine.Random.Range(0,9);
@@ -811,7 +817,7 @@ namespace GameScene.Utils.Board
 												layerCube.Destroy();
 											}
 										}
-										else if(ltype == TileLayer.Bottom)
+										else if(ltype == TileLayer.Top)
 										{			
 											if(t.LayerCubeData[(int)ltype].Type == CubeType.Cage)
 											{

@@ -129,7 +129,7 @@ namespace GameScene.Utils.Board
                                         if (normalTile.LayerCubeData[(int)TileLayer.Mid] != null)
                                         {
                                             int cubeType = (int)normalTile.LayerCubeData[(int)TileLayer.Mid].Type;
-                                            if (cubeType >= (int)CubeType.TwinkieCatcher)
+                                            if (cubeType >= (int)CubeType.AppleHBomb)
                                             {
                                                 SFXManager.inst.PlaySpriteFX(SPRITE_FX_TYPE.SPARKLE, t_normalTile.position.x, t_normalTile.position.y);
                                             }
@@ -164,7 +164,7 @@ namespace GameScene.Utils.Board
 
                                                 //if base tile destroy
 
-                                                if (normalTile.LayerCubeData[(int)TileLayer.Base] == null)
+                                                if (normalTile.LayerCubeData[(int)TileLayer.Top] == null)
                                                 {
                                                     if (normalTile.LayerCubeData[(int)layer].Type == CubeType.Chocolate)
                                                     {
@@ -173,13 +173,13 @@ namespace GameScene.Utils.Board
                                                     }
 
 
-                                                    if (cubeType >= (int)CubeType.TwinkieCatcher)
+                                                    if (cubeType >= (int)CubeType.AppleHBomb)
                                                     {
                                                         if (hasTile)
                                                         {
                                                             Transform t_normaltile = normalTile.TileSceneObject.transform;
                                                             if (normalTile.LayerCubeData[(int)layer].Type.ToString().Contains("SurroundBomb"))
-                                                                SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.LARGESURROUNDING, t_normaltile.position.x, t_normaltile.position.y);
+                                                                SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.LARGESURROUNDBOMB, t_normaltile.position.x, t_normaltile.position.y);
                                                             else if (normalTile.LayerCubeData[(int)layer].Type.ToString().Contains("HBomb"))
                                                                 SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.ROW, t_normaltile.position.x, t_normaltile.position.y);
                                                             else if (normalTile.LayerCubeData[(int)layer].Type.ToString().Contains("VBomb"))
@@ -215,7 +215,7 @@ namespace GameScene.Utils.Board
                                                             }
                                                         }
                                                     }
-                                                    else if (cubeType < (int)CubeType.TwinkieCatcher)
+                                                    else if (cubeType < (int)CubeType.AppleHBomb)
                                                     {
                                                         if (hasTile)
                                                         {
@@ -247,7 +247,7 @@ namespace GameScene.Utils.Board
                                                 }
                                             }
 
-                                            if ((int)layer == (int)TileLayer.Base && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage && hasTile)
+                                            if ((int)layer == (int)TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage && hasTile)
                                             {
                                                 Transform t_normalTile = normalTile.TileSceneObject.transform;
                                                 SFXManager.inst.PlayIceBreak(t_normalTile.position.x, t_normalTile.position.y);
@@ -261,7 +261,7 @@ namespace GameScene.Utils.Board
 
                                     if (obtainedScore != 0)
                                     {
-                                        SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.DIGIT, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.x, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.y, obtainedScore.ToString());
+                                        if (hasTile) SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.DIGIT, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.x, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.y, obtainedScore.ToString());
 
                                         Score += obtainedScore;
                                     }
@@ -278,7 +278,7 @@ namespace GameScene.Utils.Board
                                         if (normalTile.LayerCubeData[(int)TileLayer.Mid] != null)
                                         {
                                             int cubeType = (int)normalTile.LayerCubeData[(int)TileLayer.Mid].Type;
-                                            if (cubeType >= (int)CubeType.TwinkieCatcher)
+                                            if (cubeType >= (int)CubeType.AppleHBomb)
                                             {
                                                 SFXManager.inst.PlaySpriteFX(SPRITE_FX_TYPE.SPARKLE, t_normalTile.position.x, t_normalTile.position.y);
                                             }
@@ -305,7 +305,7 @@ namespace GameScene.Utils.Board
                                                 }
                                             }
 
-                                            if ((int)layer == (int)TileLayer.Base && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage)
+                                            if ((int)layer == (int)TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage)
                                             {
                                                 SFXManager.inst.PlayIceBreak(t_normalTile.position.x, t_normalTile.position.y);
                                             }
@@ -369,7 +369,7 @@ namespace GameScene.Utils.Board
                                 {
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.ROW, t_tile.position.x, t_tile.position.y);
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.VERTICAL, t_tile.position.x, t_tile.position.y);
-                                    SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.LARGESURROUNDING, t_tile.position.x, t_tile.position.y);
+                                    SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.LARGESURROUNDBOMB, t_tile.position.x, t_tile.position.y);
                                     tile.IsPlayOriginTileEffectDone = true;
                                     if (tile.IsDelayForOriginalTile)
                                     {
@@ -420,7 +420,7 @@ namespace GameScene.Utils.Board
                                     if (normalTile.LayerCubeData[(int)TileLayer.Mid] != null)
                                     {
                                         int cubeType = (int)normalTile.LayerCubeData[(int)TileLayer.Mid].Type;
-                                        if (cubeType >= (int)CubeType.TwinkieCatcher)
+                                        if (cubeType >= (int)CubeType.AppleHBomb)
                                         {
                                             SFXManager.inst.PlaySpriteFX(SPRITE_FX_TYPE.SPARKLE, t_normalTile.position.x, t_normalTile.position.y);
                                         }
@@ -455,7 +455,7 @@ namespace GameScene.Utils.Board
 
                                             //if base tile destroy
 
-                                            if (normalTile.LayerCubeData[(int)TileLayer.Base] == null)
+                                            if (normalTile.LayerCubeData[(int)TileLayer.Top] == null)
                                             {
                                                 if (normalTile.LayerCubeData[(int)layer].Type == CubeType.Chocolate)
                                                 {
@@ -464,13 +464,13 @@ namespace GameScene.Utils.Board
                                                 }
 
 
-                                                if (cubeType >= (int)CubeType.TwinkieCatcher)
+                                                if (cubeType >= (int)CubeType.AppleHBomb)
                                                 {
                                                     if (hasTile)
                                                     {
                                                         Transform t_normaltile = normalTile.TileSceneObject.transform;
                                                         if (normalTile.LayerCubeData[(int)layer].Type.ToString().Contains("SurroundBomb"))
-                                                            SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.LARGESURROUNDING, t_normaltile.position.x, t_normaltile.position.y);
+                                                            SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.LARGESURROUNDBOMB, t_normaltile.position.x, t_normaltile.position.y);
                                                         else if (normalTile.LayerCubeData[(int)layer].Type.ToString().Contains("HBomb"))
                                                             SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.ROW, t_normaltile.position.x, t_normaltile.position.y);
                                                         else if (normalTile.LayerCubeData[(int)layer].Type.ToString().Contains("VBomb"))
@@ -506,7 +506,7 @@ namespace GameScene.Utils.Board
                                                         }
                                                     }
                                                 }
-                                                else if (cubeType < (int)CubeType.TwinkieCatcher)
+                                                else if (cubeType < (int)CubeType.AppleHBomb)
                                                 {
                                                     if (hasTile)
                                                     {
@@ -544,7 +544,7 @@ namespace GameScene.Utils.Board
                                             }
                                         }
 
-                                        if ((int)layer == (int)TileLayer.Base && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage && hasTile)
+                                        if ((int)layer == (int)TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage && hasTile)
                                         {
                                             Transform t_normalTile = normalTile.TileSceneObject.transform;
                                             SFXManager.inst.PlayIceBreak(t_normalTile.position.x, t_normalTile.position.y);
@@ -558,7 +558,7 @@ namespace GameScene.Utils.Board
 
                                 if (obtainedScore != 0)
                                 {
-                                    SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.DIGIT, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.x, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.y, obtainedScore.ToString());
+                                    if (hasTile) SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.DIGIT, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.x, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.y, obtainedScore.ToString());
 
                                     Score += obtainedScore;
                                 }
@@ -575,7 +575,7 @@ namespace GameScene.Utils.Board
                                     if (normalTile.LayerCubeData[(int)TileLayer.Mid] != null)
                                     {
                                         int cubeType = (int)normalTile.LayerCubeData[(int)TileLayer.Mid].Type;
-                                        if (cubeType >= (int)CubeType.TwinkieCatcher)
+                                        if (cubeType >= (int)CubeType.AppleHBomb)
                                         {
                                             SFXManager.inst.PlaySpriteFX(SPRITE_FX_TYPE.SPARKLE, t_normalTile.position.x, t_normalTile.position.y);
                                         }
@@ -599,7 +599,7 @@ namespace GameScene.Utils.Board
                                             chocolateMakerCount = 1;
                                         }
 
-                                        if ((int)layer == (int)TileLayer.Base && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage)
+                                        if ((int)layer == (int)TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage)
                                         {
                                             SFXManager.inst.PlayIceBreak(t_normalTile.position.x, t_normalTile.position.y);
                                         }

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Artemis.System;
 using System;
-using ExitGames.Client.Photon.LoadBalancing;
 using GameScene.Data.Board;
 using GameScene.Data.Board.Interface;
 using GameScene.Data.GameObject.Cubes;
-using GameScene.DataContainer.Bootstrap;
-using GameScene.Interface;
 using GameScene.Utils.Board;
 using UnityEngine;
 
@@ -65,7 +61,7 @@ namespace GameScene.Utils.Board
                                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[1].Type];
                                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
                                             {
-                                                if ((int)item.LayerCubeData[1].Type <= (int)CubeType.BlueCookie)
+                                                if ((int)item.LayerCubeData[1].Type <= (int)CubeType.Mango)
                                                     TileNoneScoreList.Add(item);
                                                 AllBlastListForCheck.Add(item);
                                                 sequence.TileList.Add(item);
@@ -468,7 +464,7 @@ namespace GameScene.Utils.Board
                                         CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[1].Type];
                                         if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
                                         {
-                                            if ((int)item.LayerCubeData[1].Type <= (int)CubeType.BlueCookie)
+                                            if ((int)item.LayerCubeData[1].Type <= (int)CubeType.Mango)
                                                 TileNoneScoreList.Add(item);
                                             canRemoveTile.Add(item);
                                         }
@@ -568,7 +564,7 @@ namespace GameScene.Utils.Board
                 ChangingCubeTypeList = new Dictionary<Vector2, CubeType>();
                 int crossColorType = -1;
                 crossColorType = CheckCubeTypeInPathList();
-                if (crossColorType >= (int)CubeType.LineCookieHorizontal && crossColorType <= (int)CubeType.DragonCookie)
+                if (crossColorType >= (int)CubeType.AppleHBomb && crossColorType <= (int)CubeType.MangoSurroundBomb)
                     crossColorType = (int)CubeManager.ChangeBombTypeToNormal((CubeType)crossColorType);
                 sequence = new BombSequenceData();
                 sequence.BombStep = 1;
@@ -593,17 +589,17 @@ namespace GameScene.Utils.Board
                                 if (normalTile.LayerCubeData[1] != null)
                                 {
                                     int cubeType = (int)normalTile.LayerCubeData[1].Type;
-                                    if (cubeType >= (int)CubeType.LineCookieHorizontal && cubeType <= (int)CubeType.DragonCookie)
+                                    if (cubeType >= (int)CubeType.AppleHBomb && cubeType <= (int)CubeType.MangoSurroundBomb)
                                         cubeType = (int)CubeManager.ChangeBombTypeToNormal((CubeType)cubeType);
                                     if (cubeType == crossColorType && !PathList.Contains(normalTile) && !AllBlastListForCheck.Contains(normalTile))
                                     {
                                         
                                         AllBlastListForCheck.Add(normalTile);
-                                        if ((int)normalTile.LayerCubeData[1].Type <= (int)CubeType.BlueCookie)
+                                        if ((int)normalTile.LayerCubeData[1].Type <= (int)CubeType.Mango)
                                         {
                                             int random = UnityEngine.Random.Range(0, 2);
                                             
-                                            int newType = (int)normalTile.LayerCubeData[1].Type + (int)CubeType.LineCookieHorizontal + (random * 7);
+                                            int newType = (int)normalTile.LayerCubeData[1].Type + (int)CubeType.AppleHBomb + (random * 7);
                                             ChangingCubeTypeList[normalTile.LayerCubeData[1].PositionInBoard] = normalTile.LayerCubeData[1].Type;
                                             normalTile.LayerCubeData[1].Type = (CubeType)newType;
                                         }
@@ -809,7 +805,7 @@ namespace GameScene.Utils.Board
                 sequence.TileList.Add(tileinfo2);
                 sequence.TileRaduisList.Add(null);
                 int currentType = (int)PathList[0].LayerCubeData[1].Type;
-                if (currentType == (int)CubeType.CookieJumbo)
+                if (currentType == (int)CubeType.ColorBomb)
                 {
                     currentType = GetSurroundCubeType(PathList[0].PositionInBoard);
                     CheckBombCubeSequence(tileinfo, currentType);
@@ -818,7 +814,7 @@ namespace GameScene.Utils.Board
                     int count = 0;
                     while (currentType == cubeType)
                     {
-                        cubeType = UnityEngine.Random.Range(0, (int)CubeType.BlueCookie + 1);
+                        cubeType = UnityEngine.Random.Range(0, (int)CubeType.Mango + 1);
                         if (count < 100)
                         {
                             var tempCubeList = CubeManager.inst.cubeList.FindAll(item => (int)CubeManager.ChangeBombTypeToNormal(item.Type) == currentType);
@@ -840,7 +836,7 @@ namespace GameScene.Utils.Board
                     int count = 0;
                     while (currentType == (int)CubeManager.ChangeBombTypeToNormal(PathList[0].LayerCubeData[1].Type))
                     {
-                        currentType = UnityEngine.Random.Range(0, (int)CubeType.BlueCookie + 1);
+                        currentType = UnityEngine.Random.Range(0, (int)CubeType.Mango + 1);
                         if (count < 100)
                         {
                             var tempCubeList = CubeManager.inst.cubeList.FindAll(item => (int)CubeManager.ChangeBombTypeToNormal(item.Type) == currentType);

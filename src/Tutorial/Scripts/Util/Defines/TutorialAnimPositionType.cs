@@ -5,4 +5,6 @@ public enum TutorialAnimPositionType
     Center
     ,
     TopLeft
+    ,
+    Random
 }

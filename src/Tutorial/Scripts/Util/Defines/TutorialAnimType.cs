@@ -5,4 +5,6 @@ public enum TutorialAnimType
     Sprite
     ,
     Hint
+    ,
+    Info
 }

@@ -3,4 +3,6 @@ public enum TutorialPhaseType
     Instruction = 0
     ,
     Quest
+    ,
+    Info
 }

@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DravoBex;
 using UnityEngine;
+using PurchaseEventType = PurchaseUtility.PurchaseEventType;
 
 public class GetGoldPopup : BasePopup
 {
@@ -173,7 +173,7 @@ public class GetGoldPopup : BasePopup
             if (message.From == (int)ObservableTypeDef.AUDIO_MANAGER_CONTROLLER)
             {
 				//process buy success
-				if ((PurchaseEventType)message.EventType == PurchaseEventType.BuyItem)
+				if ((PurchaseEventType)message.EventType == PurchaseEventType.PurchaseSuccess)
 				{
 					Debug.LogWarning("GetGoldPopup.Update GetBuyItem: " + message.Data[0]);
 					var selectItem = (PurchaseItemData)message.Data[1];

@@ -1,5 +1,4 @@
 using System;
-using DravoBex;
 using UnityEngine;
 
 public class GetTicketPopup : BasePopup

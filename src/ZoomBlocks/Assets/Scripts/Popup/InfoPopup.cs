@@ -1,5 +1,4 @@
 using System;
-using DravoBex;
 using UnityEngine;
 
 public class InfoPopup : BasePopup
@@ -46,7 +45,7 @@ public class InfoPopup : BasePopup
                 //get target score
                 var star3 = userHs > level.scoreTarget[0] ? userHs.ToString("#,0") : level.scoreTarget[0].ToString("#,0");
 
-                if (level.constraint == LevelData.CONSTRAINT.Moveslimit)
+                if (level.constraint == LevelData.CONSTRAINT.MoveCount)
                 {
                     text_1 = Localization.res.InfoMoveScore.ToUpper();
                     text_2 = Localization.res.InfoMoveScoreDetail.Replace("{0}", star3).ToUpper();

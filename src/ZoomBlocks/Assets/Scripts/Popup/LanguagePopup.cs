@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DravoBex;
 using UnityEngine;
 
 public class LanguagePopup : BasePopup

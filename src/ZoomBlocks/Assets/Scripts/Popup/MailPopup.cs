@@ -1,4 +1,3 @@
-using DravoBex;
 using UnityEngine;
 
 public class MailPopup : BasePopup

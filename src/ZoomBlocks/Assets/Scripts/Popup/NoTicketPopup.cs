@@ -1,5 +1,4 @@
 using System;
-using DravoBex;
 using UnityEngine;
 
 public class NoTicketPopup : BasePopup
@@ -35,7 +34,7 @@ public class NoTicketPopup : BasePopup
         header2.text = Localization.res.NoMoreTicketAsk.ToUpper();
         header2.Commit();
 
-        var mainText = node.FindChild("TimerNode").FindChild("Hole").FindChild("Text").gameObject.GetComponent<tk2dTextMesh>();
+        var mainText = node.FindChild("TimerNode").FindChild("Text").gameObject.GetComponent<tk2dTextMesh>();
         mainText.text = Localization.res.NoMoreTicketWaitingTime.ToUpper();
         mainText.Commit();
 

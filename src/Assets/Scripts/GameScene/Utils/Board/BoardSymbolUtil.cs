@@ -30,7 +30,7 @@ namespace GameScene.Utils.Board
                         if (node["Name"] != null)
                         {
                             string nodeName = node["Name"].InnerXml;
-                            if (!BoardSymbolDictionary.ContainsKey(nodeName))
+                            if (!BoardSymbolDictionary.ContainsKey(node["Symbol"].InnerXml))
                             {
                                 string symbol = node["Symbol"].InnerXml;
                                 string typeName = node.Attributes["TypeName"].Value;

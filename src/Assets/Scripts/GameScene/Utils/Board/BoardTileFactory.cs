@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using GameScene.Data;
 using GameScene.Data.Board;
 using GameScene.Data.GameObject.Cubes;
+using GameScene.Data.GameObject.Portal;
 using GameScene.Utils.GameObject;
 
 namespace GameScene.Utils.Board

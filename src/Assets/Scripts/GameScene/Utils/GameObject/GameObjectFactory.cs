@@ -6,7 +6,6 @@ using GameScene.Data;
 using GameScene.Data.GameObject;
 using GameScene.Data.GameObject.Cubes;
 using GameScene.Data.GameObject.Portal;
-using GameScene.Data.GameObject.Obstacles;
 
 namespace GameScene.Utils.GameObject
 {

@@ -7,4 +7,10 @@ public enum SPRITE_FX_TYPE
     BOOMWHITE
     ,
     BOOMPARTICLE
+    ,
+    SPARKLE
+    ,
+    COOKIE_WHITE
+    ,
+    COOKIE_YELLOW
 }

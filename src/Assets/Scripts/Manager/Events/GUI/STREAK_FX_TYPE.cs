@@ -13,4 +13,16 @@ public enum STREAK_FX_TYPE
     GRANDCROSS
     , 
     LARGESURROUNDBOMB
+    ,
+    ROW
+    ,
+    XBOMB
+    ,
+    LARGE_XBOMB
+    ,
+    RAINBOW
+    ,
+    SPARK
+    ,
+    DOUBLE_SLASH
 }

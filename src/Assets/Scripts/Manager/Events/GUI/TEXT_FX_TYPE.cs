@@ -3,4 +3,12 @@ using UnityEngine;
 public enum TEXT_FX_TYPE
 {
     WHAT = 0
+    ,
+    ADD_SCORE
+    ,
+    SCORE
+    ,
+    SCORE_NORMAL
+    ,
+    DIGIT
 }

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 /// </summary>
 public class MessageData
 {
+    public const int MSG_TO_SCENE_EVENT = (int)MessageEventType.POPUP_SPECIAL_SPAWN; // = LEVEL_SELECT_EVENT_TYPE.UNLOCK_CHAPTER_BY_PASSPORT
+
     /// <summary>
     /// Who will recieve this message
     /// </summary>

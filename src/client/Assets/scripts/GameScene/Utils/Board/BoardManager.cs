@@ -10,7 +10,6 @@ namespace GameScene.Utils.Board
     using GameScene.Data.GameObject;
     using GameScene.Data.GameObject.Cubes;
     using GameScene.Data.GameObject.Portal;
-    using GameScene.Data.Sprite;
     using UnityEngine;
 	#endregion
 
@@ -44,10 +43,10 @@ namespace GameScene.Utils.Board
                         if (boardData.TileList[y][x] is NormalBoardTile)
                         {
                             var tile = (NormalBoardTile)boardData.TileList[y][x];
-                            var midLayerCube = tile.LayerCubeData[(int)TileLayerCube.Mid];
-                            if (midLayerCube != null && midLayerCube.Type <= CubeType.Star)
+                            var midLayerCube = tile.LayerCubeData[(int)TileLayer.Mid];
+                            if (midLayerCube != null && midLayerCube.Type <= CubeType.ColorBomb)
                             {
-                                if (tile.LayerCubeData[(int)TileLayerCube.Normal] == null)
+                                if (tile.LayerCubeData[(int)TileLayer.Top] == null)
                                 {
                                     destroyList.Add(new Vector2(x, y), midLayerCube.Type);
                                     CubeManager.inst.DeSpawnCube(midLayerCube);
@@ -63,7 +62,7 @@ namespace GameScene.Utils.Board
                 System.Random rand = new System.Random();
                 foreach (Vector2 k in keys)
                 {
-                    if (destroyList[k] >= CubeType.BlueStrip && destroyList[k] <= CubeType.Star)
+                    if (destroyList[k] >= CubeType.AppleHBomb && destroyList[k] <= CubeType.ColorBomb)
                     {
                         Vector2 randomKey = keys[rand.Next(size)];
                         CubeType tmp = destroyList[randomKey];
@@ -79,12 +78,12 @@ namespace GameScene.Utils.Board
                         if (boardData.TileList[y][x] is NormalBoardTile)
                         {
                             var tile = (NormalBoardTile)boardData.TileList[y][x];
-                            var midLayerCube = tile.LayerCubeData[(int)TileLayerCube.Mid];
+                            var midLayerCube = tile.LayerCubeData[(int)TileLayer.Mid];
                             if (destroyList.ContainsKey(new Vector2(x, y)))
                             {
-                                if (destroyList[new Vector2(x, y)] <= CubeType.ClearAllCubes)
+                                if (destroyList[new Vector2(x, y)] <= CubeType.Mango)
                                 {
-                                    tile.LayerCubeData[(int)TileLayerCube.Mid] = null;
+                                    tile.LayerCubeData[(int)TileLayer.Mid] = null;
                                     DateTime start = DateTime.Now;
                                     UnityEngine.Random.seed = start.Millisecond;
                                     var rnd = UnityEngine.Random.Range(0, 6);
@@ -142,7 +141,7 @@ namespace GameScene.Utils.Board
                             var animSprite = lineObj.GetComponent<tk2dAnimatedSprite>();
                             if (animSprite != null)
                             {
-                                if (CheckCubeTypeInPathList() != -1 && CheckCubeTypeInPathList() <= (int)CubeType.ClearAllCubes)
+                                if (CheckCubeTypeInPathList() != -1 && CheckCubeTypeInPathList() <= (int)CubeType.Mango)
                                 {
                                     animSprite.Play(((CubeType)CheckCubeTypeInPathList()).ToString());
                                 }
@@ -217,7 +216,7 @@ namespace GameScene.Utils.Board
                         if (PathList.Count > 1)
                         {
                             int increaseComboBoardSFX = (int)BOARD_SFX.SFX_COMBO_1X + (int)PathList.Count - 1;
-                            if (PathList.Count > NoOfCubeComboColorBomb)
+                            if (increaseComboBoardSFX > (int)BOARD_SFX.SFX_COMBO_5X)
                             {
                                 increaseComboBoardSFX = (int)BOARD_SFX.SFX_COMBO_5X;
                             }
@@ -300,7 +299,7 @@ namespace GameScene.Utils.Board
                     }
                 }
 
-                var midLayerCube = ((NormalBoardTile)tile).LayerCubeData[(int)TileLayerCube.Mid];
+                var midLayerCube = ((NormalBoardTile)tile).LayerCubeData[(int)TileLayer.Mid];
                 if(midLayerCube == null)
                 {
                     result = false;
@@ -310,28 +309,28 @@ namespace GameScene.Utils.Board
 
                 if (PathList.Count == 0) 
                 {
-                    if(((NormalBoardTile)tile).LayerCubeData[(int)TileLayerCube.Normal] != null)
+                    if(((NormalBoardTile)tile).LayerCubeData[(int)TileLayer.Top] != null)
                     {
                         return result = false;
                     }
                     
                 }
 
-                if (midLayerCube.Type > CubeType.Star)
+                if (midLayerCube.Type > CubeType.ColorBomb)
                 {
                     return result = false;
                 }
 
                 if (PathList.Count > 0 && PathList[0] is NormalBoardTile)
                 {
-                    if (((NormalBoardTile)tile).LayerCubeData[(int)TileLayerCube.Mid] != null)
+                    if (((NormalBoardTile)tile).LayerCubeData[(int)TileLayer.Mid] != null)
                     {
                         var startTile = (NormalBoardTile)PathList[0];
                         var currentTile = (NormalBoardTile)tile;
                         var lastTile = (NormalBoardTile)PathList[PathList.Count - 1];
-                        var spawnCubeType = startTile.LayerCubeData[(int)TileLayerCube.Mid].Type;
-                        var originCubeType = startTile.LayerCubeData[(int)TileLayerCube.Mid].Type;
-                        var currentCubeType = currentTile.LayerCubeData[(int)TileLayerCube.Mid].Type;
+                        var spawnCubeType = startTile.LayerCubeData[(int)TileLayer.Mid].Type;
+                        var originCubeType = startTile.LayerCubeData[(int)TileLayer.Mid].Type;
+                        var currentCubeType = currentTile.LayerCubeData[(int)TileLayer.Mid].Type;
                         var countCube = 1;
 
                         var distance = Mathf.Pow(lastTile.PositionInBoard.x - currentTile.PositionInBoard.x, 2) + Mathf.Pow(lastTile.PositionInBoard.y - currentTile.PositionInBoard.y, 2);
@@ -341,30 +340,30 @@ namespace GameScene.Utils.Board
                             return result;
                         }
 
-                        if (originCubeType >= CubeType.BlueStrip && originCubeType <= CubeType.Star)
+                        if (originCubeType >= CubeType.AppleHBomb && originCubeType <= CubeType.ColorBomb)
                         {
                             if (PathList.Count == 1)
                             {
-                                if (currentCubeType >= CubeType.BlueStrip && currentCubeType <= CubeType.Star)
+                                if (currentCubeType >= CubeType.AppleHBomb && currentCubeType <= CubeType.ColorBomb)
                                 {
                                     return result;
                                 }
                             }
                             else if (PathList.Count > 1)
                             {
-                                if (PathList[1].LayerCubeData[(int)TileLayerCube.Mid].Type >= CubeType.BlueStrip && PathList[1].LayerCubeData[(int)TileLayerCube.Mid].Type <= CubeType.Star)
+                                if (PathList[1].LayerCubeData[(int)TileLayer.Mid].Type >= CubeType.AppleHBomb && PathList[1].LayerCubeData[(int)TileLayer.Mid].Type <= CubeType.ColorBomb)
                                 {
                                     if (originCubeType == CubeType.ColorBomb)
                                     {
-                                        if (PathList[1].LayerCubeData[(int)TileLayerCube.Mid].Type == CubeType.ColorBomb)
+                                        if (PathList[1].LayerCubeData[(int)TileLayer.Mid].Type == CubeType.ColorBomb)
                                         {
                                             result = false;
                                             return result;
                                         }
                                     }
-                                    else if (PathList[1].LayerCubeData[(int)TileLayerCube.Mid].Type != CubeType.ColorBomb)
+                                    else if (PathList[1].LayerCubeData[(int)TileLayer.Mid].Type != CubeType.ColorBomb)
                                     {
-                                        if (CubeManager.ChangeBombTypeToNormal(originCubeType) != CubeManager.ChangeBombTypeToNormal(PathList[1].LayerCubeData[(int)TileLayerCube.Mid].Type))
+                                        if (CubeManager.ChangeBombTypeToNormal(originCubeType) != CubeManager.ChangeBombTypeToNormal(PathList[1].LayerCubeData[(int)TileLayer.Mid].Type))
                                         {
                                             result = false;
                                             return result;
@@ -379,7 +378,7 @@ namespace GameScene.Utils.Board
                             }
                         }
 
-                        if (spawnCubeType >= CubeType.BlueStrip && spawnCubeType <= CubeType.RainbowBomb)
+                        if (spawnCubeType >= CubeType.AppleHBomb && spawnCubeType <= CubeType.MangoSurroundBomb)
                         {
                             spawnCubeType = CubeManager.ChangeBombTypeToNormal(spawnCubeType);
                         }
@@ -395,8 +394,8 @@ namespace GameScene.Utils.Board
                                 var cubeTypeIndex = CheckCubeTypeInPathList();
                                 if (cubeTypeIndex != -1)
                                 {
-                                    spawnCubeType = PathList[PathList.Count - 1].LayerCubeData[(int)TileLayerCube.Mid].Type;
-                                    if (spawnCubeType >= CubeType.BlueStrip && spawnCubeType <= CubeType.RainbowBomb)
+                                    spawnCubeType = PathList[PathList.Count - 1].LayerCubeData[(int)TileLayer.Mid].Type;
+                                    if (spawnCubeType >= CubeType.AppleHBomb && spawnCubeType <= CubeType.MangoSurroundBomb)
                                     {
                                         spawnCubeType = CubeManager.ChangeBombTypeToNormal(spawnCubeType);
                                     }
@@ -404,7 +403,7 @@ namespace GameScene.Utils.Board
                             }
                         }
 
-                        if (((NormalBoardTile)tile).LayerCubeData[(int)TileLayerCube.Mid].Type == CubeType.ColorBomb)
+                        if (((NormalBoardTile)tile).LayerCubeData[(int)TileLayer.Mid].Type == CubeType.ColorBomb)
                         {
                             var beforeLastTile = (NormalBoardTile)PathList[PathList.Count - 1];
                             var beforeDistance = Mathf.Pow(beforeLastTile.PositionInBoard.x - currentTile.PositionInBoard.x, 2) + Mathf.Pow(beforeLastTile.PositionInBoard.y - currentTile.PositionInBoard.y, 2);
@@ -416,7 +415,7 @@ namespace GameScene.Utils.Board
                             return result;
                         }
 
-                        if ((currentTile.LayerCubeData[(int)TileLayerCube.Mid].Type != spawnCubeType) && !CubeManager.CheckBombSameType(currentTile.LayerCubeData[(int)TileLayerCube.Mid].Type, spawnCubeType))
+                        if ((currentTile.LayerCubeData[(int)TileLayer.Mid].Type != spawnCubeType) && !CubeManager.CheckBombSameType(currentTile.LayerCubeData[(int)TileLayer.Mid].Type, spawnCubeType))
                         {
                             result = false;
                             if (isAddNewTile)
@@ -500,7 +499,7 @@ namespace GameScene.Utils.Board
                         {
                             if (boardData.TileList[y][x] is NormalBoardTile)
                             {
-                                if (((NormalBoardTile)boardData.TileList[y][x]).LayerCubeData[(int)TileLayerCube.Mid] == null)
+                                if (((NormalBoardTile)boardData.TileList[y][x]).LayerCubeData[(int)TileLayer.Mid] == null)
                                 {
                                     if (enableDrop)
                                     {
@@ -587,7 +586,7 @@ namespace GameScene.Utils.Board
                             AnimationDriver.SetupMovingSprite(trans, dest, time, MathUtils.EaseInSine);
 
                             cubeAnimList.Add(cube);
-                            ((NormalBoardTile)boardData.TileList[yPoint][x]).LayerCubeData[(int)TileLayerCube.Mid] = cube;
+                            ((NormalBoardTile)boardData.TileList[yPoint][x]).LayerCubeData[(int)TileLayer.Mid] = cube;
                             isDrop = true;
                         }
                     }
@@ -612,10 +611,10 @@ namespace GameScene.Utils.Board
                         if (boardData.TileList[y][x] is NormalBoardTile)
                         {
                             var tile = (NormalBoardTile)boardData.TileList[y][x];
-                            if (tile.LayerCubeData[(int)TileLayerCube.Mid] != null)
+                            if (tile.LayerCubeData[(int)TileLayer.Mid] != null)
                             {
-                                nameRow += tile.LayerCubeData[(int)TileLayerCube.Mid].TypeName + "|";
-                                posRow += tile.LayerCubeData[(int)TileLayerCube.Mid].PositionInBoard.x + "," + tile.LayerCubeData[(int)TileLayerCube.Mid].PositionInBoard.y + "|";
+                                nameRow += tile.LayerCubeData[(int)TileLayer.Mid].TypeName + "|";
+                                posRow += tile.LayerCubeData[(int)TileLayer.Mid].PositionInBoard.x + "," + tile.LayerCubeData[(int)TileLayer.Mid].PositionInBoard.y + "|";
                                 tilePosRow += tile.PositionInBoard.x + "," + tile.PositionInBoard.y + "|";
                             }
                             else
@@ -684,9 +683,9 @@ namespace GameScene.Utils.Board
                 {
                     for (int y = yPoint; y < 9; y++)
                     {
-                        if ((boardData.TileList[y][x] is NormalBoardTile) && (((NormalBoardTile)boardData.TileList[y][x]).LayerCubeData[(int)TileLayerCube.Mid] != null))
+                        if ((boardData.TileList[y][x] is NormalBoardTile) && (((NormalBoardTile)boardData.TileList[y][x]).LayerCubeData[(int)TileLayer.Mid] != null))
                         {
-                            if (((NormalBoardTile)boardData.TileList[y][x]).LayerCubeData[(int)TileLayerCube.Mid].Type == CubeType.BeachBall)
+                            if (((NormalBoardTile)boardData.TileList[y][x]).LayerCubeData[(int)TileLayer.Mid].Type == CubeType.BeachBall)
                             {
                                 countBeachBall++;
                                 currentObjective++;
@@ -701,18 +700,18 @@ namespace GameScene.Utils.Board
                 {
                     UnityEngine.Random.seed = DateTime.Now.Second;
                     int number = UnityEngine.Random.Range(0, 9);
-                    while (true)
+                    while (cubeDropPointDictionary.Any(d => d.Value != -1 && boardData.TileList[d.Value][d.Key].LayerCubeData[(int)TileLayer.Top] == null))
                     {
                         number = UnityEngine.Random.Range(0, 9);
                         if (cubeDropPointDictionary.ContainsKey(number) && cubeDropPointDictionary[number] != -1)
                         {
                             int yIndex = cubeDropPointDictionary[number];
                             GenericBoardTileData tile = boardData.TileList[yIndex][number];
-                            if (tile.LayerCubeData[(int)TileLayerCube.Normal] == null)
+                            if (tile.LayerCubeData[(int)TileLayer.Top] == null)
                             {
-                                if (tile.LayerCubeData[(int)TileLayerCube.Mid] != null)
+                                if (tile.LayerCubeData[(int)TileLayer.Mid] != null)
                                 {
-                                    CubeManager.inst.DeSpawnCube(tile.LayerCubeData[(int)TileLayerCube.Mid]);
+                                    CubeManager.inst.DeSpawnCube(tile.LayerCubeData[(int)TileLayer.Mid]);
                                 }
                                 CubeManager.inst.SpawnCubeInTile(CubeType.BeachBall, tile);
                                 currentObjective++;

@@ -18,7 +18,7 @@ namespace GameScene.Data.GameObject.Portal
             PortalPairId = pairId;
         }
 
-        public void ExecutePortal(Vector2 position, CubeType cubeType)
+        public override void ExecutePortal(Vector2 position, CubeType cubeType)
         {
             MessageData message = new MessageData();
             message.From = MessageDefinition.PORTAL_OBJECT;

@@ -6,7 +6,6 @@ using GameScene.Data.Board.Interface;
 using GameScene.Data.GameObject;
 using GameScene.Data.GameObject.Cubes;
 using System.Linq;
-using GameScene.GameScene;
 
 namespace GameScene.Utils.Board
 {
@@ -34,11 +33,11 @@ namespace GameScene.Utils.Board
 
                 if (tileL == TileLayer.Mid)
                 {
-                    if (targetTile.LayerCubeData[(int)TileLayer.Spike] == null)
+                    if (targetTile.LayerCubeData[(int)TileLayer.Top] == null)
                     {
                         cube_config = CubeManager.inst.cubeConfigList[targetTile.LayerCubeData[(int)tileL].Type];
 
-                        if ((int)targetTile.LayerCubeData[(int)tileL].Type > (int)CubeType.BlueBird)
+                        if ((int)targetTile.LayerCubeData[(int)tileL].Type > (int)CubeType.Mango)
                         {
                             if (cube_config.CombineScore > 0)
                                 SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.SCORE, targetTile.TileSceneObject.transform.position.x, targetTile.TileSceneObject.transform.position.y, cube_config.CombineScore.ToString());
@@ -61,12 +60,12 @@ namespace GameScene.Utils.Board
                             chocolateMakerCount = 1;
                         }
 
-                        if (type_score >= (int)CubeType.HorizontalBomb)
+                        if (type_score >= (int)CubeType.AppleHBomb)
                         {
                             if (targetTile.LayerCubeData[(int)tileL].Type.ToString().Contains("SurroundBomb"))
                                 SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.SURROUND, targetTransform.position.x, targetTransform.position.y, 1f);
                             else if (targetTile.LayerCubeData[(int)tileL].Type.ToString().Contains("HBomb"))
-                                SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.HORIZONTAL, targetTransform.position.x, targetTransform.position.y, 1f);
+                                SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.HORISONTAL, targetTransform.position.x, targetTransform.position.y, 1f);
                             else if (targetTile.LayerCubeData[(int)tileL].Type.ToString().Contains("VBomb"))
                                 SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.VERTICAL, targetTransform.position.x, targetTransform.position.y, 1f);
                             else if (targetTile.LayerCubeData[(int)tileL].Type == CubeType.ColorBomb && BombSequencePool.ContainsKey(targetTile.PositionInBoard))
@@ -97,7 +96,7 @@ namespace GameScene.Utils.Board
                 }
                 else
                 {
-                    if (tileL == TileLayer.Bottom && targetTile.LayerCubeData[(int)tileL].Type == CubeType.Cage)
+                    if (tileL == TileLayer.Top && targetTile.LayerCubeData[(int)tileL].Type == CubeType.Cage)
                     {
                         SFXManager.inst.PlayIceBreak(targetTile.TileSceneObject.transform.position.x, targetTile.TileSceneObject.transform.position.y);
                     }
@@ -114,6 +113,7 @@ namespace GameScene.Utils.Board
                     targetCube.Destroy();
                 }
             }
+            Score += cube_score;
 
             if (BombSequencePool != null && BombSequencePool.ContainsKey(pos) == true)
             {

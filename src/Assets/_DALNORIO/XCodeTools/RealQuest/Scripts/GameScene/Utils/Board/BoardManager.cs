@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts;
 using GameScene.Data;
 using GameScene.Data.Board;
 using GameScene.Data.Board.Interface;
@@ -9,8 +8,6 @@ using GameScene.Data.GameObject.Cubes;
 using GameScene.Data.GameObject.Obstacle;
 using GameScene.Data.GameObject.Portal;
 using GameScene.Utils.GameObject;
-using GameScene.Utils.GameObject.Cubes;
-using GameScene.Utils.GameObject.Obstacle;
 using UnityEngine;
 
 namespace GameScene.Utils.Board
@@ -33,7 +30,7 @@ namespace GameScene.Utils.Board
                         if (boardData.TileList[y][x] is NormalBoardTile)
                         {
                             NormalBoardTile normalBoardTile = (NormalBoardTile) boardData.TileList[y][x];
-                            GenericCube cube = normalBoardTile.LayerCubeData[(int) TileLayer.Cube];
+                            GenericCube cube = normalBoardTile.LayerCubeData[(int) TileLayer.Mid];
                             #region BeachBall
 
                             if (y == cubeButtomPointDictionary[x] && cube != null &&
@@ -48,7 +45,7 @@ namespace GameScene.Utils.Board
                                                                   new MathUtils.EaseEquation(MathUtils.EaseInSine));
                                 StartCoroutine(ReachButtomObject(cube, cube.Type.ToString().ToLowerInvariant()));
 
-                                normalBoardTile.LayerCubeData[(int) TileLayer.Cube] = null;
+                                normalBoardTile.LayerCubeData[(int) TileLayer.Mid] = null;
                                 isUpdateHintLastMove = false;
                                 isDelayBeachBallDrop = true;
                                 currentBeachballCount = 0;
@@ -56,7 +53,7 @@ namespace GameScene.Utils.Board
                             }
                             #endregion BeachBall
 
-                            if (normalBoardTile.LayerCubeData[(int) TileLayer.Cube] == null &&
+                            if (normalBoardTile.LayerCubeData[(int) TileLayer.Mid] == null &&
                                 !isDelayAfterDestroyPathLine)
                             {
                                 Vector3 movePosition = normalBoardTile.PositionInScene;
@@ -68,12 +65,12 @@ namespace GameScene.Utils.Board
                                     float distance = findobj.PositionInScene.y - normalBoardTile.PositionInScene.y;
                                     float time = PhysicsUtil.GetTimeFromDistance(distance);
 
-                                    if (findobj.LayerCubeData[(int) TileLayer.Cube] != null &&
-                                        findobj.LayerCubeData[(int) TileLayer.Cube].SceneObject != null &&
-                                        findobj.LayerCubeData[(int) TileLayer.Cube].OutputMessageList.Count == 0)
+                                    if (findobj.LayerCubeData[(int) TileLayer.Mid] != null &&
+                                        findobj.LayerCubeData[(int) TileLayer.Mid].SceneObject != null &&
+                                        findobj.LayerCubeData[(int) TileLayer.Mid].OutputMessageList.Count == 0)
                                     {
                                         Transition transition =
-                                            findobj.LayerCubeData[(int) TileLayer.Cube].SceneObject.gameObject
+                                            findobj.LayerCubeData[(int) TileLayer.Mid].SceneObject.gameObject
                                                                                                    .GetComponent<
                                                      Transition>();
                                         if (!AnimationDriver.IsMoving(transition))
@@ -82,16 +79,16 @@ namespace GameScene.Utils.Board
                                             AnimationDriver.SetupMovingSprite(transition, movePosition, time,
                                                                               new MathUtils.EaseEquation(
                                                                                   MathUtils.EaseInSine));
-                                            cubeAnimList.Add(findobj.LayerCubeData[(int) TileLayer.Cube]);
-                                            findobj.LayerCubeData[(int) TileLayer.Cube].SetBoardPosition(x, y);
+                                            cubeAnimList.Add(findobj.LayerCubeData[(int) TileLayer.Mid]);
+                                            findobj.LayerCubeData[(int) TileLayer.Mid].SetBoardPosition(x, y);
                                             ((NormalBoardTile) boardData.TileList[y][x])
-                                                .LayerCubeData[(int) TileLayer.Cube] =
-                                                findobj.LayerCubeData[(int) TileLayer.Cube];
+                                                .LayerCubeData[(int) TileLayer.Mid] =
+                                                findobj.LayerCubeData[(int) TileLayer.Mid];
                                             ((NormalBoardTile) boardData.TileList[y][x])
                                                 .LayerCubeData[(int)
-                                                               TileLayer.Cube].SetBoardPosition((int) x,
+                                                               TileLayer.Mid].SetBoardPosition((int) x,
                                                                                                 (int) y);
-                                            findobj.LayerCubeData[(int) TileLayer.Cube] = null;
+                                            findobj.LayerCubeData[(int) TileLayer.Mid] = null;
                                             isUpdateHintLastMove = false;
                                             currentHintCount = 0;
                                         }
@@ -99,7 +96,7 @@ namespace GameScene.Utils.Board
                                 }
                                 else
                                 {
-                                    normalBoardTile.LayerCubeData[(int) TileLayer.Cube] = null;
+                                    normalBoardTile.LayerCubeData[(int) TileLayer.Mid] = null;
                                 }
                             }
                             else
@@ -108,15 +105,15 @@ namespace GameScene.Utils.Board
                                 if (normalBoardTile.PortalData != null)
                                 {
                                     if (normalBoardTile.PortalData is PortalIn &&
-                                        normalBoardTile.LayerCubeData[(int) TileLayer.Cube] != null&&
-                                        normalBoardTile.LayerCubeData[(int) TileLayer.Static] == null)
+                                        normalBoardTile.LayerCubeData[(int) TileLayer.Mid] != null&&
+                                        normalBoardTile.LayerCubeData[(int) TileLayer.Top] == null)
                                     {
-                                        CubeConfig config = CubeManager.inst.cubeConfigList[normalBoardTile.LayerCubeData[(int) TileLayer.Cube].Type];
+                                        CubeConfig config = CubeManager.inst.cubeConfigList[normalBoardTile.LayerCubeData[(int) TileLayer.Mid].Type];
                                         if (config.IsMovable)
                                         {
-                                            Transition transition =                                    normalBoardTile.LayerCubeData[(int) TileLayer.Cube].SceneObject.gameObject.GetComponent<Transition>();
+                                            Transition transition =                                    normalBoardTile.LayerCubeData[(int) TileLayer.Mid].SceneObject.gameObject.GetComponent<Transition>();
                                             if (!AnimationDriver.IsMoving(transition)) { 
-                                            ((PortalIn) normalBoardTile.PortalData).ExecutePortal(normalBoardTile.PositionInBoard, normalBoardTile.LayerCubeData[(int) TileLayer.Cube].Type);
+                                            ((PortalIn) normalBoardTile.PortalData).ExecutePortal(normalBoardTile.PositionInBoard, normalBoardTile.LayerCubeData[(int) TileLayer.Mid].Type);
                                             }
                                         }
                                     }
@@ -192,7 +189,7 @@ namespace GameScene.Utils.Board
                                                                     CubeManager.inst.SpawnCubeInTile(type, normalBoardTile);
                                                                 }
                                                             }
-                                                            if ((int)layer == (int)TileLayer.Static)
+                                                            if ((int)layer == (int)TileLayer.Top)
                                                                 canDestroy = false;
                                                         }
                                                     }
@@ -201,7 +198,7 @@ namespace GameScene.Utils.Board
                                             else if (data.EventType == (int)EventType.RemoveCube)
                                             {
                                                 Transform pos1 = normalBoardTile.TileSceneObject;
-                                                if ((int) layer == (int) TileLayer.Static)
+                                                if ((int) layer == (int) TileLayer.Top)
                                                     canDestroy = false;
 
                                                 CubeManager.inst.DeSpawnCube(cube_w_layer);
@@ -209,6 +206,7 @@ namespace GameScene.Utils.Board
                                                 if (normalBoardTile.LayerCubeData[(int) layer] == cube_w_layer)
                                                 {
                                                     normalBoardTile.LayerCubeData[(int) layer] = null;
+                                                    if (Main.inst.currentLevelData.objective == LevelData.OBJECTIVE.DestroyCube) CountGameTarget(cube_w_layer.TypeName.ToLowerInvariant());
                                                     if (config.DestroySwap != string.Empty)
                                                     {
                                                         CubeType type = (CubeType)
@@ -223,8 +221,8 @@ namespace GameScene.Utils.Board
                                         }
                                     }
                                 }
-                                if (normalBoardTile.LayerCubeData[(int) TileLayer.Cube] != null &&
-                                    normalBoardTile.LayerCubeData[(int) TileLayer.Cube].SceneObject != null)
+                                if (normalBoardTile.LayerCubeData[(int) TileLayer.Mid] != null &&
+                                    normalBoardTile.LayerCubeData[(int) TileLayer.Mid].SceneObject != null)
                                 {
                                     float yTarget = 742f;
                                     if (cubeDropPointDictionary[x] != -1)
@@ -234,7 +232,7 @@ namespace GameScene.Utils.Board
                                             (Vector2) boardData.TileList[yPosition][x].PositionInScene;
                                         yTarget = (int) posInScence.y +
                                                   (int)
-                                                  (normalBoardTile.LayerCubeData[(int) TileLayer.Cube].TILE_HEIGHT *
+                                                  (normalBoardTile.LayerCubeData[(int) TileLayer.Mid].TILE_HEIGHT *
                                                    .88f);
                                     }
                                     if (normalBoardTile.PortalData != null)
@@ -242,20 +240,20 @@ namespace GameScene.Utils.Board
                                         Vector2 posInScence = (Vector2) normalBoardTile.PositionInScene;
                                         yTarget = posInScence.y + 40;
                                     }
-                                    if (normalBoardTile.LayerCubeData[(int) TileLayer.Cube].SceneObject.localPosition
+                                    if (normalBoardTile.LayerCubeData[(int) TileLayer.Mid].SceneObject.localPosition
                                         .y <=
                                         yTarget)
                                     {
-                                        normalBoardTile.LayerCubeData[(int) TileLayer.Cube].SceneObject
+                                        normalBoardTile.LayerCubeData[(int) TileLayer.Mid].SceneObject
                                                        .GetComponentInChildren<tk2dSprite>()
                                                        .renderer.enabled = true;
                                     }
                                 }
                             }
-                            if (normalBoardTile.LayerCubeData[(int) TileLayer.Blocker] != null)
+                            if (normalBoardTile.LayerCubeData[(int) TileLayer.Bottom] != null)
                             {
-                                if (normalBoardTile.LayerCubeData[(int) TileLayer.Blocker].Type == CubeType.DoubleGel ||
-                                    normalBoardTile.LayerCubeData[(int) TileLayer.Blocker].Type == CubeType.Gel   )
+                                if (normalBoardTile.LayerCubeData[(int) TileLayer.Bottom].Type == CubeType.DoubleGel ||
+                                    normalBoardTile.LayerCubeData[(int) TileLayer.Bottom].Type == CubeType.Gel   )
                                 {
                                     jellyCount++;
                                 }
@@ -292,7 +290,7 @@ namespace GameScene.Utils.Board
                         {
                             NormalBoardTile nodeTile = (NormalBoardTile) boardData.TileList[y][x];
                             bool canFindHint = false;
-                            if (nodeTile.LayerCubeData[(int)TileLayer.Cube] != null&&!canFindHint)
+                            if (nodeTile.LayerCubeData[(int)TileLayer.Mid] != null&&!canFindHint)
                             {
                                 
                                 List<NormalBoardTile> neighbourTilesWithType = FindHintHelper(nodeTile);
@@ -306,7 +304,7 @@ namespace GameScene.Utils.Board
                                     {
                                         bool isBlock = true;
                                         foreach (NormalBoardTile board in neighbourTilesWithType){
-                                            if (board.LayerCubeData[(int)TileLayer.Cube].Type < CubeType.Blue5Horizontal || board.LayerCubeData[(int)TileLayer.Cube].Type> CubeType.Yellow5Vertical)
+                                            if (board.LayerCubeData[(int)TileLayer.Mid].Type < CubeType.AppleHBomb || board.LayerCubeData[(int)TileLayer.Mid].Type> CubeType.MangoSurroundBomb)
                                             {
                                                 isBlock = false;
                                             
@@ -351,19 +349,19 @@ namespace GameScene.Utils.Board
             foreach (NormalBoardTile neighbour in neighbourTilesWithType)
             {
                 
-                if (neighbour.LayerCubeData[(int) TileLayer.Cube] != null)
+                if (neighbour.LayerCubeData[(int) TileLayer.Mid] != null)
                 {
-                    CubeManager.inst.SetAnimState(ANIM_STATE.HINT, neighbour.LayerCubeData[(int) TileLayer.Cube]);
+                    CubeManager.inst.SetAnimState(ANIM_STATE.HINT, neighbour.LayerCubeData[(int) TileLayer.Mid]);
                 }
             }
             isAlreadyShowHint = true;
         }
         private void ResetShowHint()
         {
-            List<NormalBoardTile> neighbourTilesWithType = hintList[0];
+            List<NormalBoardTile> neighbourTilesWithType = hintList.Find(l => l.Count >= 3) ?? hintList[hintList.Count - 1];
             foreach (NormalBoardTile neighbour in neighbourTilesWithType)
             {
-                CubeManager.inst.SetAnimState(ANIM_STATE.IDLE, neighbour.LayerCubeData[(int) TileLayer.Cube]);
+                CubeManager.inst.SetAnimState(ANIM_STATE.IDLE, neighbour.LayerCubeData[(int) TileLayer.Mid]);
             }
         }
         private List<NormalBoardTile> FindHintHelper(NormalBoardTile firstNode)
@@ -375,8 +373,8 @@ namespace GameScene.Utils.Board
             CubeType neighbour_type;
             NormalBoardTile node = firstNode;
             hint_list.Add(firstNode);
-            CubeType firstNode_type = firstNode.LayerCubeData[(int) TileLayer.Cube].Type;
-            if (firstNode_type >= CubeType.RedColorBomb||firstNode.LayerCubeData[(int) TileLayer.Static]!=null)
+            CubeType firstNode_type = firstNode.LayerCubeData[(int) TileLayer.Mid].Type;
+            if (firstNode_type >= CubeType.ColorBomb||firstNode.LayerCubeData[(int) TileLayer.Top]!=null)
                 return null;
             for (int x = -1; x <= 1; x++)
             {
@@ -395,15 +393,15 @@ namespace GameScene.Utils.Board
                             (NormalBoardTile)
                             boardData.TileList[(int) neighbour_position.y][(int) neighbour_position.x];
 
-                        if (candidate.LayerCubeData[(int) TileLayer.Cube] != null)
+                        if (candidate.LayerCubeData[(int) TileLayer.Mid] != null)
                         {
-                            neighbour_type = candidate.LayerCubeData[(int) TileLayer.Cube].Type;
-                            if (firstNode_type >=CubeType.Blue5Horizontal && firstNode_type <=CubeType.Yellow5Vertical)
+                            neighbour_type = candidate.LayerCubeData[(int) TileLayer.Mid].Type;
+                            if (firstNode_type >=CubeType.AppleHBomb && firstNode_type <=CubeType.MangoSurroundBomb)
                             {
                                 //Only can mix with bomb
                                 if (hint_list.Count == 1)
                                 {
-                                    if (neighbour_type>=CubeType.Blue5Horizontal && neighbour_type<=CubeType.Yellow5Vertical)
+                                    if (neighbour_type>=CubeType.AppleHBomb && neighbour_type<=CubeType.MangoSurroundBomb)
                                     {
                                         unchecked_list.Add(candidate);
                                         hint_list.Add(candidate);
@@ -416,14 +414,14 @@ namespace GameScene.Utils.Board
                                     if (CubeManager.ChangeBombTypeToNormal(firstNode_type) !=
                                         CubeManager.ChangeBombTypeToNormal(
                                                                                  hint_list[1].LayerCubeData[
-                                                                                     (int) TileLayer.Cube].Type))
+                                                                                     (int) TileLayer.Mid].Type))
                                     {
                                         return hint_list;
                                     }
                                     else
                                     {
                                         if (firstNode_type == CubeType.ColorBomb &&
-                                            hint_list[1].LayerCubeData[(int) TileLayer.Cube].Type ==
+                                            hint_list[1].LayerCubeData[(int) TileLayer.Mid].Type ==
                                             CubeType.ColorBomb)
                                         {
                                             return hint_list;
@@ -434,7 +432,7 @@ namespace GameScene.Utils.Board
                                             hint_list.Add(candidate);
                                             continue;
                                         }
-                                        if (neighbour_type >= CubeType.Blue5Horizontal && neighbour_type < CubeType.Yellow5Vertical)
+                                        if (neighbour_type >= CubeType.AppleHBomb && neighbour_type < CubeType.MangoSurroundBomb)
                                         {
                                             if (CubeManager.CheckBombSameType(neighbour_type, firstNode_type))
                                             {
@@ -455,7 +453,7 @@ namespace GameScene.Utils.Board
                                     hint_list.Add(candidate);
                                     continue;
                                 }
-                                if (neighbour_type >= CubeType.Blue5Horizontal && neighbour_type < CubeType.Yellow5Vertical)
+                                if (neighbour_type >= CubeType.AppleHBomb && neighbour_type < CubeType.MangoSurroundBomb)
                                 {
                                     if (CubeManager.CheckBombSameType(neighbour_type, firstNode_type))
                                     {
@@ -497,9 +495,9 @@ namespace GameScene.Utils.Board
                                 (NormalBoardTile)
                                 boardData.TileList[(int) neighbour_position.y][(int) neighbour_position.x];
 
-                            if (candidate.LayerCubeData[(int) TileLayer.Cube] != null)
+                            if (candidate.LayerCubeData[(int) TileLayer.Mid] != null)
                             {
-                                neighbour_type = candidate.LayerCubeData[(int) TileLayer.Cube].Type;
+                                neighbour_type = candidate.LayerCubeData[(int) TileLayer.Mid].Type;
 
                                 if (neighbour_type == CubeType.ColorBomb)
                                 {
@@ -509,7 +507,7 @@ namespace GameScene.Utils.Board
                                         hint_list.Add(candidate);
                                     }
                                 }
-                                else if (neighbour_type >= CubeType.Blue5Horizontal && neighbour_type < CubeType.Yellow5Vertical)
+                                else if (neighbour_type >= CubeType.AppleHBomb && neighbour_type < CubeType.MangoSurroundBomb)
                                 {
                                     if (!hint_list.Contains(candidate) &&
                                         CubeManager.CheckBombSameType(neighbour_type, firstNode_type))
@@ -539,7 +537,7 @@ namespace GameScene.Utils.Board
                 int tempCountChocolate = 0;
                 foreach (NormalBoardTile item in hint_list)
                 {
-                    if (item.LayerCubeData[(int)TileLayer.Static] != null)
+                    if (item.LayerCubeData[(int)TileLayer.Top] != null)
                     {
                         tempCountChocolate++;
                         #region Find Neighbour Choc
@@ -562,7 +560,7 @@ namespace GameScene.Utils.Board
                                         boardData.TileList[(int)neighbour_position.y][(int)neighbour_position.x];
                                     if (hint_list.Contains(candidate))
                                     {
-                                        if (candidate.LayerCubeData[(int)TileLayer.Static] != null)
+                                        if (candidate.LayerCubeData[(int)TileLayer.Top] != null)
                                         {
                                             isDifferent = true;
                                         }
@@ -607,11 +605,11 @@ namespace GameScene.Utils.Board
                         if (boardData.TileList[y][x] is NormalBoardTile)
                         {
                             boardTile = (NormalBoardTile) boardData.TileList[y][x];
-                            if (boardTile.LayerCubeData[(int) TileLayer.Cube] != null)
+                            if (boardTile.LayerCubeData[(int) TileLayer.Mid] != null)
                             {
-                                if (boardTile.LayerCubeData[(int) TileLayer.Cube].Type == CubeType.Chocolate)
+                                if (boardTile.LayerCubeData[(int) TileLayer.Mid].Type == CubeType.Chocolate)
                                     chocolateList.Add(boardTile);
-                                if (boardTile.LayerCubeData[(int)TileLayer.Cube].Type == CubeType.ChocoMaker)
+                                if (boardTile.LayerCubeData[(int)TileLayer.Mid].Type == CubeType.ChocoMaker)
                                     chocomakerList.Add(boardTile);
                             }
                         }
@@ -650,10 +648,10 @@ namespace GameScene.Utils.Board
                                 NormalBoardTile candidate =
                                     (NormalBoardTile)
                                     boardData.TileList[(int) neighbour_position.y][(int) neighbour_position.x];
-                                if (candidate.LayerCubeData[(int) TileLayer.Cube] != null &&
-                                    candidate.LayerCubeData[(int)TileLayer.Static] == null && 
-                                    candidate.LayerCubeData[(int) TileLayer.Cube].Type <=CubeType.Yellow5Vertical &&
-                                    candidate.LayerCubeData[(int) TileLayer.Static] == null)
+                                if (candidate.LayerCubeData[(int) TileLayer.Mid] != null &&
+                                    candidate.LayerCubeData[(int)TileLayer.Top] == null && 
+                                    candidate.LayerCubeData[(int) TileLayer.Mid].Type <=CubeType.MangoSurroundBomb &&
+                                    candidate.LayerCubeData[(int) TileLayer.Top] == null)
                                 {
                                     neighbour.Add(candidate);
                                 }
@@ -663,9 +661,9 @@ namespace GameScene.Utils.Board
                     if (neighbour.Count > 0)
                     {
                         int randomTile = UnityEngine.Random.Range(0, neighbour.Count);
-                        GenericCube cube = neighbour[randomTile].LayerCubeData[(int) TileLayer.Cube];
+                        GenericCube cube = neighbour[randomTile].LayerCubeData[(int) TileLayer.Mid];
                         StartCoroutine(DelayDespawnCube(cube));
-                        neighbour[randomTile].LayerCubeData[(int) TileLayer.Cube] = null;
+                        neighbour[randomTile].LayerCubeData[(int) TileLayer.Mid] = null;
                         CubeManager.inst.SpawnCubeInTile(CubeType.Chocolate, neighbour[randomTile]);
                         isSpawnChocolate = true;
                         return;
@@ -691,10 +689,10 @@ namespace GameScene.Utils.Board
                     boardData.TileList[boardPosY][boardPosX] is NormalBoardTile)
                 {
                     NormalBoardTile findTile = (NormalBoardTile) boardData.TileList[boardPosY][boardPosX];
-                    if ((findTile.LayerCubeData[(int) TileLayer.Cube] != null &&
-                         findTile.LayerCubeData[(int) TileLayer.Cube].SceneObject != null))
+                    if ((findTile.LayerCubeData[(int) TileLayer.Mid] != null &&
+                         findTile.LayerCubeData[(int) TileLayer.Mid].SceneObject != null))
                     {
-                        CubeManager.inst.DeSpawnCube(findTile.LayerCubeData[(int) TileLayer.Cube]);
+                        CubeManager.inst.DeSpawnCube(findTile.LayerCubeData[(int) TileLayer.Mid]);
                     }
                 }
                 for (int y = boardPosY - 1; y >= cubeDropPointDictionary[boardPosX]; y--)
@@ -704,13 +702,13 @@ namespace GameScene.Utils.Board
                         if (boardData.TileList[y][boardPosX] is NormalBoardTile)
                         {
                             NormalBoardTile findTile = (NormalBoardTile) boardData.TileList[y][boardPosX];
-                            if (findTile.LayerCubeData[(int) TileLayer.Cube] != null)
+                            if (findTile.LayerCubeData[(int) TileLayer.Mid] != null)
                             {
                                 CubeConfig config =
-                                    CubeManager.inst.cubeConfigList[findTile.LayerCubeData[(int) TileLayer.Cube].Type];
+                                    CubeManager.inst.cubeConfigList[findTile.LayerCubeData[(int) TileLayer.Mid].Type];
                                 if (config.IsMovable)
                                 {
-                                    if (findTile.LayerCubeData[(int) TileLayer.Static] != null)
+                                    if (findTile.LayerCubeData[(int) TileLayer.Top] != null)
                                         return null;
                                     return findTile;
                                 }
@@ -840,8 +838,8 @@ namespace GameScene.Utils.Board
                         if (boardData.TileList[y][x] is NormalBoardTile)
                         {
                             NormalBoardTile normalBoardTile = (NormalBoardTile) boardData.TileList[y][x];
-                            if (normalBoardTile.LayerCubeData[(int) TileLayer.Cube] != null &&
-                                normalBoardTile.LayerCubeData[(int) TileLayer.Cube].SceneObject != null)
+                            if (normalBoardTile.LayerCubeData[(int) TileLayer.Mid] != null &&
+                                normalBoardTile.LayerCubeData[(int) TileLayer.Mid].SceneObject != null)
                             {
                                 if (!filedList.Contains(normalBoardTile.PositionInBoard))
                                 {
@@ -858,16 +856,16 @@ namespace GameScene.Utils.Board
 
                                         CubeConfig config =
                                             CubeManager.inst.cubeConfigList[
-                                                normalBoardTile.LayerCubeData[(int) TileLayer.Cube].Type];
+                                                normalBoardTile.LayerCubeData[(int) TileLayer.Mid].Type];
 
-                                        if (normalBoardTile.LayerCubeData[(int) TileLayer.Cube] != null &&
-                                            normalBoardTile.LayerCubeData[(int) TileLayer.Cube].OutputMessageList.
+                                        if (normalBoardTile.LayerCubeData[(int) TileLayer.Mid] != null &&
+                                            normalBoardTile.LayerCubeData[(int) TileLayer.Mid].OutputMessageList.
                                                             Count == 0 && config.IsMovable
-                                            && normalBoardTile.LayerCubeData[(int) TileLayer.Static] == null
+                                            && normalBoardTile.LayerCubeData[(int) TileLayer.Top] == null
                                             )
                                         {
                                             Transition transition =
-                                                normalBoardTile.LayerCubeData[(int) TileLayer.Cube].SceneObject.gameObject
+                                                normalBoardTile.LayerCubeData[(int) TileLayer.Mid].SceneObject.gameObject
                                                                .GetComponent<Transition>();
                                             if (!AnimationDriver.IsMoving(transition))
                                             {
@@ -876,25 +874,25 @@ namespace GameScene.Utils.Board
                                                 AnimationDriver.SetupMovingSprite(transition, movePosition, time,
                                                                                   new MathUtils.EaseEquation(
                                                                                       MathUtils.EaseInSine));
-                                                cubeAnimList.Add(normalBoardTile.LayerCubeData[(int)TileLayer.Cube]);
+                                                cubeAnimList.Add(normalBoardTile.LayerCubeData[(int)TileLayer.Mid]);
 
                                                 int dropPointX = (int) findobj.PositionInBoard.x,
                                                     dropPointY = (int) findobj.PositionInBoard.y;
-                                                normalBoardTile.LayerCubeData[(int) TileLayer.Cube].
+                                                normalBoardTile.LayerCubeData[(int) TileLayer.Mid].
                                                                 SetBoardPosition(dropPointX, dropPointY);
                                                 Debug.LogWarning("ScanBoard SetTarget CubePosition X:" + dropPointX +
                                                                  " Y:" + dropPointY);
 
                                                 ((NormalBoardTile)
                                                  boardData.TileList[dropPointY][dropPointX])
-                                                    .LayerCubeData[(int) TileLayer.Cube] =
-                                                    normalBoardTile.LayerCubeData[(int) TileLayer.Cube];
+                                                    .LayerCubeData[(int) TileLayer.Mid] =
+                                                    normalBoardTile.LayerCubeData[(int) TileLayer.Mid];
                                                 ((NormalBoardTile)
                                                  boardData.TileList[dropPointY][dropPointX])
                                                     .LayerCubeData[(int)
-                                                                   TileLayer.Cube].SetBoardPosition(dropPointX,
+                                                                   TileLayer.Mid].SetBoardPosition(dropPointX,
                                                                                                     dropPointY);
-                                                normalBoardTile.LayerCubeData[(int) TileLayer.Cube] = null;
+                                                normalBoardTile.LayerCubeData[(int) TileLayer.Mid] = null;
                                                 currentHintCount = 0;
                                             }
                                         }

@@ -1,0 +1,13 @@
+namespace GameScene.Data.Board
+{
+    /// <summary>
+    /// A gap in the board: no scene object, no cube; cubes fall past it
+    /// </summary>
+    public class EmpthyBoardTile : GenericBoardTileData
+    {
+        public EmpthyBoardTile()
+        {
+            TypeName = "EmpthyBoardTile";
+        }
+    }
+}

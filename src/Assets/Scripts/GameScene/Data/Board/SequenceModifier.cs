@@ -1,0 +1,29 @@
+namespace GameScene.Data.Board
+{
+    /// <summary>
+    /// How a bomb sequence's step (tiles blasted per step) changes after each step
+    /// </summary>
+    public static class SequenceModifier
+    {
+        public enum Operator
+        {
+            None = 0,
+
+            Multiply,
+        }
+
+        /// <summary>
+        /// step (op) modifierStep
+        /// </summary>
+        public static int Apply(int step, Operator op, int modifierStep)
+        {
+            switch (op)
+            {
+                case Operator.Multiply:
+                    return step * modifierStep;
+                default:
+                    return step;
+            }
+        }
+    }
+}

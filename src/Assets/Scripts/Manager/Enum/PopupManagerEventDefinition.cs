@@ -1,0 +1,10 @@
+namespace GameScene
+{
+    public class PopupManagerEventDefinition
+    {
+        public enum DefineType
+        {
+            PUSH_POPUP = (int)MessageEventType.POPUP_SPECIAL_SPAWN,
+        }
+    }
+}

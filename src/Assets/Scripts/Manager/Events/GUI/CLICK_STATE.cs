@@ -1,0 +1,6 @@
+public enum CLICK_STATE
+{
+	UP,
+	DOWN,
+	DISABLED,
+}

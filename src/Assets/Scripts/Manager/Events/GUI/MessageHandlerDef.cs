@@ -1,0 +1,4 @@
+public enum MessageHandlerDef
+{
+	POPUP_MANAGER = MessageDefinition.POPUP_MANAGER,
+}

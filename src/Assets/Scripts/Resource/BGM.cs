@@ -1,0 +1,8 @@
+public enum BGM
+{
+	NONE = 0,
+	MENU_MAP,
+	GAMEPLAY,
+	WIN,
+	LOSE,
+}

@@ -1,0 +1,10 @@
+public enum CUBE_SFX
+{
+	IDLE = 0,
+	HAPPY1,
+	HAPPY2,
+	HAPPY3,
+	HAPPY4,
+	HAPPY5,
+	EXCITED,
+}

@@ -1,0 +1,9 @@
+public enum ANIM_STATE
+{
+	IDLE,
+	ACTIVE_DRAW,
+	ACTIVE_NODRAW,
+	WIGGLE_MORE,
+	HINT,
+	BOUNCE,
+}

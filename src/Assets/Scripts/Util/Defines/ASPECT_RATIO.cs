@@ -1,0 +1,9 @@
+public enum ASPECT_RATIO
+{
+	RATIO3_2,
+	RATIO16_9,
+	RATIO10_7,
+	RATIO16_10,
+	RATIO5_3,
+	RATIO4_3,
+}

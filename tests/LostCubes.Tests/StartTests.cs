@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using LostCubesHost;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LostCubes.Tests
+{
+	// The game boots as the program joins it: Main.Start, its data, the Welcome screen.
+	public class StartTests
+	{
+		internal static string NewDataDir()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "lostcubes-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		// Boots as the program does and waits for the first scene.
+		internal static string Start(string dir = null)
+		{
+			dir = dir ?? NewDataDir();
+			Game.Boot(dir);
+			Game.WaitLoaded();
+			return dir;
+		}
+
+		[Fact]
+		public void BootShowsWelcomeAndWritesTheUsersData()
+		{
+			string dir = Start();
+
+			string screen = Game.Look();
+			Assert.Contains("scene: WelcomeScreen", screen);
+			Assert.Contains("music: MENU_MAP", screen);
+			Assert.Contains("popup WELCOME", screen);
+			foreach (string file in new[] { "GameSetting.xml", "UserInfo.xml", "GameConfig.xml", "LevelData/ChapterData.xml", "LevelData/Level1.xml" })
+				Assert.True(File.Exists(Path.Combine(dir, file)), file);
+		}
+
+		[Fact]
+		public void ASecondStartReadsTheSavedDataBack()
+		{
+			string dir = Start();
+			Main.inst.userInfo.gold = 4321;
+			UserInfoManager.Save();
+			File.Delete(Path.Combine(dir, "GameSetting.xml"));
+
+			Start(dir);
+			Assert.Equal(4321, Main.inst.userInfo.gold);
+			Assert.True(File.Exists(Path.Combine(dir, "GameSetting.xml")));
+			Assert.Equal(8, LevelDataManager.levelCount);
+			Assert.Equal(2, LevelDataManager.ChapterCount);
+		}
+
+		[Fact]
+		public void ScoreMultiplierIsTheLastLengthNotAboveThePath()
+		{
+			Start();
+			// GameConfig.xml: length 3 -> x1, 4 -> x1.5, 6 -> x2, 8 -> x3
+			Assert.Equal(1.5f, GameConfig.inst.GetScoreMultiply(5));
+			Assert.Equal(3f, GameConfig.inst.GetScoreMultiply(12));
+		}
+
+		[Fact]
+		public void TappingPlayOnTheFirstRunGoesStraightIntoLevelOne()
+		{
+			Start();
+			Game.Tap("ButtonPlay");
+			Game.WaitLoaded();
+			Game.Wait(1f);
+			string screen = Game.Look();
+			Assert.Contains("scene: GameSceeneManager", screen);
+			Assert.Contains("level 1:", screen);
+		}
+	}
+}
