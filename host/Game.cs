@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace LostCubesHost
@@ -20,6 +21,7 @@ namespace LostCubesHost
 		{
 			Directory.CreateDirectory(dataDir);
 			EngineHost.Reset(Path.GetFullPath(dataDir));
+			ForgetLastRun();
 			RegisterScenes();
 
 			assets = new GameObject("Assets");
@@ -78,6 +80,26 @@ namespace LostCubesHost
 				Frame();
 			if (Main.inst == null || Main.inst.userInfo == null)
 				throw new InvalidOperationException("Main.Start did not run");
+		}
+
+		// A boot is a new process: handlers that the last run's objects (destroyed by the reset) left on
+		// static events go, and so does an alert left on screen, with its handlers.
+		static void ForgetLastRun()
+		{
+			foreach (Type type in typeof(Main).Assembly.GetTypes().Concat(typeof(EngineHost).Assembly.GetTypes()))
+				if (!type.ContainsGenericParameters)
+					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+						if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.IsLiteral && field.GetValue(null) != null)
+						{
+							Delegate[] live = ((Delegate)field.GetValue(null)).GetInvocationList()
+								.Where(d => !(d.Target is UnityEngine.Object) || (UnityEngine.Object)d.Target != null).ToArray();
+							field.SetValue(null, Delegate.Combine(live));
+						}
+			if (EtceteraAndroid.ShownAlert != null)
+			{
+				typeof(EtceteraAndroidManager).GetField("alertButtonClickedEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				EtceteraAndroid.AnswerAlert(null);
+			}
 		}
 
 		// ---------------------------------------------------------------- frames and input

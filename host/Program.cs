@@ -95,7 +95,6 @@ namespace LostCubesHost
 				Console.WriteLine();
 				break;
 			case "quit":
-				Game.Quit();
 				return false;
 			default:
 				throw new ArgumentException("unknown command (" + Usage.Replace("\n", "; ") + ")");

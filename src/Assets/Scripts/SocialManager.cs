@@ -70,8 +70,18 @@ public class SocialManager : MonoBehaviour
 	
 	public static void FacebookLogin()
 	{
-		FacebookUtility.login();
+		FacebookUtility.login(FacebookLoginResultCallback);
 		Debug.Log("SocialManager: FacebookLogin()");
+	}
+	
+	public static void FacebookLoginResultCallback(string error, object result)
+	{
+		if (error != null) {
+			Debug.LogError("FacebookManager's FacebookLoginResultCallback: " + error );
+			SessionOpenFailed(error);
+			return;
+		}
+		SessionOpenSuccess();
 	}
 	
 	public static void FacebookGraphRequestMe()

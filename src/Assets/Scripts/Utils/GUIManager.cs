@@ -305,6 +305,7 @@ public partial class GUIManager : MonoBehaviour {
 				FlurryCustomEventManager.inst.LogEventWithFurthestLevelNumberAndCurrentLevelAndPlayersCurrentGold("GetAddTenSeconds");
 			}
 		}
+		UserInfoManager.Save();
 		if(GameScene.GameSceeneManager.inst != null) {
 			GameScene.GameSceeneManager.inst.Resume();
 		}

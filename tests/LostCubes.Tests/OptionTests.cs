@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using LostCubesHost;
+using Xunit;
+
+namespace LostCubes.Tests
+{
+	// Options, language and the tutorial, through the title's and the game's own screens.
+	public class OptionTests
+	{
+		[Fact]
+		public void MusicSwitchIsSavedAndKeptAfterARestart()
+		{
+			string dir = StartTests.Start();
+			Game.Tap("ButtonOption");
+			Game.Wait(1f);
+			Game.Tap("TextMusic/Switch/Slide");
+			Game.Wait(1f);
+			Assert.Contains("music: MENU_MAP (off)", Game.Look());
+			Assert.Contains("<musicOn>false</musicOn>", File.ReadAllText(Path.Combine(dir, "GameSetting.xml")));
+
+			StartTests.Start(dir);
+			Assert.Contains("music: MENU_MAP (off)", Game.Look());
+		}
+
+		[Fact]
+		public void ChoosingALanguageSavesItAndReTextsTheOpenPopups()
+		{
+			string dir = StartTests.NewDataDir();
+			File.WriteAllText(Path.Combine(dir, "GameSetting.xml"),
+				"<GameSetting><languageCode>da-DK</languageCode><soundOn>true</soundOn><musicOn>true</musicOn></GameSetting>");
+			StartTests.Start(dir);
+			Game.Tap("ButtonOption");
+			Game.Wait(1f);
+			Assert.Contains("popup OPTION2: \"INDSTILLINGER\"", Game.Look());
+
+			Game.Tap("ButtonLanguage");
+			Game.Wait(1f);
+			Game.Tap("Button1");
+			Game.Wait(1f);
+			string screen = Game.Look();
+			Assert.Contains("popup OPTION2: \"OPTIONS\" \"MUSIC:\"", screen);
+			Assert.Contains("ButtonPlay[PLAY]", screen);
+			Assert.Contains("<languageCode>en-US</languageCode>", File.ReadAllText(Path.Combine(dir, "GameSetting.xml")));
+		}
+
+		[Fact]
+		public void TutorialQuestRefusesOtherTilesAndGoesOnAfterItsDestroy()
+		{
+			StartTests.Start();
+			Game.Tap("ButtonPlay");
+			Game.WaitLoaded();
+			Game.Wait(3f);
+			Game.Tap("ButtonNext");
+			Game.Wait(4f);
+			string screen = Game.Look();
+			Assert.Contains("accepts: Tile38 Tile48 Tile58 until CubeDestroy3", screen);
+
+			Game.Drag(SameCubesInARowAbove(screen, 8));
+			Game.Wait(1f);
+			screen = Game.Look();
+			Assert.Contains("moves 10 (used 0)", screen);
+			Assert.Contains("until CubeDestroy3", screen);
+
+			Game.Drag("3,8", "4,8", "5,8");
+			Game.Wait(2f);
+			screen = Game.Look();
+			Assert.Contains("moves 9 (used 1)", screen);
+			Assert.DoesNotContain("accepts:", screen);
+			Assert.Contains("tutorial: \"NICE!", screen);
+		}
+
+		// Three same cubes side by side in a board row above `row`, as `look` shows the board.
+		static string[] SameCubesInARowAbove(string screen, int row)
+		{
+			string[] lines = screen.Split('\n');
+			int top = Array.FindIndex(lines, l => l.StartsWith("board")) + 1;
+			for (int y = 0; y < row; y++)
+			{
+				string[] cells = lines[top + y].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				for (int x = 0; x + 2 < cells.Length; x++)
+				{
+					if (cells[x] == cells[x + 1] && cells[x] == cells[x + 2])
+						return Enumerable.Range(x, 3).Select(i => i + "," + y).ToArray();
+				}
+			}
+			throw new InvalidOperationException("no three same cubes in a row on the board");
+		}
+	}
+}
