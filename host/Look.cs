@@ -33,6 +33,9 @@ namespace LostCubesHost
 
 			foreach (BasePopup popup in Popups())
 				sb.Append("popup ").Append(BaseName(popup.name)).Append(": ").AppendLine(Describe(popup.gameObject));
+			GameObject adsLoader = FindLive("AdsLoader");
+			if (adsLoader != null)
+				sb.Append("loader: ").AppendLine(Describe(adsLoader));
 
 			string[] alert = EtceteraAndroid.ShownAlert;
 			if (alert != null)
@@ -42,6 +45,9 @@ namespace LostCubesHost
 					sb.Append(' ').Append(alert[i]);
 				sb.AppendLine();
 			}
+
+			if (EngineHost.OpenedUrls.Count > 0)
+				sb.Append("opened: ").AppendLine(EngineHost.OpenedUrls[EngineHost.OpenedUrls.Count - 1]);
 
 			if (TutorialManager.inst != null && TutorialManager.inst.IsOn())
 				sb.Append("tutorial: ").AppendLine(DescribeTutorial());

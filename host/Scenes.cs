@@ -235,6 +235,9 @@ namespace LostCubesHost
 			gui.blenderPrefabs = Prefabs("Blender", "1", "2", "3", "4");
 			gui.noMovePrefab = Prefab("NoMove");
 			gui.blinkingBarColor = Color.red;
+			// the star marks' unlit colour (the prefab's); the game lights them white as the score passes
+			gui.transform.FindChild("BottomGUI").FindChild("Anim").FindChild("Gauge2").FindChild("RankStar1")
+				.GetComponent<tk2dSprite>().color = new Color(0.5f, 0.5f, 0.5f, 1f);
 
 			// the board's layers (found by GameObject.Find) and its pools, each at the origin of the layer it serves
 			GameObject elements = Placeholder("GameScreenElements", root);

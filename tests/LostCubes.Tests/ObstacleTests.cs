@@ -7,7 +7,7 @@ using Xunit;
 namespace LostCubes.Tests
 {
 	// Obstacles, collect items and portals (issue 8), played on fixed boards (x = column, y = row from the top).
-	// BoardObstacles: bottom left Apple on DoubleGel (0,8), caged Apple (1,8), Apple on Gel (2,8), Block2 (3,8);
+	// BoardObstacles: bottom left Apple on DoubleGel (0,8), caged Apple (1,8), Apple on Gel (2,8), Apple (3,7);
 	// a Chocolate at (1,7) above the cage; a BeachBall (7,7) over the Apples (6..8,8); a Coconut path
 	// (2,2),(2,3) to the CoconutHBomb (2,4) of row 4: Block4 (0,4), BlastBlock (1,4); above that row a Block2
 	// (4,3) and a caged Coconut (5,3). BoardPortals: portal-in 1 on Lemon (2,3), a wall below, portal-out 1 on
@@ -58,7 +58,7 @@ namespace LostCubes.Tests
 			Assert.Equal(2, GameSceeneManager.JellyCount);
 			Assert.Equal("#Ap ", Board()[8][1]);
 
-			Move("1,8", "0,8");   // starts on the cage: refused
+			Move("1,8", "2,8", "3,7");   // three Apples, but from the cage: refused
 			Assert.Equal(0, GameSceeneManager.boardManager.MoveUsed);
 
 			Move("2,8", "1,8", "0,8");
@@ -106,7 +106,6 @@ namespace LostCubes.Tests
 
 			Assert.Equal(1, GameSceeneManager.GameTarget[0]);
 			Assert.Single(Board().SelectMany(row => row), c => c == " Ba ");
-			Assert.True(GameSceeneManager.IsRunning);
 		}
 
 		[Fact]

@@ -87,7 +87,7 @@ namespace LostCubes.Tests
 			Game.Wait(1f);
 			Assert.True(Main.inst.userInfo.GetLevelUnlocked(5));
 
-			// the map shows the new chapter, then saves
+			// the map shows the new chapter (about 11 s of the game's own animation), then saves
 			for (int i = 0; i < 40 && !BoosterTests.Saved().GetLevelUnlocked(5); i++)
 				Game.Wait(0.5f);
 			Assert.True(BoosterTests.Saved().GetLevelUnlocked(5));

@@ -96,7 +96,7 @@ public class FailConfirmPopup : BasePopup {
                 curText.text = GameSceeneManager.GameTarget[i -1] + " / " + curData.targetNumber[i -1];
 
 
-                curIcon.Play( Main.inst.currentLevelData.targetType[0].ToString() );
+                curIcon.Play( Main.inst.currentLevelData.targetType[i -1].ToString() );
 
                 if (GameSceeneManager.GameTarget[i -1] >= curData.targetNumber[i -1])
                     goodIcon.Play("enable");
