@@ -55,12 +55,19 @@ namespace LostCubes.Tests
 		}
 
 		[Fact]
-		public void ScoreMultiplierIsTheLastLengthNotAboveThePath()
+		public void AnOlderSaveGetsTheMissingLevelsAndEveryLevelBeforeItsLastOpenOneUnlocked()
 		{
-			Start();
-			// GameConfig.xml: length 3 -> x1, 4 -> x1.5, 6 -> x2, 8 -> x3
-			Assert.Equal(1.5f, GameConfig.inst.GetScoreMultiply(5));
-			Assert.Equal(3f, GameConfig.inst.GetScoreMultiply(12));
+			string dir = Start();
+			UserInfo saved = Main.inst.userInfo;
+			saved.userLevelData.RemoveAll(l => l.levelId > 5 && l.levelId < 1000);
+			saved.userLevelData.Find(l => l.levelId == 3).unlocked = true;
+			UserInfoManager.Save();
+
+			Start(dir);
+			UserInfo user = Main.inst.userInfo;
+			Assert.Equal(8, user.userLevelData.FindAll(l => l.levelId < 1000).Count);
+			Assert.True(user.userLevelData.Find(l => l.levelId == 2).unlocked);
+			Assert.False(user.userLevelData.Find(l => l.levelId == 4).unlocked);
 		}
 
 		[Fact]
