@@ -75,11 +75,6 @@ namespace LostCubesHost
 			bootScene.SetActive(true);
 			foreach (GameObject manager in managers)
 				manager.SetActive(true);
-
-			for (int i = 0; i < 10 && (Main.inst == null || Main.inst.userInfo == null); i++)
-				Frame();
-			if (Main.inst == null || Main.inst.userInfo == null)
-				throw new InvalidOperationException("Main.Start did not run");
 		}
 
 		// A boot is a new process: handlers that the last run's objects (destroyed by the reset) left on
@@ -116,10 +111,10 @@ namespace LostCubesHost
 				Frame();
 		}
 
-		// Runs frames until SceneManager has finished loading a scene (or maxSeconds pass).
-		public static void WaitLoaded(float maxSeconds = 10f)
+		// Runs frames until SceneManager has finished loading a scene (or 10 s pass).
+		public static void WaitLoaded()
 		{
-			for (float t = 0; t < maxSeconds && !EngineHost.QuitRequested; t += EngineHost.FrameStep)
+			for (float t = 0; t < 10f && !EngineHost.QuitRequested; t += EngineHost.FrameStep)
 			{
 				if (SceneManager.inst.state == SceneManager.ScenceState.Normal && SceneManager.inst.currentScene != null
 					&& SceneManager.inst.currentScene.GetComponent<BaseScene>().isDone)
@@ -190,7 +185,7 @@ namespace LostCubesHost
 
 		// The screen point of the middle of a live object's collider. NAME is an object's name (a clone's
 		// "(Clone)" left out), or a path ending in it ("TextMusic/Switch/Slide"), or a board cell "x,y".
-		public static Vector2 ScreenPointOf(string name)
+		static Vector2 ScreenPointOf(string name)
 		{
 			Vector3 world;
 			int comma = name.IndexOf(',');

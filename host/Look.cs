@@ -199,7 +199,7 @@ namespace LostCubesHost
 
 		// Two letters: a fruit by its first two (Ap Pe Co Gr St Le Ma); an H, V or surround bomb of a fruit
 		// by h, v or s and the fruit's first letter (hA = AppleHBomb); the others as in the table.
-		public static string Short(CubeType type)
+		static string Short(CubeType type)
 		{
 			string s;
 			if (shortNames.TryGetValue(type, out s))

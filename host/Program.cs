@@ -9,7 +9,7 @@ namespace LostCubesHost
 {
 	public static class Program
 	{
-		public const string Usage = "usage: Host [--data DIR] [SCRIPT]\n"
+		const string Usage = "usage: Host [--data DIR] [SCRIPT]\n"
 			+ "commands: wait SECONDS | tap NAME | tap X Y | drag NAME NAME ... | key KEY | answer BUTTON"
 			+ " | pause | resume | look | quit\n"
 			+ "NAME: an object's name, a path ending in it (TextMusic/Switch/Slide), or a board cell X,Y";
@@ -57,7 +57,7 @@ namespace LostCubesHost
 		}
 
 		// Runs one command; false when it was `quit`.
-		public static bool Run(string line)
+		static bool Run(string line)
 		{
 			string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			string[] rest = new string[words.Length - 1];
@@ -66,7 +66,7 @@ namespace LostCubesHost
 			switch (words[0])
 			{
 			case "wait":
-				Game.Wait(Number(rest[0]));
+				Game.Wait(float.Parse(rest[0], CultureInfo.InvariantCulture));
 				break;
 			case "tap":
 				if (rest.Length == 2 && float.TryParse(rest[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
@@ -100,11 +100,6 @@ namespace LostCubesHost
 				throw new ArgumentException("unknown command (" + Usage.Replace("\n", "; ") + ")");
 			}
 			return true;
-		}
-
-		static float Number(string s)
-		{
-			return float.Parse(s, CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -190,6 +190,7 @@ namespace GameScene
             mGUIManager = transform.FindChild("GUIManager").GetComponent<GUIManager>();
             boardManager = transform.FindChild("GameScreenElements").GetComponent<BoardManager>();
             IsRunning = false;
+            OnTutorial = false;
 
             BoardSymbolUtil.InitialBoardSymbolData();
 

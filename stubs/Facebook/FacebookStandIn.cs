@@ -16,10 +16,8 @@
 //
 // Graph answers (the shapes the Facebook SDK gives): "me" -> Hashtable {id, name, first_name, last_name,
 // timezone (int), locale[, username, gender, email]}; "me/friends" -> Hashtable {"data": ArrayList of
-// Hashtable {id, name[, installed = true]}}. Posting an activity answers Hashtable {"id"}.
-//
-// Extra members for the host and tests: IsSessionOpen, PostedActivities ("actionType: key=value, ..."),
-// ShownDialogs ("dialogType: key=value, ...").
+// Hashtable {id, name[, installed = true]}}. Posting an activity answers Hashtable {"id"}: the user's id,
+// "_" and the count of activities posted. A dialog shows nothing (nothing is drawn).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,10 +28,8 @@ public static class FacebookStandIn
 {
 	public static string AccountFile = Path.Combine("stubs", "Facebook", "account.xml");
 
-	public static bool IsSessionOpen { get; private set; }
-	public static readonly List<string> PostedActivities = new List<string>();
-	public static readonly List<string> ShownDialogs = new List<string>();
-
+	private static bool _sessionOpen;
+	private static int _posted;
 	private static XmlElement _account;
 
 	// The SDK's start-up; the stand-in has no app id or connection to set up.
@@ -47,14 +43,14 @@ public static class FacebookStandIn
 		StandInCallbacks.Later(() =>
 		{
 			string error = ReadAccount();
-			IsSessionOpen = error == null;
+			_sessionOpen = error == null;
 			completion(error);
 		});
 	}
 
 	public static void Logout()
 	{
-		IsSessionOpen = false;
+		_sessionOpen = false;
 		_account = null;
 	}
 
@@ -63,7 +59,7 @@ public static class FacebookStandIn
 	{
 		StandInCallbacks.Later(() =>
 		{
-			if (!IsSessionOpen)
+			if (!_sessionOpen)
 				completion("No open Facebook session", null);
 			else if (path == "me")
 				completion(null, Me());
@@ -78,27 +74,19 @@ public static class FacebookStandIn
 	{
 		StandInCallbacks.Later(() =>
 		{
-			if (!IsSessionOpen)
+			if (!_sessionOpen)
 			{
 				completion("No open Facebook session", null);
 				return;
 			}
-			List<string> pairs = new List<string>();
-			foreach (KeyValuePair<string, object> pair in properties)
-				pairs.Add(pair.Key + "=" + pair.Value);
-			PostedActivities.Add(actionType + ": " + string.Join(", ", pairs.ToArray()));
 			Hashtable answer = new Hashtable();
-			answer["id"] = _account.GetAttribute("id") + "_" + PostedActivities.Count;
+			answer["id"] = _account.GetAttribute("id") + "_" + ++_posted;
 			completion(null, answer);
 		});
 	}
 
 	public static void ShowDialog(string dialogType, Dictionary<string, string> parameters)
 	{
-		List<string> pairs = new List<string>();
-		foreach (KeyValuePair<string, string> pair in parameters)
-			pairs.Add(pair.Key + "=" + pair.Value);
-		ShownDialogs.Add(dialogType + ": " + string.Join(", ", pairs.ToArray()));
 	}
 
 	private static string ReadAccount()

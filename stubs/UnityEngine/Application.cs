@@ -1,21 +1,16 @@
 // Stand-in for the Unity engine (UnityEngine): Application, AsyncOperation, WWW, yield instructions, Debug,
-// Resources, SystemInfo. An Android device: isEditor is false. There is no network: a WWW ends next frame with an error.
+// Resources, SystemInfo. An Android device: isEditor is false. There is no network: a WWW ends next frame with no texture.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { Android = 11 }
-
 	public static class Application
 	{
 		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get; internal set; }
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static int targetFrameRate { get; set; }
-
-		static Application() { persistentDataPath = Path.Combine(Path.GetTempPath(), "LostCubes"); }
 
 		// Builds the scene that the host registered under that name, on the next frame.
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return EngineHost.LoadSceneAsync(levelName); }
@@ -35,7 +30,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_Done;
-		public bool isDone { get { return m_Done; } }
 	}
 
 	public sealed class WWW
@@ -44,8 +38,6 @@ namespace UnityEngine
 
 		public WWW(string url) { EngineHost.s_PendingWww.Add(this); }
 
-		public bool isDone { get { return m_Done; } }
-		public string error { get { return m_Done ? "no network" : null; } }
 		public Texture2D texture { get { return null; } }
 	}
 
@@ -54,7 +46,7 @@ namespace UnityEngine
 		public static void Log(object message) { Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
 		public static void LogError(object message) { Write("Error", message); }
-		public static void LogException(Exception exception) { Write("Exception", exception); }
+		internal static void LogException(Exception exception) { Write("Exception", exception); }
 
 		static void Write(string kind, object message) { Console.Error.WriteLine("[" + kind + "] " + message); }
 	}

@@ -2,59 +2,28 @@
 // audio, particles, GUIText) and assets (Material, Texture, AudioClip). Nothing is drawn or heard: they keep state.
 //
 // Camera: tk2d-style orthographic camera, one world unit per screen pixel, screen (0,0) at the camera's position
-//   (the bottom-left of the screen), looking along +z; rays start 1000 units in front of the camera (nearClipPlane).
+//   (the bottom-left of the screen), looking along +z; rays start 1000 units in front of the camera (the near clip plane).
 // BoxCollider: default size 100 x 100 x 100 (a placeholder button's size); bounds follow the object's world
 //   position and scale (lossyScale); a disabled collider (or one on an inactive object) has empty bounds.
 // Animation: every clip name exists and lasts 0.5 s (AnimationState.length) unless it loops; Play() plays "Default".
-// AudioClip: lasts 1 s unless set. ParticleSystem: a Play lasts 1 s.
+// AudioClip: every clip lasts 1 s. ParticleSystem: a Play lasts 1 s.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		public float nearClipPlane = -1000f;
-
-		// The camera tagged or named "MainCamera", else the first live camera.
-		public static Camera main
-		{
-			get
-			{
-				Camera first = null;
-				foreach (GameObject go in EngineHost.LiveObjects())
-				{
-					if (!go.activeInHierarchy) continue;
-					Camera c = null;
-					foreach (Component k in go.m_Components) if (k is Camera && !k.m_Destroyed) { c = (Camera)k; break; }
-					if (c == null || !c.enabled) continue;
-					if (go.tag == "MainCamera" || go.name == "MainCamera") return c;
-					if (first == null) first = c;
-				}
-				return first;
-			}
-		}
+		const float NearClipPlane = -1000f;
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			Vector3 p = transform.position;
-			return new Ray(new Vector3(p.x + position.x, p.y + position.y, p.z + nearClipPlane), Vector3.forward);
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Vector3 p = transform.position;
-			return new Vector3(p.x + position.x, p.y + position.y, p.z + position.z);
+			return new Ray(new Vector3(p.x + position.x, p.y + position.y, p.z + NearClipPlane), Vector3.forward);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 p = transform.position;
 			return new Vector3(position.x - p.x, position.y - p.y, position.z - p.z);
-		}
-
-		internal override void CopyFrom(Component source)
-		{
-			base.CopyFrom(source);
-			Camera s = (Camera)source;
-			nearClipPlane = s.nearClipPlane;
 		}
 	}
 
@@ -68,7 +37,6 @@ namespace UnityEngine
 
 	public sealed class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public Vector3 size = new Vector3(100f, 100f, 100f);
 
 		// A disabled collider, or one on an inactive object, has empty bounds (size 0 at the origin, never hit).
@@ -78,26 +46,22 @@ namespace UnityEngine
 			{
 				if (!enabled || !gameObject.activeInHierarchy) return new Bounds(Vector3.zero, Vector3.zero);
 				Vector3 s = Vector3.Scale(size, transform.lossyScale);
-				return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+				return new Bounds(transform.position, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
 			}
 		}
 
 		internal override void CopyFrom(Component source)
 		{
 			base.CopyFrom(source);
-			BoxCollider s = (BoxCollider)source;
-			center = s.center; size = s.size;
+			size = ((BoxCollider)source).size;
 		}
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		Material m_Material;
 
-		public Material material { get { if (m_Material == null) m_Material = new Material(); return m_Material; } set { m_Material = value; } }
-
-		internal override void CopyFrom(Component source) { enabled = ((Renderer)source).enabled; m_Material = ((Renderer)source).m_Material; }
+		internal override void CopyFrom(Component source) { enabled = ((Renderer)source).enabled; }
 	}
 
 	public class Material : Object
@@ -105,38 +69,31 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class Texture : Object
-	{
-		public int width, height;
-	}
+	public class Texture : Object { }
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	public sealed class GUIText : Behaviour
 	{
 		public string text = "";
 		Material m_Material;
 
-		public Material material { get { if (m_Material == null) m_Material = new Material(); return m_Material; } set { m_Material = value; } }
+		public Material material { get { if (m_Material == null) m_Material = new Material(); return m_Material; } }
 
 		internal override void CopyFrom(Component source) { base.CopyFrom(source); text = ((GUIText)source).text; }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public sealed class AnimationState
 	{
-		internal const float DefaultLength = 0.5f;
 		internal bool m_Playing;
 
-		public float length { get; internal set; }
+		public float length { get { return 0.5f; } }
 		public float time { get; set; }
 		public float speed { get; set; }
 
-		internal AnimationState() { length = DefaultLength; speed = 1f; }
+		internal AnimationState() { speed = 1f; }
 	}
 
 	public sealed class Animation : Behaviour
@@ -180,7 +137,7 @@ namespace UnityEngine
 			{
 				if (!s.m_Playing) continue;
 				s.time += dt * s.speed;
-				if (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever) continue;
+				if (wrapMode == WrapMode.Loop) continue;
 				if (s.time >= s.length) { s.m_Playing = false; s.time = 0f; }
 			}
 		}
@@ -188,10 +145,7 @@ namespace UnityEngine
 		internal override void CopyFrom(Component source) { base.CopyFrom(source); wrapMode = ((Animation)source).wrapMode; }
 	}
 
-	public class AudioClip : Object
-	{
-		public float length = 1f;
-	}
+	public class AudioClip : Object { }
 
 	public sealed class AudioSource : Behaviour
 	{
@@ -207,7 +161,7 @@ namespace UnityEngine
 		public void PlayDelayed(float delay)
 		{
 			m_Playing = true;
-			m_Left = delay + (clip == null ? 0f : clip.length);
+			m_Left = delay + (clip == null ? 0f : 1f);
 		}
 		public void Stop() { m_Playing = false; }
 
@@ -228,7 +182,7 @@ namespace UnityEngine
 
 	public sealed class ParticleSystem : Component
 	{
-		public float duration = 1f;
+		const float Duration = 1f;
 		bool m_Playing;
 		float m_Time;
 
@@ -240,9 +194,7 @@ namespace UnityEngine
 		{
 			if (!m_Playing) return;
 			m_Time += dt;
-			if (m_Time >= duration) m_Playing = false;
+			if (m_Time >= Duration) m_Playing = false;
 		}
-
-		internal override void CopyFrom(Component source) { duration = ((ParticleSystem)source).duration; }
 	}
 }

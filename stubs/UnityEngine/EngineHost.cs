@@ -6,8 +6,8 @@
 // done, WWWs end (with an error); Start of every new enabled behaviour; Update; coroutines; animation, sound and
 // particle clocks; LateUpdate; the Destroys of the frame; then Time advances by deltaTime.
 // Messages (Awake, OnEnable, Start, Update, ...) are looked up by name on the runtime type and its bases, public or
-// not. An exception thrown by a message or a coroutine is written to stderr and kept in Exceptions (as Unity logs
-// it and goes on). Reset is never called as a message.
+// not. An exception thrown by a message or a coroutine is written to stderr (as Unity logs it and goes on).
+// Reset is never called as a message.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,7 +24,6 @@ namespace UnityEngine
 		static readonly List<Component> s_Ticking = new List<Component>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static readonly List<Object> s_PendingDestroy = new List<Object>();
-		static readonly List<KeyValuePair<Object, double>> s_DelayedDestroy = new List<KeyValuePair<Object, double>>();
 		static readonly HashSet<Object> s_Dying = new HashSet<Object>(ReferenceEqualityComparer.Instance);
 		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 		static readonly List<KeyValuePair<string, AsyncOperation>> s_PendingLoads = new List<KeyValuePair<string, AsyncOperation>>();
@@ -33,7 +32,6 @@ namespace UnityEngine
 		internal static bool s_QuitRequested;
 		static Touch[] s_NextTouches = new Touch[0];
 		static readonly HashSet<KeyCode> s_NextKeys = new HashSet<KeyCode>();
-		static readonly List<Exception> s_Exceptions = new List<Exception>();
 
 		// ---- the host-facing API ----
 
@@ -47,7 +45,6 @@ namespace UnityEngine
 			s_Ticking.Clear();
 			s_Coroutines.Clear();
 			s_PendingDestroy.Clear();
-			s_DelayedDestroy.Clear();
 			s_Dying.Clear();
 			s_Scenes.Clear();
 			s_PendingLoads.Clear();
@@ -56,7 +53,6 @@ namespace UnityEngine
 			s_QuitRequested = false;
 			s_NextTouches = new Touch[0];
 			s_NextKeys.Clear();
-			s_Exceptions.Clear();
 			Input.Reset();
 			Time.Reset();
 			Random.seed = Random.FixedSeed;
@@ -94,7 +90,6 @@ namespace UnityEngine
 			Input.s_Touches = new Touch[0];
 			Input.s_Keys.Clear();
 			Time.s_Time += dt;
-			Time.s_RealTime += FrameStep;
 			s_Objects.RemoveAll(o => o.m_Destroyed);
 			s_Behaviours.RemoveAll(o => o.m_Destroyed);
 			s_Ticking.RemoveAll(o => o.m_Destroyed);
@@ -148,9 +143,6 @@ namespace UnityEngine
 			go.m_Prefab = true;
 			ActivationChanged(go, wasActive);
 		}
-
-		// Exceptions thrown by messages and coroutines since Reset (each also written to stderr).
-		public static List<Exception> Exceptions { get { return s_Exceptions; } }
 
 		// ---- engine internals ----
 
@@ -228,7 +220,7 @@ namespace UnityEngine
 			{
 				if (c.m_Destroyed) continue;
 				if (c.m_Awoken && c is Behaviour && ((Behaviour)c).enabled) Send(c, "OnDisable");
-				if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c, null);
+				if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c);
 			}
 			foreach (Transform child in go.transform.m_Children.ToArray())
 				if (child.m_GameObject.m_ActiveSelf) Deactivate(child.m_GameObject);
@@ -267,15 +259,10 @@ namespace UnityEngine
 			object result = null;
 			try { result = m.Invoke(c, args); }
 			catch (TargetInvocationException e) { Report(e.InnerException ?? e); }
-			catch (ArgumentException e) { Report(e); }
-			if (result is IEnumerator) StartCoroutine(mb, (IEnumerator)result, null);
+			if (result is IEnumerator) StartCoroutine(mb, (IEnumerator)result);
 		}
 
-		static void Report(Exception e)
-		{
-			s_Exceptions.Add(e);
-			Debug.LogException(e);
-		}
+		static void Report(Exception e) { Debug.LogException(e); }
 
 		static void RunStarts()
 		{
@@ -321,7 +308,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (owner.m_Destroyed || !IsActive(owner.gameObject))
@@ -331,7 +318,6 @@ namespace UnityEngine
 			}
 			Coroutine co = new Coroutine();
 			co.m_Owner = owner;
-			co.m_Name = name;
 			co.m_LastFrame = Time.s_FrameCount;
 			co.m_Stack.Push(routine);
 			s_Coroutines.Add(co);
@@ -339,10 +325,10 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in s_Coroutines)
-				if (ReferenceEquals(co.m_Owner, owner) && (name == null || co.m_Name == name)) co.m_Done = true;
+				if (ReferenceEquals(co.m_Owner, owner)) co.m_Done = true;
 		}
 
 		// Runs the coroutine to its next yield; a yielded IEnumerator runs nested at once.
@@ -370,8 +356,8 @@ namespace UnityEngine
 			object w = co.m_Wait;
 			if (w is WaitForSeconds) return Time.s_Time + 1e-6 >= co.m_ResumeAt;
 			if (w is Coroutine) return ((Coroutine)w).m_Done;
-			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
-			if (w is WWW) return ((WWW)w).isDone;
+			if (w is AsyncOperation) return ((AsyncOperation)w).m_Done;
+			if (w is WWW) return ((WWW)w).m_Done;
 			return true;
 		}
 
@@ -404,21 +390,14 @@ namespace UnityEngine
 
 		// ---- destroying ----
 
-		internal static void QueueDestroy(Object obj, float t)
+		internal static void QueueDestroy(Object obj)
 		{
 			if (obj == null) return;
-			if (t > 0f) s_DelayedDestroy.Add(new KeyValuePair<Object, double>(obj, Time.s_Time + t));
-			else s_PendingDestroy.Add(obj);
+			s_PendingDestroy.Add(obj);
 		}
 
 		static void RunDestroys()
 		{
-			for (int i = s_DelayedDestroy.Count - 1; i >= 0; i--)
-				if (Time.s_Time + 1e-6 >= s_DelayedDestroy[i].Value)
-				{
-					s_PendingDestroy.Add(s_DelayedDestroy[i].Key);
-					s_DelayedDestroy.RemoveAt(i);
-				}
 			for (int round = 0; round < 100 && s_PendingDestroy.Count > 0; round++)
 			{
 				Object[] batch = s_PendingDestroy.ToArray();
@@ -452,7 +431,7 @@ namespace UnityEngine
 					{
 						foreach (Component c in g.m_Components)
 						{
-							if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c, null);
+							if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c);
 							c.m_Destroyed = true;
 						}
 						g.m_Destroyed = true;
@@ -462,7 +441,7 @@ namespace UnityEngine
 				{
 					if (comp.m_Awoken && comp is Behaviour && ((Behaviour)comp).enabled && IsActive(comp.gameObject)) Send(comp, "OnDisable");
 					if (comp.m_Awoken) Send(comp, "OnDestroy");
-					if (comp is MonoBehaviour) StopCoroutines((MonoBehaviour)comp, null);
+					if (comp is MonoBehaviour) StopCoroutines((MonoBehaviour)comp);
 					RemoveRef(comp.gameObject.m_Components, comp);
 					comp.m_Destroyed = true;
 				}
@@ -486,8 +465,8 @@ namespace UnityEngine
 
 		// ---- Instantiate ----
 
-		// Clones the hierarchy with its components. Own fields are copied by Unity's rule: public or [SerializeField]
-		// fields of serializable types; a reference into the cloned hierarchy points at the clone's counterpart,
+		// Clones the hierarchy with its components. Own fields are copied by Unity's rule: public fields of
+		// serializable types; a reference into the cloned hierarchy points at the clone's counterpart,
 		// arrays and lists are copied with their elements remapped, [Serializable] classes are copied deep.
 		// The stand-ins' own fields (tk2d, PoolManager, ...) are all copied.
 		internal static Object Clone(Object original, bool placed, Vector3 position, Quaternion rotation)
@@ -524,7 +503,6 @@ namespace UnityEngine
 			GameObject dst = new GameObject(src.name);
 			dst.m_ActiveSelf = src.m_ActiveSelf;
 			dst.m_Placeholder = src.m_Placeholder;
-			dst.tag = src.tag;
 			map[src] = dst;
 			map[src.transform] = dst.transform;
 			pairs.Add(new KeyValuePair<Component, Component>(src.transform, dst.transform));
@@ -563,8 +541,7 @@ namespace UnityEngine
 				{
 					if (f.IsInitOnly && !standIn) continue;
 					if (standIn) { if (!f.IsInitOnly) list.Add(f); continue; }
-					if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+					if (!f.IsPublic) continue;
 					if (!Serializable(f.FieldType, true)) continue;
 					list.Add(f);
 				}

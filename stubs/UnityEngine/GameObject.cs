@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal int m_LayoutCells;          // placeholder layout: cells handed out under this layout root
 		internal bool m_LayoutRoot;
 		Transform m_Transform;
-		string m_Tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -28,10 +27,7 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
-		public string tag { get { return m_Tag; } set { m_Tag = value; } }
 
-		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
 		{
 			get
@@ -41,9 +37,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		// Unity 4's obsolete 'active': reads activeInHierarchy, writes SetActive.
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-
 		public void SetActive(bool value)
 		{
 			if (m_ActiveSelf == value) return;
@@ -63,7 +56,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType); }
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in m_Components)
 				if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
@@ -82,40 +75,30 @@ namespace UnityEngine
 				if (c is T && !c.m_Destroyed) found.Add((T)c);
 			return found.ToArray();
 		}
-		public T GetComponentInChildren<T>() where T : Component
-		{
-			T[] all = GetComponentsInChildren<T>(false);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+		// The active ones.
+		public T[] GetComponentsInChildren<T>() where T : Component
 		{
 			List<T> found = new List<T>();
-			Collect(this, includeInactive, found);
+			Collect(this, found);
 			return found.ToArray();
 		}
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> found) where T : Component
+		static void Collect<T>(GameObject go, List<T> found) where T : Component
 		{
-			if (!includeInactive && !go.activeInHierarchy) return;
+			if (!go.activeInHierarchy) return;
 			foreach (Component c in go.m_Components)
 				if (c is T && !c.m_Destroyed) found.Add((T)c);
 			foreach (Transform child in go.m_Transform.m_Children)
-				Collect(child.m_GameObject, includeInactive, found);
+				Collect(child.m_GameObject, found);
 		}
 
 		// Calls the method of that name (with no parameters) on every MonoBehaviour of the object.
-		public void SendMessage(string methodName)
+		internal void SendMessage(string methodName)
 		{
 			foreach (Component c in m_Components.ToArray())
 				if (c is MonoBehaviour && !c.m_Destroyed) EngineHost.Send(c, methodName);
 		}
 
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 	}
 }

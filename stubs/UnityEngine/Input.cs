@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): Input, Touch, TouchPhase, KeyCode, Time, Screen.
 // The host sets a frame's touches and keys (EngineHost.SetTouches / PressKey); they hold during the next Frame() only.
-// The mouse is the first touch: button 0 is down while it is not Ended/Canceled, its position is mousePosition.
+// The mouse is the first touch: button 0 is down while it is not Ended, its position is mousePosition.
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
 	public struct Touch
 	{
@@ -21,11 +21,8 @@ namespace UnityEngine
 		public TouchPhase phase { get { return m_Phase; } }
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
-	}
+	// The keys the game reads.
+	public enum KeyCode { Escape = 27, L = 108, R = 114, W = 119 }
 
 	public static class Input
 	{
@@ -40,15 +37,10 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
 
 		public static bool GetKeyDown(KeyCode key) { return s_Keys.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_Keys.Contains(key); }
 
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase == TouchPhase.Began; }
-		public static bool GetMouseButton(int button)
-		{
-			return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled;
-		}
+		public static bool GetMouseButton(int button) { return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase != TouchPhase.Ended; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase == TouchPhase.Ended; }
 
 		internal static void Reset()
@@ -56,24 +48,19 @@ namespace UnityEngine
 			s_Touches = new Touch[0];
 			s_Keys.Clear();
 			s_MousePosition = Vector3.zero;
-			multiTouchEnabled = false;
 		}
 	}
 
-	// deltaTime is EngineHost.FrameStep (times timeScale); time is game time since EngineHost.Reset.
+	// deltaTime is EngineHost.FrameStep: the game never changes timeScale. s_Time is game time since EngineHost.Reset.
 	public static class Time
 	{
-		internal static double s_Time, s_RealTime;
+		internal static double s_Time;
 		internal static int s_FrameCount;
 
-		public static float deltaTime { get { return EngineHost.FrameStep * timeScale; } }
-		public static float time { get { return (float)s_Time; } }
-		public static float timeScale { get; set; }
-		public static float realtimeSinceStartup { get { return (float)s_RealTime; } }
+		public static float deltaTime { get { return EngineHost.FrameStep; } }
+		public static float timeScale { get { return 1f; } }
 
-		static Time() { timeScale = 1f; }
-
-		internal static void Reset() { s_Time = 0; s_RealTime = 0; s_FrameCount = 0; timeScale = 1f; }
+		internal static void Reset() { s_Time = 0; s_FrameCount = 0; }
 	}
 
 	public static class Screen

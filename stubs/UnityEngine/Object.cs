@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Object, Component, Behaviour, MonoBehaviour and the inspector attributes.
+// Stand-in for the Unity engine (UnityEngine): Object, Component, Behaviour, MonoBehaviour, Coroutine, HideInInspector.
 // A destroyed Object compares equal to null and converts to false (Destroy takes effect at the end of the frame).
 using System;
 using System.Collections;
@@ -40,9 +40,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return m_InstanceId; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { EngineHost.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
+		public static void Destroy(Object obj) { EngineHost.QueueDestroy(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object Instantiate(Object original) { return EngineHost.Clone(original, false, Vector3.zero, Quaternion.identity); }
@@ -56,25 +54,24 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject == null ? null : m_GameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		internal override string GetName() { return m_GameObject == null ? base.GetName() : m_GameObject.name; }
 		internal override void SetName(string value) { if (m_GameObject == null) base.SetName(value); else m_GameObject.name = value; }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>() where T : Component
+		{
+			T[] all = gameObject.GetComponentsInChildren<T>();
+			return all.Length > 0 ? all[0] : null;
+		}
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 
-		public Collider collider { get { return gameObject.collider; } }
-		public Renderer renderer { get { return gameObject.renderer; } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return gameObject.animation; } }
-		public Camera camera { get { return gameObject.camera; } }
-		public AudioSource audio { get { return gameObject.audio; } }
-		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
-		public GUIText guiText { get { return gameObject.guiText; } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		// Instantiate: copies the engine-side state of an engine component (own game fields are copied by reflection).
 		internal virtual void CopyFrom(Component source) { }
@@ -98,8 +95,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool EnabledField { get { return m_Enabled; } set { m_Enabled = value; } }
-
 		internal override void CopyFrom(Component source) { m_Enabled = ((Behaviour)source).m_Enabled; }
 	}
 
@@ -107,17 +102,16 @@ namespace UnityEngine
 	{
 		internal bool m_Started;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
 
-		// As in Unity this stops only coroutines started by name, and nothing here starts one by name.
-		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
+		// As in Unity this stops only coroutines started by name, and the game starts none by name: it stops nothing.
+		public void StopCoroutine(string methodName) { }
+		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
-		internal string m_Name;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal object m_Wait;
 		internal double m_ResumeAt;
@@ -127,7 +121,4 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 }

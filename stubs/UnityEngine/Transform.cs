@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Transform (hierarchy, local and world position/rotation/scale).
-// Find/FindChild look at direct children ("a/b" paths step down). On a placeholder a missing child is made as a new
+// FindChild looks at direct children. On a placeholder a missing child is made as a new
 // placeholder child: the first child sits where its parent is, every later one gets its own 100 x 100 cell of its
 // layout root (the placeholder marked by the host, or a clone's root): cell k is column k % 8, row k / 8, 100 units
 // apart (x to the right, rows downwards), so placeholder buttons (colliders 100 x 100) never overlap.
@@ -27,20 +27,20 @@ namespace UnityEngine
 			get { return (object)m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
 			set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
 		}
-		public Quaternion rotation
+		internal Quaternion rotation
 		{
 			get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
 			set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale { get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
+		internal Vector3 lossyScale { get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 local = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
 			return (object)m_Parent == null ? local : m_Parent.TransformPoint(local);
 		}
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 local = (object)m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(m_LocalRotation) * (local - m_LocalPosition);
@@ -51,7 +51,6 @@ namespace UnityEngine
 		public void Translate(Vector3 translation) { m_LocalPosition += m_LocalRotation * translation; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
 		// Setting the parent keeps the world position, rotation and scale (as in Unity).
 		public Transform parent
@@ -87,21 +86,13 @@ namespace UnityEngine
 			return m_Children[index];
 		}
 
-		public Transform Find(string name)
+		public Transform FindChild(string name)
 		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
-			{
-				Transform found = null;
-				foreach (Transform child in t.m_Children)
-					if (child.name == part && !child.m_Destroyed) { found = child; break; }
-				if (found == null && t.gameObject.m_Placeholder && !t.m_Destroyed) found = t.MakePlaceholderChild(part);
-				if (found == null) return null;
-				t = found;
-			}
-			return t;
+			foreach (Transform child in m_Children)
+				if (child.name == name && !child.m_Destroyed) return child;
+			if (gameObject.m_Placeholder && !m_Destroyed) return MakePlaceholderChild(name);
+			return null;
 		}
-		public Transform FindChild(string name) { return Find(name); }
 
 		Transform MakePlaceholderChild(string childName)
 		{

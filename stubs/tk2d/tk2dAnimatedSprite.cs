@@ -1,14 +1,14 @@
 // Stand-in for 2D Toolkit's tk2dAnimatedSprite: a sprite that plays named clips. Nothing is drawn.
 // Play(name) starts the clip; the sprite goes on showing the clip's name (ClipName, an extra member
 // for the host and tests) after it ends. The clips themselves are not here, so every clip plays for
-// the same length of game time, tk2dAnimatedSprite.ClipLength seconds (an extra setting, 0.5 s by
-// default), counted in Update with Time.deltaTime while the sprite is active; then IsPlaying is false.
+// the same length of game time, 0.5 s, counted in Update with Time.deltaTime while the sprite is
+// active; then IsPlaying is false.
 using UnityEngine;
 
 public class tk2dAnimatedSprite : tk2dSprite
 {
-	// Not a tk2d member: how long every clip plays, in seconds of game time.
-	public static float ClipLength = 0.5f;
+	// How long every clip plays, in seconds of game time.
+	const float ClipLength = 0.5f;
 
 	private string _clipName;
 	private float _clipTime;

@@ -1,12 +1,10 @@
 // Stand-in for 2D Toolkit's tk2dBaseSprite: the base of the tk2d sprites. Nothing is drawn; the
-// sprite keeps its colour and the name of the sprite it shows (SpriteName, an extra member for the
-// host and tests: the name last given to SetSprite, null until then).
+// sprite keeps its colour.
 using UnityEngine;
 
 public class tk2dBaseSprite : MonoBehaviour
 {
 	private Color _color = Color.white;
-	private string _spriteName;
 
 	public Color color
 	{
@@ -14,14 +12,8 @@ public class tk2dBaseSprite : MonoBehaviour
 		set { _color = value; }
 	}
 
-	// Not a tk2d member: what the sprite shows, for the host's screen and the tests.
-	public string SpriteName
-	{
-		get { return _spriteName; }
-	}
-
+	// Shows another sprite of the collection; nothing is drawn, and nothing reads which one it shows.
 	public void SetSprite(string spriteName)
 	{
-		_spriteName = spriteName;
 	}
 }

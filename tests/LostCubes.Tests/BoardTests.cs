@@ -1,14 +1,15 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameScene;
 using GameScene.Utils.Board;
 using LostCubesHost;
 using Xunit;
+using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
-	// The board (issue 6) and its bombs (issue 7), played from the map on the game screen.
+	// The board (issue 6) and its bombs (issue 7), played from the map on the game screen, in level 7 (20 moves,
+	// stars at 800/1600/2400) on these boards.
 	// Boards (no comments possible in them: BoardDataFilesUtil reads child nodes by index):
 	// - BoardPaths: a no-move filler (apple/peach and coconut/grape rows) with three mangos in column 1,
 	//   a caged lemon and two lemons in row 1, four strawberries in row 7, a wall over three mangos in column 7.
@@ -19,41 +20,6 @@ namespace LostCubes.Tests
 	// Fruits and bombs score 60 (CubesConfig.xml); GameConfig's multiplier is x1 for 3, x1.5 for 4, x3 for 8.
 	public class BoardTests
 	{
-		// Opens level 7 (20 moves, stars at 800/1600/2400) from the map, on the given board, and waits for play.
-		static BoardManager Play(string board, int level = 7)
-		{
-			StartTests.Start();
-			Main.inst.userInfo.SetLevelUnlocked(level, true);
-			Game.Tap("ButtonPlay");
-			Game.WaitLoaded();
-			Game.Tap("Level" + level);
-			Game.Wait(1f);
-			Main.inst.currentLevelData.boardName = board;
-			Game.Tap("ButtonPlay");
-			Game.WaitLoaded();
-			for (int i = 0; i < 300 && !GameSceeneManager.IsRunning; i++)
-			{
-				if (TutorialManager.inst.IsOn() && Game.FindLive("ButtonNext") != null)
-					Game.Tap("ButtonNext");
-				Game.Frame();
-			}
-			Game.Wait(1f);
-			Assert.True(GameSceeneManager.IsRunning);
-			return GameSceeneManager.boardManager;
-		}
-
-		// The board as `look` shows it: [y, x] -> four characters (cage mark, cube, floor mark).
-		static string[,] Cells()
-		{
-			string[] lines = Game.Look().Split('\n');
-			int top = Array.FindIndex(lines, l => l.StartsWith("board ("));
-			string[,] cells = new string[9, 9];
-			for (int y = 0; y < 9; y++)
-				for (int x = 0; x < 9; x++)
-					cells[y, x] = lines[top + 1 + y].Substring(2 + 5 * x, 4).Trim();
-			return cells;
-		}
-
 		static string Column(string[,] cells, int x, int fromY = 0)
 		{
 			return string.Join(" ", Enumerable.Range(fromY, 9 - fromY).Select(y => cells[y, x]));
@@ -64,23 +30,18 @@ namespace LostCubes.Tests
 			return Game.FindLive(path).GetComponent<tk2dTextMesh>().text;
 		}
 
-		static void Move(params string[] tiles)
-		{
-			Game.Drag(tiles);
-			Game.Wait(4f);
-		}
-
 		// ---------------------------------------------------------------- issue 6: the board
 
 		[Fact]
 		public void ThreeSameCubesClearScoreUseAMoveAndTheColumnRefills()
 		{
-			BoardManager board = Play("BoardPaths");
-			string[,] before = Cells();
+			ToMap(7);
+			BoardManager board = Play(7, "BoardPaths");
+			string[,] before = Board();
 
 			Move("1,2", "1,3", "1,4");
 
-			string[,] after = Cells();
+			string[,] after = Board();
 			Assert.Equal(180, board.Score);		// 3 x 60 x1
 			Assert.Equal(19f, board.GameConstraint);
 			Assert.Equal(1, board.MoveUsed);
@@ -95,33 +56,35 @@ namespace LostCubes.Tests
 		[Fact]
 		public void PathsOfTwoOfMixedColoursOrFromACageAreCancelledAndDrawingBackTrims()
 		{
-			BoardManager board = Play("BoardPaths");
-			string[,] before = Cells();
+			ToMap(7);
+			BoardManager board = Play(7, "BoardPaths");
+			string[,] before = Board();
 
 			Move("5,1", "6,1");				// two lemons
 			Move("5,1", "6,1", "7,1");		// two lemons and a grape
 			Move("4,1", "5,1", "6,1");		// from the caged lemon
-			Assert.Equal(before, Cells());
+			Assert.Equal(before, Board());
 			Assert.Equal(0, board.Score);
 			Assert.Equal(20f, board.GameConstraint);
 
 			Move("0,7", "1,7", "2,7", "3,7", "2,7");	// four strawberries, back to the third
-			string[,] after = Cells();
+			string[,] after = Board();
 			Assert.Equal(180, board.Score);	// three cleared, no bomb made
-			Assert.Equal("St", after[7, 3]);
-			Assert.DoesNotContain(after.Cast<string>(), c => c.StartsWith("h") || c.StartsWith("v") || c.StartsWith("s"));
+			Assert.Equal(" St ", after[7, 3]);
+			Assert.DoesNotContain(after.Cast<string>(), c => c[1] == 'h' || c[1] == 'v' || c[1] == 's');
 		}
 
 		[Fact]
 		public void CellsUnderAWallAreFilledByDiagonalSlides()
 		{
-			Play("BoardPaths");
+			ToMap(7);
+			Play(7, "BoardPaths");
 
 			Move("7,5", "7,6", "7,7");
 
-			string[,] after = Cells();
-			Assert.Equal("##", after[4, 7]);
-			Assert.Equal("Pe", after[8, 7]);
+			string[,] after = Board();
+			Assert.Equal(" ## ", after[4, 7]);
+			Assert.Equal(" Pe ", after[8, 7]);
 			Assert.DoesNotContain("-", Column(after, 7, 5));
 			Assert.DoesNotContain("Ma", Column(after, 7, 5));
 		}
@@ -129,9 +92,10 @@ namespace LostCubes.Tests
 		[Fact]
 		public void ABoardWithNoMoveIsShuffledUntilItHasOne()
 		{
-			Play("BoardNoMove");
+			ToMap(7);
+			Play(7, "BoardNoMove");
 
-			string[,] cells = Cells();
+			string[,] cells = Board();
 			Assert.True(HasGroupOfThree(cells), "no group of three after the shuffle");
 		}
 
@@ -171,7 +135,8 @@ namespace LostCubes.Tests
 		[Fact]
 		public void AfterFiveIdleSecondsAGroupOfOneColourHints()
 		{
-			Play("BoardPaths");
+			ToMap(7);
+			Play(7, "BoardPaths");
 
 			Game.Drag("0,7", "1,7", "2,7");	// the idle time counts from when the board has settled
 			Game.Wait(2f);
@@ -191,7 +156,8 @@ namespace LostCubes.Tests
 		[Fact]
 		public void ATimedLevelsClockCountsDownOnTheHud()
 		{
-			BoardManager board = Play("BoardPaths", 2);		// level 2: TimeAttack, 60 s
+			ToMap(2);
+			BoardManager board = Play(2, "BoardPaths");		// level 2: TimeAttack, 60 s
 
 			string shown = Hud("Gauge1/Text");
 			float left = board.GameConstraint;
@@ -208,15 +174,16 @@ namespace LostCubes.Tests
 		[Fact]
 		public void AHorizontalPathOfFourMakesAnHBombThatFiresItsRowUpToABlastBlock()
 		{
-			BoardManager board = Play("BoardBombs");
+			ToMap(7);
+			BoardManager board = Play(7, "BoardBombs");
 
 			Move("0,8", "1,8", "2,8", "3,8");
 			Assert.Equal(360, board.Score);		// 4 x 60 x1.5
-			string[,] made = Cells();
-			Assert.Equal("hM", made[8, 3]);
+			string[,] made = Board();
+			Assert.Equal(" hM ", made[8, 3]);
 
 			Move("3,8", "4,8", "5,8");
-			string[,] fired = Cells();
+			string[,] fired = Board();
 			// path: bomb 60 + 2 x 60; blast: three fruits and a fruit beyond the path (4 x 60) and the blast block (100)
 			Assert.Equal(360 + 520, board.Score);
 			Assert.Equal(Column(made, 8), Column(fired, 8));		// behind the blast block
@@ -226,15 +193,16 @@ namespace LostCubes.Tests
 		[Fact]
 		public void AVerticalPathOfFourMakesAVBombThatFiresItsColumn()
 		{
-			BoardManager board = Play("BoardBombs");
+			ToMap(7);
+			BoardManager board = Play(7, "BoardBombs");
 
 			Move("8,1", "8,2", "8,3", "8,4");
 			Assert.Equal(360, board.Score);
-			string[,] made = Cells();
-			Assert.Equal("vM", made[4, 8]);
+			string[,] made = Board();
+			Assert.Equal(" vM ", made[4, 8]);
 
 			Move("8,4", "7,5", "7,6");
-			string[,] fired = Cells();
+			string[,] fired = Board();
 			Assert.Equal(360 + 180 + 8 * 60, board.Score);		// path, then the other eight of the column
 			for (int x = 0; x < 7; x++)
 				Assert.Equal(Column(made, x), Column(fired, x));
@@ -243,15 +211,16 @@ namespace LostCubes.Tests
 		[Fact]
 		public void APathEndingDiagonallyMakesASurroundBombThatFiresItsThreeByThree()
 		{
-			BoardManager board = Play("BoardBombs");
+			ToMap(7);
+			BoardManager board = Play(7, "BoardBombs");
 
 			Move("2,3", "3,3", "4,3", "5,4");
 			Assert.Equal(360, board.Score);
-			string[,] made = Cells();
-			Assert.Equal("sM", made[4, 5]);
+			string[,] made = Board();
+			Assert.Equal(" sM ", made[4, 5]);
 
 			Move("5,4", "6,5", "6,6");
-			string[,] fired = Cells();
+			string[,] fired = Board();
 			// bomb 60, the last fruit 60, the seven other cubes of the 3 x 3 (7 x 60); the path's fruit
 			// inside the 3 x 3 is left to the blast (TileNoneScoreList) and gone before it comes
 			Assert.Equal(360 + 540, board.Score);
@@ -263,26 +232,28 @@ namespace LostCubes.Tests
 		[Fact]
 		public void APathOfEightMakesAColorBombThatFiresEveryCubeOfItsColour()
 		{
-			BoardManager board = Play("BoardBombs");
+			ToMap(7);
+			BoardManager board = Play(7, "BoardBombs");
 
 			Move("0,1", "1,1", "2,1", "3,1", "4,1", "5,1", "6,1", "7,1");
 			Assert.Equal(1440, board.Score);		// 8 x 60 x3
-			Assert.Equal("CB", Cells()[1, 7]);
+			Assert.Equal(" CB ", Board()[1, 7]);
 
 			Move("7,1", "8,1", "8,2");
 			// path 60 + 2 x 60, then the sixteen other mangos on the board (mangos never drop in)
 			Assert.Equal(1440 + 180 + 16 * 60, board.Score);
-			Assert.DoesNotContain(Cells().Cast<string>(), c => c.Contains("Ma") || c.EndsWith("M"));
+			Assert.DoesNotContain(Board().Cast<string>(), c => c.Contains("Ma") || c[2] == 'M');
 		}
 
 		[Fact]
 		public void TwoBombsDrawnTogetherCombineIntoACrossBomb()
 		{
-			BoardManager board = Play("BoardBombs");
-			string[,] before = Cells();
+			ToMap(7);
+			BoardManager board = Play(7, "BoardBombs");
+			string[,] before = Board();
 
 			Move("5,2", "6,2");		// a peach HBomb and a grape VBomb: row 2 and column 6
-			string[,] after = Cells();
+			string[,] after = Board();
 			Assert.Equal(2 * 60 + 15 * 60, board.Score);
 			Assert.Equal(19f, board.GameConstraint);
 			foreach (int x in new[] { 0, 1, 2, 3, 4, 5, 7, 8 })
@@ -293,7 +264,8 @@ namespace LostCubes.Tests
 		[Fact]
 		public void ABombInABlastFiresInTurnWhileTheBoardTakesNoInput()
 		{
-			BoardManager board = Play("BoardBombs");
+			ToMap(7);
+			BoardManager board = Play(7, "BoardBombs");
 
 			Game.Drag("0,6", "1,6", "2,6");		// a strawberry HBomb fires row 6 with the lemon VBomb in it
 			bool locked = false;

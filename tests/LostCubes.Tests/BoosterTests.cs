@@ -1,9 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using GameScene;
 using LostCubesHost;
 using Xunit;
+using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
@@ -12,60 +12,6 @@ namespace LostCubes.Tests
 	// charms FreezeTime 60, MoreHeartSlots 120), UserInfo.xml (100 gold, 5 hearts), GameConfig (refill 100 gold).
 	public class BoosterTests
 	{
-		// A player whose levels 1..last are open, those before `last` passed with three stars, on the map.
-		// `setUp` changes the player's data before the map opens, as a saved game would have it.
-		internal static string ToMap(int last, Action<UserInfo> setUp = null)
-		{
-			string dir = StartTests.Start();
-			UserInfo user = Main.inst.userInfo;
-			for (int id = 1; id <= last; id++)
-			{
-				user.SetLevelUnlocked(id, true);
-				if (id < last)
-					user.SetLevelHiscore(id, 2000);
-			}
-			if (setUp != null)
-				setUp(user);
-			Game.Tap("ButtonPlay");
-			Game.WaitLoaded();
-			return dir;
-		}
-
-		// Level 1 (passed: no tutorial) from the map to the running game, through its brief.
-		static void PlayLevelOne(params string[] boosterButtons)
-		{
-			Game.Tap("Level1");
-			Game.Wait(1f);
-			foreach (string button in boosterButtons)
-				Game.Tap(button);
-			Game.Tap("ButtonPlay");
-			Game.WaitLoaded();
-			Game.Wait(3f);
-			Assert.True(GameSceeneManager.IsRunning);
-		}
-
-		// The player's data as saved in the user's folder.
-		internal static UserInfo Saved()
-		{
-			return XML.DeserializeObject(XML.LoadUserXML("UserInfo.xml"), "UserInfo") as UserInfo;
-		}
-
-		// The name of the popup on top, or null.
-		internal static string TopPopup()
-		{
-			string line = Game.Look().Split('\n').FirstOrDefault(l => l.StartsWith("popup "));
-			return line == null ? null : line.Substring(6, line.IndexOf(':') - 6);
-		}
-
-		// The board as `look` shows it: the cube of each cell, [y][x].
-		static List<string[]> Board()
-		{
-			List<string> lines = Game.Look().Split('\n').ToList();
-			int header = lines.FindIndex(l => l.StartsWith("board ("));
-			return lines.Skip(header + 1).Take(9)
-				.Select(l => Enumerable.Range(0, 9).Select(x => l.Substring(3 + x * 5, 2)).ToArray()).ToList();
-		}
-
 		static int Moves()
 		{
 			return (int)GameSceeneManager.boardManager.GameConstraint;
@@ -91,7 +37,7 @@ namespace LostCubes.Tests
 			Assert.Equal(75, Saved().gold);
 			Assert.Equal(4, Saved().ticket);
 			Assert.Equal(15, Moves());
-			Assert.Equal(2, Board().SelectMany(row => row).Count(c => (c[0] == 'h' || c[0] == 'v') && char.IsUpper(c[1])));
+			Assert.Equal(2, Board().Cast<string>().Count(c => (c[1] == 'h' || c[1] == 'v') && char.IsUpper(c[2])));
 		}
 
 		[Fact]
@@ -113,15 +59,15 @@ namespace LostCubes.Tests
 
 			Assert.Equal(12, Saved().gold);
 			Assert.Equal(10, Moves());
-			Assert.DoesNotContain(Board().SelectMany(row => row), c => c[0] == 'h' || c[0] == 'v');
+			Assert.DoesNotContain(Board().Cast<string>(), c => c[1] == 'h' || c[1] == 'v');
 		}
 
 		[Fact]
 		public void AnInGameBoosterIsUsedOnTheBoardAndPaid()
 		{
 			ToMap(3);
-			PlayLevelOne();
-			List<string[]> before = Board();
+			Play(1);
+			string[,] before = Board();
 
 			Game.Tap("BoosterPanel3/Button");	// remove one fruit, 8
 			Game.Wait(0.5f);
@@ -129,11 +75,11 @@ namespace LostCubes.Tests
 			Game.Tap("4,4");
 			Game.Wait(3f);
 
-			List<string[]> after = Board();
+			string[,] after = Board();
 			for (int y = 1; y <= 4; y++)
-				Assert.Equal(before[y - 1][4], after[y][4]);	// the cubes above it fell one cell
+				Assert.Equal(before[y - 1, 4], after[y, 4]);	// the cubes above it fell one cell
 			for (int y = 5; y < 9; y++)
-				Assert.Equal(before[y][4], after[y][4]);
+				Assert.Equal(before[y, 4], after[y, 4]);
 			Assert.Equal(92, Saved().gold);
 			Assert.Equal(10, Moves());
 			Assert.Null(TopPopup());
@@ -143,7 +89,7 @@ namespace LostCubes.Tests
 		public void PlusBuysFiveMovesForGold()
 		{
 			ToMap(2);
-			PlayLevelOne();
+			Play(1);
 
 			Game.Tap("ButtonPlus");
 			Game.Wait(0.5f);
@@ -217,7 +163,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void EachBoosterIsOfferedWhereItsUsageTypeSays()
 		{
-			StartTests.Start();
+			Start();
 			BoosterManager boosters = BoosterManager.inst;
 			Assert.Equal(new[] { BoosterTypeDef.StartWithVHBoom, BoosterTypeDef.StartWithColorBoom, BoosterTypeDef.FiveMoreMove },
 				boosters.GetAvailableBooster(LevelData.OBJECTIVE.ReachScore, LevelData.CONSTRAINT.MoveCount, BoosterUsageTypeDef.StartGame));
@@ -237,8 +183,8 @@ namespace LostCubes.Tests
 		public void InTheGameTooLittleGoldOpensGetGoldAndTheGameGoesOnUnchanged()
 		{
 			ToMap(3, user => user.gold = 5);
-			PlayLevelOne();
-			List<string[]> before = Board();
+			Play(1);
+			string[,] before = Board();
 
 			// an in-game booster: GET_GOLD when it is used; closed, nothing is removed
 			Game.Tap("BoosterPanel3/Button");
@@ -250,7 +196,7 @@ namespace LostCubes.Tests
 			Game.Tap("ButtonClose");
 			Game.Wait(1f);
 			Assert.True(GameSceeneManager.IsRunning);
-			Assert.Equal(before.Select(r => string.Join(" ", r)), Board().Select(r => string.Join(" ", r)));
+			Assert.Equal(before, Board());
 
 			// "+": GET_GOLD after the confirmation; closed, no moves are added
 			Game.Tap("ButtonPlus");

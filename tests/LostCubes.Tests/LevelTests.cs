@@ -1,10 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameScene;
 using LostCubesHost;
 using UnityEngine;
 using Xunit;
+using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
@@ -12,55 +12,17 @@ namespace LostCubes.Tests
 	// BRIEF_MSG starting the game, the end of the game (win / lose), play on, retry, pause.
 	public class LevelTests
 	{
-		// A saved game with levels 1..last open (as wins would have left it), from the Welcome screen to the map.
-		static string OnTheMap(int last)
-		{
-			string dir = StartTests.Start();
-			for (int id = 2; id <= last; id++)
-				Main.inst.userInfo.SetLevelUnlocked(id, true);
-			Game.Tap("ButtonPlay");
-			Game.WaitLoaded();
-			return dir;
-		}
-
-		// From the map: the level's BRIEF, Play, the GameScreen, until BRIEF_MSG has started the game.
-		static void Play(int id)
-		{
-			Game.Tap("Level" + id);
-			Game.Wait(1f);
-			Game.Tap("ButtonPlay");
-			Game.WaitLoaded();
-			WaitFor(() => GameSceeneManager.IsRunning);
-		}
-
-		static void WaitFor(Func<bool> done, float maxSeconds = 10f)
-		{
-			for (float t = 0; t < maxSeconds && !done(); t += EngineHost.FrameStep)
-				Game.Frame();
-			Assert.True(done(), "waited " + maxSeconds + " s");
-		}
-
 		// Until the popup is on top and has shown its texts and buttons.
 		static void WaitForPopup(string popup)
 		{
-			WaitFor(() => OnTop(popup));
+			WaitFor(() => TopPopup() == popup);
 			Game.Wait(0.5f);
-		}
-
-		static bool OnTop(string popup)
-		{
-			return Game.Look().Split('\n').FirstOrDefault(l => l.StartsWith("popup ")) is string top && top.StartsWith("popup " + popup + ":");
-		}
-
-		static string Saved(string dir)
-		{
-			return File.ReadAllText(Path.Combine(dir, "UserInfo.xml"));
 		}
 
 		[Fact]
 		public void TappingALevelOpensItsBriefAndPlaySpendsAHeartThenBriefMsgStartsTheGame()
 		{
-			string dir = OnTheMap(7);
+			ToMap(7);
 			int hearts = Main.inst.userInfo.ticket;
 
 			Game.Tap("Level8");	// locked
@@ -69,16 +31,16 @@ namespace LostCubes.Tests
 
 			Game.Tap("Level7");
 			Game.Wait(1f);
-			Assert.True(OnTop("BRIEF"));
+			Assert.Equal("BRIEF", TopPopup());
 			Assert.Contains("\"LEVEL 7\"", Game.Look());
 
 			Game.Tap("ButtonPlay");
 			Assert.Equal(hearts - 1, Main.inst.userInfo.ticket);
-			Assert.Contains("<ticket>" + (hearts - 1) + "</ticket>", Saved(dir));
+			Assert.Equal(hearts - 1, Saved().ticket);
 			Game.WaitLoaded();
 			Game.Wait(1f);
 			Assert.Contains("level 7: ReachScore, not running", Game.Look());
-			Assert.True(OnTop("BRIEF_MSG"));
+			Assert.Equal("BRIEF_MSG", TopPopup());
 
 			WaitFor(() => GameSceeneManager.IsRunning);
 			Assert.DoesNotContain("popup", Game.Look());
@@ -87,7 +49,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void WinningSavesTheHighScoreUnlocksTheNextLevelRefundsTheHeartOnceAndNextGoesToTheMap()
 		{
-			string dir = OnTheMap(7);
+			ToMap(7);
 			Play(7);
 			int hearts = Main.inst.userInfo.ticket;
 
@@ -101,22 +63,21 @@ namespace LostCubes.Tests
 			Assert.Equal(hearts + 1, Main.inst.userInfo.ticket);
 			Assert.Equal(3, Main.inst.userInfo.GetLevelStar(7));
 			Assert.True(Main.inst.userInfo.GetLevelUnlocked(8));
-			string saved = Saved(dir);
-			Assert.Contains("<levelId>7</levelId>\n      <unlocked>true</unlocked>\n      <hiScore>2500</hiScore>", saved.Replace("\r", ""));
-			Assert.Contains("<levelId>8</levelId>\n      <unlocked>true</unlocked>", saved.Replace("\r", ""));
+			Assert.Equal(2500, Saved().GetLevelHiscore(7));
+			Assert.True(Saved().GetLevelUnlocked(8));
 
 			Game.Tap("ButtonNext");
 			// the house ad's loader: its Continue button scales in once the map is loaded behind it
 			WaitFor(() => Game.FindLive("ButtonContinue") is GameObject button && button.transform.FindChild("Anim").animation.IsPlaying("ScaleIN"));
 			Game.Tap("ButtonContinue");
 			Game.WaitLoaded();
-			Assert.Contains("open: Level1 Level2 Level3 Level4 Level5 Level6 Level7(3*) Level8", Game.Look());
+			Assert.Contains(" Level7(3*) Level8" + Environment.NewLine, Game.Look());
 		}
 
 		[Fact]
 		public void LosingOffersPlayOnWhichBuysFiveMovesWithGoldOrOpensGetGoldFirst()
 		{
-			OnTheMap(7);
+			ToMap(7);
 			Play(7);
 
 			GameSceeneManager.boardManager.GameConstraint = 0;
@@ -129,7 +90,7 @@ namespace LostCubes.Tests
 			Main.inst.userInfo.gold = 5;
 			Game.Tap("ButtonContinue");
 			Game.Wait(1f);
-			Assert.True(OnTop("GET_GOLD"));
+			Assert.Equal("GET_GOLD", TopPopup());
 			Assert.Equal(0, GameSceeneManager.boardManager.GameConstraint);
 			Main.inst.userInfo.gold = 15;
 			Game.Tap("ButtonClose");
@@ -144,7 +105,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void LosingACollectLevelShowsEachTargetInItsOwnRow()
 		{
-			OnTheMap(5);
+			ToMap(5);
 			Play(5);	// Apple x12, Grape x12
 
 			GameSceeneManager.boardManager.GameTarget[0] = 3;
@@ -164,7 +125,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void RetryAfterALossWithoutAHeartOpensNoTicket()
 		{
-			OnTheMap(7);
+			ToMap(7);
 			Play(7);
 			GameSceeneManager.boardManager.GameConstraint = 0;
 			WaitForPopup("FAIL_CONFIRM1");
@@ -177,20 +138,20 @@ namespace LostCubes.Tests
 			Main.inst.userInfo.lastPlayTime = DateTime.Now.ToFileTime();
 			Game.Tap("ButtonRetry");
 			Game.Wait(1f);
-			Assert.True(OnTop("NO_TICKET"));
+			Assert.Equal("NO_TICKET", TopPopup());
 			Assert.DoesNotContain("BRIEF_IN_GAME", Game.Look());
 		}
 
 		[Fact]
 		public void PauseStopsTheClockClosingOptionResumesAndItsQuitEndsTheLevel()
 		{
-			OnTheMap(2);
+			ToMap(2);
 			Main.inst.userInfo.SetLevelHiscore(2, 600);	// level 2 (60 s) played before: no tutorial
 			Play(2);
 
 			Game.Tap("ButtonPause");
 			Game.Wait(0.5f);
-			Assert.True(OnTop("OPTION"));
+			Assert.Equal("OPTION", TopPopup());
 			Assert.False(GameSceeneManager.IsRunning);
 			float clock = GameSceeneManager.GameConstraint;
 			Game.Wait(2f);
@@ -211,12 +172,12 @@ namespace LostCubes.Tests
 		[Fact]
 		public void WhenTheLastPopupClosesTheMapShowsItsBarsAgain()
 		{
-			OnTheMap(2);
+			ToMap(2);
 			Transform topBar = GameObject.Find("TopGUI").transform.FindChild("Anim");
 
 			Game.Tap("ButtonOption");
 			Game.Wait(1f);
-			Assert.True(OnTop("OPTION"));
+			Assert.Equal("OPTION", TopPopup());
 			Game.Tap("ButtonClose");
 			WaitFor(() => PopupManager.inst.IsClean());
 			Assert.True(topBar.animation.IsPlaying("BARtop-In"));

@@ -3,6 +3,7 @@ using System.Linq;
 using GameScene;
 using LostCubesHost;
 using Xunit;
+using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
@@ -14,59 +15,23 @@ namespace LostCubes.Tests
 	// Apple (2,5) between the Apples (1,5) and (3,5).
 	public class ObstacleTests
 	{
-		// From the map into `level` played on `board`, through the brief (and the level's tutorial) until it runs.
-		static void Play(int level, string board)
-		{
-			StartTests.Start();
-			Main.inst.userInfo.SetLevelUnlocked(level, true);
-			Game.Tap("ButtonPlay");
-			Game.WaitLoaded();
-			Game.Tap("Level" + level);
-			Game.Wait(0.5f);
-			Main.inst.currentLevelData.boardName = board;
-			Game.Tap("ButtonPlay");
-			Game.WaitLoaded();
-			for (float t = 0; t < 10f && !GameSceeneManager.IsRunning; t += 0.5f)
-			{
-				if (Game.FindLive("ButtonNext") != null)
-					Game.Tap("ButtonNext");
-				Game.Wait(0.5f);
-			}
-			Assert.True(GameSceeneManager.IsRunning);
-		}
-
-		// One drag over board cells, then the board settles.
-		static void Move(params string[] cells)
-		{
-			Game.Drag(cells);
-			Game.Wait(3f);
-		}
-
-		// The board as `look` shows it, [y][x]: cage mark, cube, floor mark ("#Ap:" = caged Apple on DoubleGel).
-		static List<string[]> Board()
-		{
-			List<string> lines = Game.Look().Split('\n').ToList();
-			int header = lines.FindIndex(l => l.StartsWith("board ("));
-			return lines.Skip(header + 1).Take(9)
-				.Select(l => Enumerable.Range(0, 9).Select(x => l.Substring(2 + x * 5, 4)).ToArray()).ToList();
-		}
-
 		[Fact]
 		public void GelAndCage_APathCannotStartCagedAndAClearTakesOneLayerOffEach()
 		{
+			ToMap(3);
 			Play(3, "BoardObstacles");   // DestroyGel
 			Assert.Equal(2, GameSceeneManager.JellyCount);
-			Assert.Equal("#Ap ", Board()[8][1]);
+			Assert.Equal("#Ap ", Board()[8, 1]);
 
 			Move("1,8", "2,8", "3,7");   // three Apples, but from the cage: refused
 			Assert.Equal(0, GameSceeneManager.boardManager.MoveUsed);
 
 			Move("2,8", "1,8", "0,8");
-			List<string[]> board = Board();
+			string[,] board = Board();
 			Assert.Equal(1, GameSceeneManager.boardManager.MoveUsed);
-			Assert.EndsWith(".", board[8][0]);    // DoubleGel -> Gel
-			Assert.EndsWith(" ", board[8][2]);    // Gel cleared
-			Assert.Equal(" Ap ", board[8][1]);    // the cage broke, its Apple stayed
+			Assert.EndsWith(".", board[8, 0]);    // DoubleGel -> Gel
+			Assert.EndsWith(" ", board[8, 2]);    // Gel cleared
+			Assert.Equal(" Ap ", board[8, 1]);    // the cage broke, its Apple stayed
 			Assert.Equal(1, GameSceeneManager.JellyCount);
 			Assert.Equal(2, GameSceeneManager.JellyMaxCount);
 		}
@@ -74,43 +39,47 @@ namespace LostCubes.Tests
 		[Fact]
 		public void Blocks_ABlastStopsAtABlastBlockAndWearsABlockDownThatDoesNotFall()
 		{
+			ToMap(6);
 			Play(6, "BoardObstacles");
 			Move("2,2", "2,3", "2,4");   // fires the CoconutHBomb along row 4
 
-			List<string[]> board = Board();
-			Assert.NotEqual(" BB ", board[4][1]);   // blasted
-			Assert.Equal(" B4 ", board[4][0]);      // behind the BlastBlock: untouched
-			Assert.Equal(" B1 ", board[3][4]);      // Block2 -> Block by the blast's radiance, still above its emptied tile
-			Assert.Equal("#Co ", board[3][5]);      // the caged Coconut neither broke nor fell
+			string[,] board = Board();
+			Assert.NotEqual(" BB ", board[4, 1]);   // blasted
+			Assert.Equal(" B4 ", board[4, 0]);      // behind the BlastBlock: untouched
+			Assert.Equal(" B1 ", board[3, 4]);      // Block2 -> Block by the blast's radiance, still above its emptied tile
+			Assert.Equal("#Co ", board[3, 5]);      // the caged Coconut neither broke nor fell
 		}
 
 		[Fact]
 		public void Chocolate_SpreadsToOneNeighbourAfterASettledMove()
 		{
+			ToMap(6);
 			Play(6, "BoardObstacles");
 			Move("6,8", "7,8", "8,8");   // the first move of a level lets it rest
-			Assert.Equal(1, Board().SelectMany(row => row).Count(c => c == " Ch "));
+			Assert.Equal(1, Board().Cast<string>().Count(c => c == " Ch "));
 
 			Move("2,2", "2,3", "2,4");
-			List<string[]> board = Board();
-			Assert.Equal(" Ch ", board[7][1]);
-			Assert.Equal(2, board.SelectMany(row => row).Count(c => c == " Ch "));
-			Assert.Contains(" Ch ", new[] { board[6][1], board[7][0], board[7][2] });
+			string[,] board = Board();
+			Assert.Equal(" Ch ", board[7, 1]);
+			Assert.Equal(2, board.Cast<string>().Count(c => c == " Ch "));
+			Assert.Contains(" Ch ", new[] { board[6, 1], board[7, 0], board[7, 2] });
 		}
 
 		[Fact]
 		public void BeachBall_LeavesAtTheBottomCountsAndANewOneDropsIn()
 		{
+			ToMap(4);
 			Play(4, "BoardObstacles");   // DropToBottom: two BeachBalls
 			Move("6,8", "7,8", "8,8");
 
 			Assert.Equal(1, GameSceeneManager.GameTarget[0]);
-			Assert.Single(Board().SelectMany(row => row), c => c == " Ba ");
+			Assert.Single(Board().Cast<string>(), c => c == " Ba ");
 		}
 
 		[Fact]
 		public void DestroyCube_ClearedCubesOfATargetTypeCountButACagedOneIsNotCleared()
 		{
+			ToMap(5);
 			Play(5, "BoardObstacles");   // DestroyCube: 12 Apples, 12 Grapes
 			Move("2,8", "1,8", "0,8");
 
@@ -120,13 +89,14 @@ namespace LostCubes.Tests
 		[Fact]
 		public void Portal_ACubeThatFallsIntoPortalInComesOutOfItsPortalOut()
 		{
+			ToMap(6);
 			Play(6, "BoardPortals");
 			Game.Drag("1,5", "2,5", "3,5");   // clears the Apple under portal-out 1
 			Game.Wait(1f);
 
-			List<string[]> board = Board();
-			Assert.Equal(" Le ", board[5][2]);   // the Lemon of portal-in 1, past the wall
-			Assert.Equal(" Co ", board[3][2]);   // the Coconut above fell into portal-in 1
+			string[,] board = Board();
+			Assert.Equal(" Le ", board[5, 2]);   // the Lemon of portal-in 1, past the wall
+			Assert.Equal(" Co ", board[3, 2]);   // the Coconut above fell into portal-in 1
 		}
 	}
 }

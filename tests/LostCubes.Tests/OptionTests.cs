@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using LostCubesHost;
 using Xunit;
+using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
@@ -12,7 +13,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void MusicSwitchIsSavedAndKeptAfterARestart()
 		{
-			string dir = StartTests.Start();
+			string dir = Start();
 			Game.Tap("ButtonOption");
 			Game.Wait(1f);
 			Game.Tap("TextMusic/Switch/Slide");
@@ -20,17 +21,17 @@ namespace LostCubes.Tests
 			Assert.Contains("music: MENU_MAP (off)", Game.Look());
 			Assert.Contains("<musicOn>false</musicOn>", File.ReadAllText(Path.Combine(dir, "GameSetting.xml")));
 
-			StartTests.Start(dir);
+			Start(dir);
 			Assert.Contains("music: MENU_MAP (off)", Game.Look());
 		}
 
 		[Fact]
 		public void ChoosingALanguageSavesItAndReTextsTheOpenPopups()
 		{
-			string dir = StartTests.NewDataDir();
+			string dir = NewDataDir();
 			File.WriteAllText(Path.Combine(dir, "GameSetting.xml"),
 				"<GameSetting><languageCode>da-DK</languageCode><soundOn>true</soundOn><musicOn>true</musicOn></GameSetting>");
-			StartTests.Start(dir);
+			Start(dir);
 			Game.Tap("ButtonOption");
 			Game.Wait(1f);
 			Assert.Contains("popup OPTION2: \"INDSTILLINGER\"", Game.Look());
@@ -48,7 +49,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void TutorialQuestRefusesOtherTilesAndGoesOnAfterItsDestroy()
 		{
-			StartTests.Start();
+			Start();
 			Game.Tap("ButtonPlay");
 			Game.WaitLoaded();
 			Game.Wait(3f);
@@ -57,7 +58,7 @@ namespace LostCubes.Tests
 			string screen = Game.Look();
 			Assert.Contains("accepts: Tile38 Tile48 Tile58 until CubeDestroy3", screen);
 
-			Game.Drag(SameCubesInARowAbove(screen, 8));
+			Game.Drag(SameCubesInARowAbove(8));
 			Game.Wait(1f);
 			screen = Game.Look();
 			Assert.Contains("moves 10 (used 0)", screen);
@@ -71,20 +72,16 @@ namespace LostCubes.Tests
 			Assert.Contains("tutorial: \"NICE!", screen);
 		}
 
-		// Three same cubes side by side in a board row above `row`, as `look` shows the board.
-		static string[] SameCubesInARowAbove(string screen, int row)
+		// Three same cubes side by side in a board row above `row`.
+		static string[] SameCubesInARowAbove(int row)
 		{
-			string[] lines = screen.Split('\n');
-			int top = Array.FindIndex(lines, l => l.StartsWith("board")) + 1;
+			string[,] cells = Board();
 			for (int y = 0; y < row; y++)
-			{
-				string[] cells = lines[top + y].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-				for (int x = 0; x + 2 < cells.Length; x++)
+				for (int x = 0; x + 2 < 9; x++)
 				{
-					if (cells[x] == cells[x + 1] && cells[x] == cells[x + 2])
+					if (cells[y, x] == cells[y, x + 1] && cells[y, x] == cells[y, x + 2])
 						return Enumerable.Range(x, 3).Select(i => i + "," + y).ToArray();
 				}
-			}
 			throw new InvalidOperationException("no three same cubes in a row on the board");
 		}
 	}

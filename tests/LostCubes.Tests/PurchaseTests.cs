@@ -1,6 +1,7 @@
 using System.Linq;
 using LostCubesHost;
 using Xunit;
+using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
@@ -16,13 +17,13 @@ namespace LostCubes.Tests
 		{
 			Game.Tap("GoldPanel/Button");
 			Game.Wait(1f);
-			Assert.Equal("GET_GOLD", BoosterTests.TopPopup());
+			Assert.Equal("GET_GOLD", TopPopup());
 		}
 
 		[Fact]
 		public void AGoldPurchaseRefusedByTheBillingLeavesTheGoldUnchanged()
 		{
-			BoosterTests.ToMap(2);
+			ToMap(2);
 			OpenGetGold();
 			string offers = Game.Look();
 			Assert.Equal(5, offers.Split(' ').Count(w => w.Contains("/ButtonBuy[$")));
@@ -34,15 +35,15 @@ namespace LostCubes.Tests
 			Game.Answer("Ok");
 			Game.Wait(1f);
 
-			Assert.Null(BoosterTests.TopPopup());
+			Assert.Null(TopPopup());
 			Assert.Equal(100, Main.inst.userInfo.gold);
-			Assert.Equal(100, BoosterTests.Saved().gold);
+			Assert.Equal(100, Saved().gold);
 		}
 
 		[Fact]
 		public void APurchaseMarkedPaidCreditsTheOffersQuantityAndSaves()
 		{
-			BoosterTests.ToMap(2);
+			ToMap(2);
 			OpenGetGold();
 
 			GoogleIAB.MarkPaidForTest(Gold55);
@@ -50,54 +51,54 @@ namespace LostCubes.Tests
 			Game.Wait(4f);
 
 			Assert.Null(EtceteraAndroid.ShownAlert);
-			Assert.Null(BoosterTests.TopPopup());
-			Assert.Equal(155, BoosterTests.Saved().gold);
+			Assert.Null(TopPopup());
+			Assert.Equal(155, Saved().gold);
 		}
 
 		[Fact]
 		public void APaidPurchaseFromARefillWithTooLittleGoldCompletesTheRefill()
 		{
-			BoosterTests.ToMap(2, user => { user.gold = 50; user.ticket = 1; user.lastPlayTime = System.DateTime.Now.ToFileTime(); });
+			ToMap(2, user => { user.gold = 50; user.ticket = 1; user.lastPlayTime = System.DateTime.Now.ToFileTime(); });
 			Game.Tap("ButtonMoreTicket");
 			Game.Wait(1f);
 			Game.Tap("ButtonBuy");
 			Game.Wait(1f);
-			Assert.Equal("GET_GOLD", BoosterTests.TopPopup());
+			Assert.Equal("GET_GOLD", TopPopup());
 
 			GoogleIAB.MarkPaidForTest(Gold55);
 			Game.Tap("Panel2/ButtonBuy");
 			Game.Wait(4f);
 
-			Assert.Equal(5, BoosterTests.Saved().gold);	// 50 + 55 - the refill's 100
-			Assert.Equal(GameConfig.inst.TicketSlot, BoosterTests.Saved().ticket);
+			Assert.Equal(5, Saved().gold);	// 50 + 55 - the refill's 100
+			Assert.Equal(GameConfig.inst.TicketSlot, Saved().ticket);
 		}
 
 		[Fact]
 		public void TheChapterGateOpenedWithPassportsUnlocksTheNextChapter()
 		{
-			BoosterTests.ToMap(4, user =>
+			ToMap(4, user =>
 			{
 				user.SetLevelHiscore(4, 2000);	// chapter 1 (levels 1-4) passed, its gate open
 				user.SetLevelUnlocked(10001, true);
 			});
 			Game.Tap("Level10001");
 			Game.Wait(1f);
-			Assert.Equal("ASK_PASSPORT", BoosterTests.TopPopup());
+			Assert.Equal("ASK_PASSPORT", TopPopup());
 			Game.Tap("ButtonBuy");
 			Game.Wait(1f);
 			Assert.True(Main.inst.userInfo.GetLevelUnlocked(5));
 
 			// the map shows the new chapter (about 11 s of the game's own animation), then saves
-			for (int i = 0; i < 40 && !BoosterTests.Saved().GetLevelUnlocked(5); i++)
+			for (int i = 0; i < 40 && !Saved().GetLevelUnlocked(5); i++)
 				Game.Wait(0.5f);
-			Assert.True(BoosterTests.Saved().GetLevelUnlocked(5));
-			Assert.Equal(0, BoosterTests.Saved().passport);
+			Assert.True(Saved().GetLevelUnlocked(5));
+			Assert.Equal(0, Saved().passport);
 		}
 
 		[Fact]
 		public void TheLastChaptersGateIsComingSoon()
 		{
-			BoosterTests.ToMap(8, user =>
+			ToMap(8, user =>
 			{
 				user.SetLevelHiscore(8, 2000);
 				user.SetLevelUnlocked(10001, true);
@@ -105,7 +106,7 @@ namespace LostCubes.Tests
 			});
 			Game.Tap("Level10002");
 			Game.Wait(1f);
-			Assert.Equal("COMMING_SOON", BoosterTests.TopPopup());
+			Assert.Equal("COMMING_SOON", TopPopup());
 		}
 	}
 }

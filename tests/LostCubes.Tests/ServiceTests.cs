@@ -3,6 +3,7 @@ using System.Linq;
 using LostCubesHost;
 using UnityEngine;
 using Xunit;
+using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
@@ -12,11 +13,11 @@ namespace LostCubes.Tests
 		[Fact]
 		public void AnalyticsSessionFollowsLaunchAndPauseAndEventsAreLogged()
 		{
-			StartTests.Start();
+			Start();
 			Game.Pause();
 			Assert.False(FlurryAndroid.SessionActive);
 
-			StartTests.Start();
+			Start();
 			Assert.True(FlurryAndroid.SessionActive);
 			Game.Pause();
 			Assert.False(FlurryAndroid.SessionActive);
@@ -31,7 +32,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void BackKeyAsksBeforeExitAndCancelStays()
 		{
-			StartTests.Start();
+			Start();
 			Game.Key("Escape");
 			Assert.Contains("alert: Warning \"Do you want to exit game?\" buttons: OK Cancel", Game.Look());
 
@@ -46,7 +47,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void FacebookLoginGivesMyProfileAndFriendsAndSavesThem()
 		{
-			string dir = StartTests.Start();
+			string dir = Start();
 			FacebookStandIn.AccountFile = Path.Combine(dir, "account.xml");
 			File.WriteAllText(FacebookStandIn.AccountFile,
 				"<FacebookAccount id=\"1001\" name=\"Ann Example\" first_name=\"Ann\" last_name=\"Example\">"
@@ -65,7 +66,7 @@ namespace LostCubes.Tests
 		[Fact]
 		public void FacebookLoginWithoutAnAccountFails()
 		{
-			string dir = StartTests.Start();
+			string dir = Start();
 			FacebookStandIn.AccountFile = Path.Combine(dir, "no-account.xml");
 			string result = null;
 			ServerUserManager.inst.LoadAllInitialServerUserData(m => result = "ok", e => result = "failed: " + e);

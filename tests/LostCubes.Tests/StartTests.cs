@@ -1,31 +1,13 @@
-using System;
 using System.IO;
 using LostCubesHost;
 using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
 	// The game boots as the program joins it: Main.Start, its data, the Welcome screen.
 	public class StartTests
 	{
-		internal static string NewDataDir()
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "lostcubes-test-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			return dir;
-		}
-
-		// Boots as the program does and waits for the first scene.
-		internal static string Start(string dir = null)
-		{
-			dir = dir ?? NewDataDir();
-			Game.Boot(dir);
-			Game.WaitLoaded();
-			return dir;
-		}
-
 		[Fact]
 		public void BootShowsWelcomeAndWritesTheUsersData()
 		{

@@ -9,10 +9,6 @@ using GameScene.Data.GameObject.Cubes;
 /// </summary>
 public class CubeManager : MonoBehaviour
 {
-	public const string CUBE_CONFIG_FILE = "CubesConfig.xml";
-	public const string CUBE_POOL_NAME = "CubePool";
-	public const string CUBE_PARENT_NAME = "3_Cubes";
-
 	public static CubeManager inst;
 
 	//======== Inspector parameters ==============
@@ -33,7 +29,7 @@ public class CubeManager : MonoBehaviour
 	void LoadCubeConfig()
 	{
 		cubeConfigList = new Dictionary<CubeType, CubeConfig>();
-		string data = XML.LoadAppBundleXML(CUBE_CONFIG_FILE);
+		string data = XML.LoadAppBundleXML("CubesConfig.xml");
 		CubesConfigData configData = XML.DeserializeObject(data, "CubesConfigData") as CubesConfigData;
 		foreach (CubeConfig config in configData.cubesConfig)
 		{
@@ -56,8 +52,8 @@ public class CubeManager : MonoBehaviour
 	{
 		if (cubePool == null)
 		{
-			cubePool = PoolManager.Pools.Create(CUBE_POOL_NAME);
-			cubePool.transform.parent = GameObject.Find(CUBE_PARENT_NAME).transform;
+			cubePool = PoolManager.Pools.Create("CubePool");
+			cubePool.transform.parent = GameObject.Find("3_Cubes").transform;
 			cubePool.transform.localPosition = Vector3.zero;
 			cubePool.transform.localScale = Vector3.one;
 			cubeList.Clear();

@@ -13,17 +13,13 @@ public class FacebookUtility : MonoBehaviour
 		FacebookStandIn.Init();
 	}
 
-	public static void login(ResultCallbackDelegate socialManagerMethod = null)
+	public static void login(ResultCallbackDelegate socialManagerMethod)
 	{
-		FacebookStandIn.Login(error => {
-			if (socialManagerMethod != null)
-				socialManagerMethod(error, null);
-		});
+		FacebookStandIn.Login(error => socialManagerMethod(error, null));
 	}
 
 	public static void loginWithShowDialog()
 	{
-		login();
 	}
 
 	public static void graphRequestMe(ResultCallbackDelegate socialManagerMethod)

@@ -50,9 +50,7 @@ public static class MathUtils
 
 	public static float DistanceVector2d(Vector2 a, Vector2 b)
 	{
-		float dx = a.x - b.x;
-		float dy = a.y - b.y;
-		return Mathf.Sqrt(dx * dx + dy * dy);
+		return Vector2.Distance(a, b);
 	}
 
 	/// <summary>

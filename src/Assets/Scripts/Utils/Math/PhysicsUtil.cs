@@ -8,7 +8,7 @@ public static class PhysicsUtil
 	/// <summary>
 	/// Board gravity, in scene units per second squared (a fall of one tile takes about 0.15 s)
 	/// </summary>
-	public const float GRAVITY = 7000f;
+	private const float GRAVITY = 7000f;
 
 	/// <summary>
 	/// The time a cube takes to fall that distance from rest

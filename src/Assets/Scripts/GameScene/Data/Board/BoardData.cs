@@ -55,8 +55,7 @@ namespace GameScene.Data.Board
         public void GenerateCubePool()
         {
             CubePoolList = new List<List<CubeType>>();
-            int columnCount = TileList.Count > 0 ? TileList[0].Count : 0;
-            for (int x = 0; x < columnCount; x++)
+            for (int x = 0; x < TileList[0].Count; x++)
             {
                 List<CubeType> columnPool = new List<CubeType>();
                 AddCubesToPool(columnPool, TileList.Count);

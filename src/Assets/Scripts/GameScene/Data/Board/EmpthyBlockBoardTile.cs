@@ -5,9 +5,5 @@ namespace GameScene.Data.Board
     /// </summary>
     public class EmpthyBlockBoardTile : GenericBoardTileData
     {
-        public EmpthyBlockBoardTile()
-        {
-            TypeName = "EmpthyBlockBoardTile";
-        }
     }
 }

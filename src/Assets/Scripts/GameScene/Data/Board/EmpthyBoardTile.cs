@@ -5,9 +5,5 @@ namespace GameScene.Data.Board
     /// </summary>
     public class EmpthyBoardTile : GenericBoardTileData
     {
-        public EmpthyBoardTile()
-        {
-            TypeName = "EmpthyBoardTile";
-        }
     }
 }

@@ -15,9 +15,6 @@ namespace GameScene.Data.Board
         public int STARTLOCATION_X = 43;
         public int STARTLOCATION_Y = 672;
 
-        protected const float ENLARGE_COLLISION_SCALE = 1.2f;
-        protected const float REDUCE_COLLISION_SCALE = 0.6f;
-
         private Vector2 _boardPosition;
         /// <summary>
         /// x = column, y = row (row 0 is the top row)
@@ -39,7 +36,7 @@ namespace GameScene.Data.Board
 
         public Vector3 PositionInScene { get; protected set; }
 
-        public string TypeName { get; protected set; }
+        public string TypeName { get { return GetType().Name; } }
 
         /// <summary>
         /// Name of this tile for the tutorial's input list, e.g. "Tile32" for column 3, row 2

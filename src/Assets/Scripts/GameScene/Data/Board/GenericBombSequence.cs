@@ -36,7 +36,6 @@ namespace GameScene.Data.Board
         protected GenericBombSequence()
         {
             this.BombStep = 1;
-            this.ModifierOperator = SequenceModifier.Operator.None;
             this.TileList = new List<GenericBoardTileData>();
             this.TileRaduisList = new List<List<GenericBoardTileData>>();
             this.EffectTile = new List<GenericBoardTileData>();
@@ -44,7 +43,8 @@ namespace GameScene.Data.Board
 
         public void UpdateModifierStep()
         {
-            this.BombStep = SequenceModifier.Apply(this.BombStep, this.ModifierOperator, this.ModifierStep);
+            if (this.ModifierOperator == SequenceModifier.Operator.Multiply)
+                this.BombStep *= this.ModifierStep;
         }
     }
 }

@@ -5,10 +5,8 @@ namespace GameScene.Data.Board
     /// </summary>
     public class NormalBoardTile : GenericBoardTileData
     {
-        public NormalBoardTile()
-        {
-            TypeName = "NormalBoardTile";
-        }
+        private const float ENLARGE_COLLISION_SCALE = 1.2f;
+        private const float REDUCE_COLLISION_SCALE = 0.6f;
 
         /// <summary>
         /// A diagonal neighbour of the path's end is easier to reach

@@ -11,19 +11,5 @@ namespace GameScene.Data.Board
 
             Multiply,
         }
-
-        /// <summary>
-        /// step (op) modifierStep
-        /// </summary>
-        public static int Apply(int step, Operator op, int modifierStep)
-        {
-            switch (op)
-            {
-                case Operator.Multiply:
-                    return step * modifierStep;
-                default:
-                    return step;
-            }
-        }
     }
 }
