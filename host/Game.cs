@@ -149,6 +149,19 @@ namespace LostCubesHost
 			Touch(points[points.Count - 1], TouchPhase.Ended);
 		}
 
+		// Two fingers about the middle of the screen, from 300 apart to 300 x factor apart, then lifted.
+		public static void Pinch(float factor)
+		{
+			Vector2 middle = new Vector2(Screen.width / 2f, Screen.height / 2f), half = new Vector2(150, 0);
+			for (int i = 0; i <= 11; i++)
+			{
+				Vector2 d = half * (1 + (factor - 1) * Math.Min(i, 10) / 10f);
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i == 11 ? TouchPhase.Ended : TouchPhase.Moved;
+				EngineHost.SetTouches(new Touch(0, middle - d, phase), new Touch(1, middle + d, phase));
+				Frame();
+			}
+		}
+
 		public static void Key(string key)
 		{
 			EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true));

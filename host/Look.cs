@@ -113,8 +113,12 @@ namespace LostCubesHost
 		static void LookMap(StringBuilder sb)
 		{
 			UserInfo user = Main.inst.userInfo;
+			Transform map = SceneManager.inst.currentScene.transform.FindChild("Map");
 			sb.Append("map: gold ").Append(user.gold).Append(", hearts ").Append(user.ticket)
-				.Append(", passports ").Append(user.passport).Append(", open:");
+				.Append(", passports ").Append(user.passport)
+				.Append(", zoom ").Append(map.localScale.x.ToString("0.##")).Append(" at ").Append(Math.Round(map.localPosition.x))
+				.Append(',').Append(Math.Round(map.localPosition.y))
+				.Append(", open:");
 			foreach (UserLevelData level in user.userLevelData.Where(l => l.unlocked))
 			{
 				sb.Append(" Level").Append(level.levelId);

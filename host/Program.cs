@@ -10,7 +10,7 @@ namespace LostCubesHost
 	public static class Program
 	{
 		const string Usage = "usage: Host [--data DIR] [SCRIPT]\n"
-			+ "commands: wait SECONDS | tap NAME | tap X Y | drag NAME NAME ... | key KEY | answer BUTTON"
+			+ "commands: wait SECONDS | tap NAME | tap X Y | drag NAME NAME ... | pinch FACTOR | key KEY | answer BUTTON"
 			+ " | pause | resume | look | quit\n"
 			+ "NAME: an object's name, a path ending in it (TextMusic/Switch/Slide), or a board cell X,Y";
 
@@ -77,6 +77,9 @@ namespace LostCubesHost
 				break;
 			case "drag":
 				Game.Drag(rest);
+				break;
+			case "pinch":
+				Game.Pinch(float.Parse(rest[0], CultureInfo.InvariantCulture));
 				break;
 			case "key":
 				Game.Key(rest[0]);

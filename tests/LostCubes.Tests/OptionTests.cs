@@ -7,7 +7,7 @@ using static LostCubes.Tests.Steps;
 
 namespace LostCubes.Tests
 {
-	// Options, language and the tutorial, through the title's and the game's own screens.
+	// Options, language, how to play, level info, quit and the tutorial, through the title's and the game's own screens.
 	public class OptionTests
 	{
 		[Fact]
@@ -70,6 +70,53 @@ namespace LostCubes.Tests
 			Assert.Contains("moves 9 (used 1)", screen);
 			Assert.DoesNotContain("accepts:", screen);
 			Assert.Contains("tutorial: \"NICE!", screen);
+		}
+
+		[Fact]
+		public void HowToPlayPagesThroughItsContentAndInfoExplainsTheLevelsObjective()
+		{
+			ToMap(3);
+			Game.Tap("ButtonOption");
+			Game.Wait(1f);
+			Game.Tap("ButtonHow");
+			Game.Wait(1f);
+			Assert.Equal("HOW_TO_PLAY", TopPopup());
+			for (int page = 2; page <= 3; page++)
+			{
+				Game.Tap("ButtonNext");
+				Game.Wait(0.5f);
+				Assert.Null(Game.FindLive("HowToPlayPage" + (page - 1)));
+				Assert.NotNull(Game.FindLive("HowToPlayPage" + page));
+			}
+			Assert.Contains("ButtonNext[OK]", Game.Look());
+			Game.Tap("ButtonNext");
+			Game.Wait(1f);
+			Assert.Equal("OPTION", TopPopup());
+			Game.Tap("ButtonClose");
+			WaitFor(() => PopupManager.inst.IsClean());
+
+			// level 2: a score within 60 s, passed before with 2000
+			Game.Tap("Level2");
+			Game.Wait(1f);
+			Game.Tap("ButtonInfo");
+			Game.Wait(1f);
+			Assert.Contains("popup INFO: \"PLAY LIKE THIS\" \"THIS IS A SCORE LEVEL\" \"REACH 2,000 SCORE WITHIN THE TIME LIMIT TO COMPLETE THIS LEVEL\"", Game.Look());
+			Game.Tap("ButtonClose");
+			Game.Wait(1f);
+			Assert.Equal("BRIEF", TopPopup());
+		}
+
+		[Fact]
+		public void QuitInTheMapsOptionsGoesBackToTheTitle()
+		{
+			ToMap(2);
+			Game.Tap("ButtonOption");
+			Game.Wait(1f);
+			Game.Tap("ButtonQuit");
+			Game.WaitLoaded();
+			Game.Wait(1f);
+			Assert.Contains("scene: WelcomeScreen", Game.Look());
+			Assert.Equal("WELCOME", TopPopup());
 		}
 
 		// Three same cubes side by side in a board row above `row`.
