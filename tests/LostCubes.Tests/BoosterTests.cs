@@ -212,6 +212,25 @@ namespace LostCubes.Tests
 		}
 
 		[Fact]
+		public void ARefillBoughtFromTheBriefIsStillPaidForAfterPlay()
+		{
+			ToMap(2, user => { user.gold = 120; user.ticket = 0; user.lastPlayTime = DateTime.Now.ToFileTime(); });
+			Game.Tap("Level2");
+			Game.Wait(1f);
+			Game.Tap("BoosterPanel1/Button");	// 15
+			Game.Tap("ButtonPlay");
+			Game.Wait(1f);
+			Assert.Equal("NO_TICKET", TopPopup());
+			Game.Tap("ButtonBuy");	// 100
+			Game.Wait(1f);
+
+			Game.Tap("ButtonPlay");
+			Game.WaitLoaded();
+			Assert.Equal(5, Saved().gold);
+			Assert.Equal(4, Saved().ticket);
+		}
+
+		[Fact]
 		public void HeartsComeBackOnlyUpToTheirSlots()
 		{
 			ToMap(2, user =>

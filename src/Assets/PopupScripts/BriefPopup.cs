@@ -151,6 +151,7 @@ public class BriefPopup : BasePopup {
 
                 Main.inst.userInfo.ticket -= 1;
                 Main.inst.userInfo.InscreaseLevelPlayCount(Main.inst.userInfo.levelId);
+                UpdateCost();
                 Main.inst.userInfo.gold = gold;
                 UserInfoManager.Save();
 
