@@ -23,6 +23,14 @@ namespace LostCubes.Tests
 
 			Start(dir);
 			Assert.Contains("music: MENU_MAP (off)", Game.Look());
+
+			// the switch set from the saved setting turns the music on with one tap
+			Game.Tap("ButtonOption");
+			Game.Wait(1f);
+			Game.Tap("TextMusic/Switch/Slide");
+			Game.Wait(1f);
+			Assert.Contains("music: MENU_MAP\n", Game.Look());
+			Assert.Contains("<musicOn>true</musicOn>", File.ReadAllText(Path.Combine(dir, "GameSetting.xml")));
 		}
 
 		[Fact]

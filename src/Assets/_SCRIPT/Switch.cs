@@ -21,7 +21,7 @@ public class Switch : Button {
 		scale = transform.parent.parent.localScale.x;
 		initialized = true;
 
-		switchState = SWITCH_STATE.ON;
+		switchState = transform.localPosition.x > 0 ? SWITCH_STATE.ON : SWITCH_STATE.OFF;
 	}
 
 	public void AddVar(string kind, bool val)
