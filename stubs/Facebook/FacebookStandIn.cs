@@ -17,7 +17,9 @@
 // Graph answers (the shapes the Facebook SDK gives): "me" -> Hashtable {id, name, first_name, last_name,
 // timezone (int), locale[, username, gender, email]}; "me/friends" -> Hashtable {"data": ArrayList of
 // Hashtable {id, name[, installed = true]}}. Posting an activity answers Hashtable {"id"}: the user's id,
-// "_" and the count of activities posted. A dialog shows nothing (nothing is drawn).
+// "_" and the count of activities posted. A dialog shows nothing (nothing is drawn): it is kept in
+// ShownDialogs (not an SDK member) as its type, then ": key=value, key=value" in the parameters' order,
+// and logged.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,6 +33,8 @@ public static class FacebookStandIn
 	private static bool _sessionOpen;
 	private static int _posted;
 	private static XmlElement _account;
+
+	public static readonly List<string> ShownDialogs = new List<string>();
 
 	// The SDK's start-up; the stand-in has no app id or connection to set up.
 	public static void Init()
@@ -87,6 +91,11 @@ public static class FacebookStandIn
 
 	public static void ShowDialog(string dialogType, Dictionary<string, string> parameters)
 	{
+		List<string> pairs = new List<string>();
+		foreach (KeyValuePair<string, string> pair in parameters)
+			pairs.Add(pair.Key + "=" + pair.Value);
+		ShownDialogs.Add(dialogType + ": " + string.Join(", ", pairs));
+		UnityEngine.Debug.Log("Facebook dialog " + ShownDialogs[ShownDialogs.Count - 1]);
 	}
 
 	private static string ReadAccount()

@@ -61,6 +61,13 @@ namespace LostCubes.Tests
 			Assert.Equal(new[] { "Bob Example" }, ServerUserManager.inst.fbFriendList.Select(f => f.Name));
 			Assert.Contains("Ann Example", File.ReadAllText(Path.Combine(dir, "SocialData/FacebookUser.xml")));
 			Assert.Contains("Bob Example", File.ReadAllText(Path.Combine(dir, "SocialData/FacebookFriendList.xml")));
+
+			SocialManager.FacebookSendTicketRequestToFriendId("1002");
+			SocialManager.FacebookSendPassportRequestsToFriends();
+			Assert.Equal(new[] {
+				"apprequests: message=I'm out of tickets could you please send me one?, title=This friend can help you out!, to=1002",
+				"apprequests: message=I need to unlock the next episode! Can you please help me out?, title=These friends can help you out!" },
+				FacebookStandIn.ShownDialogs.Skip(FacebookStandIn.ShownDialogs.Count - 2));
 		}
 
 		[Fact]
