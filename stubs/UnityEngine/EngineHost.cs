@@ -4,7 +4,9 @@
 //
 // A frame (Frame()): input of the frame; scenes loaded asynchronously last frame are built and their operations
 // done, WWWs end (with an error); Start of every new enabled behaviour; Update; coroutines; animation, sound and
-// particle clocks; LateUpdate; the Destroys of the frame; then Time advances by deltaTime.
+// particle clocks; LateUpdate; the Destroys of the frame; then Time advances by deltaTime. A frame lasts
+// 1 / Application.targetFrameRate once the game sets one (1/30 s before). While the application is paused a frame
+// runs nothing.
 // Messages (Awake, OnEnable, Start, Update, ...) are looked up by name on the runtime type and its bases, public or
 // not. An exception thrown by a message or a coroutine is written to stderr (as Unity logs it and goes on).
 // Reset is never called as a message.
@@ -17,7 +19,7 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		public static float FrameStep = 1f / 30f;
+		public static float FrameStep { get { return Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 30f; } }
 
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
@@ -30,6 +32,7 @@ namespace UnityEngine
 		internal static readonly List<WWW> s_PendingWww = new List<WWW>();
 		internal static readonly List<string> s_OpenedUrls = new List<string>();
 		internal static bool s_QuitRequested;
+		static bool s_Paused;
 		static Touch[] s_NextTouches = new Touch[0];
 		static readonly HashSet<KeyCode> s_NextKeys = new HashSet<KeyCode>();
 
@@ -51,6 +54,8 @@ namespace UnityEngine
 			s_PendingWww.Clear();
 			s_OpenedUrls.Clear();
 			s_QuitRequested = false;
+			s_Paused = false;
+			Application.targetFrameRate = 0;
 			s_NextTouches = new Touch[0];
 			s_NextKeys.Clear();
 			Input.Reset();
@@ -64,6 +69,7 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			if (s_Paused) return;
 			Time.s_FrameCount++;
 			Input.s_Touches = s_NextTouches;
 			s_NextTouches = new Touch[0];
@@ -100,6 +106,7 @@ namespace UnityEngine
 
 		public static void SetApplicationPause(bool paused)
 		{
+			s_Paused = paused;
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 				if (!mb.m_Destroyed && mb.m_Awoken && IsActive(mb.gameObject)) Send(mb, "OnApplicationPause", paused);
 		}

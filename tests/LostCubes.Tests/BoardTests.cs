@@ -97,6 +97,11 @@ namespace LostCubes.Tests
 
 			string[,] cells = Board();
 			Assert.True(HasGroupOfThree(cells), "no group of three after the shuffle");
+
+			// shuffled once, not again while it shuffles: a cube a tile; after 5 s idle a hint shows
+			Game.Wait(6f);
+			Assert.Equal(81, CubeManager.inst.cubeList.Count);
+			Assert.Contains(CubeManager.inst.cubeList, c => c.SceneObject.GetComponent<CubeAnim>().animState == ANIM_STATE.HINT);
 		}
 
 		static bool HasGroupOfThree(string[,] cells)

@@ -164,6 +164,15 @@ namespace LostCubes.Tests
 			Assert.True(GameSceeneManager.IsRunning);
 			Assert.True(GameSceeneManager.GameConstraint < clock - 0.5f);
 
+			// the application paused gets no frames: the clock stands, and goes on once resumed
+			clock = GameSceeneManager.GameConstraint;
+			Game.Pause();
+			Game.Wait(5f);
+			Assert.Equal(clock, GameSceeneManager.GameConstraint);
+			Game.Resume();
+			Game.Wait(1f);
+			Assert.True(GameSceeneManager.GameConstraint < clock - 0.5f);
+
 			Game.Tap("ButtonPause");
 			Game.Wait(0.5f);
 			Game.Tap("ButtonQuit");
