@@ -14,10 +14,7 @@ namespace LostCubes.Tests
 		public void MusicSwitchIsSavedAndKeptAfterARestart()
 		{
 			string dir = Start();
-			Game.Tap("ButtonOption");
-			Game.Wait(1f);
-			Game.Tap("TextMusic/Switch/Slide");
-			Game.Wait(1f);
+			TapMusicSwitch();
 			Assert.Contains("music: MENU_MAP (off)", Game.Look());
 			Assert.Contains("<musicOn>false</musicOn>", File.ReadAllText(Path.Combine(dir, "GameSetting.xml")));
 
@@ -25,12 +22,17 @@ namespace LostCubes.Tests
 			Assert.Contains("music: MENU_MAP (off)", Game.Look());
 
 			// the switch set from the saved setting turns the music on with one tap
+			TapMusicSwitch();
+			Assert.Contains("music: MENU_MAP\n", Game.Look());
+			Assert.Contains("<musicOn>true</musicOn>", File.ReadAllText(Path.Combine(dir, "GameSetting.xml")));
+		}
+
+		static void TapMusicSwitch()
+		{
 			Game.Tap("ButtonOption");
 			Game.Wait(1f);
 			Game.Tap("TextMusic/Switch/Slide");
 			Game.Wait(1f);
-			Assert.Contains("music: MENU_MAP\n", Game.Look());
-			Assert.Contains("<musicOn>true</musicOn>", File.ReadAllText(Path.Combine(dir, "GameSetting.xml")));
 		}
 
 		[Fact]
