@@ -127,7 +127,7 @@ namespace GameScene
                 GUIShowing = true;
                 StartCoroutine(SetShowGUI(true, 0.5f));
             }
-            else
+            else if (!show)
             {
                 GUIShowing = false;
                 StartCoroutine(SetShowGUI(false, 0f));

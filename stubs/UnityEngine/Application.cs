@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Application, AsyncOperation, WWW, yield instructions, Debug,
-// Resources, SystemInfo. An Android device: isEditor is false. There is no network: a WWW ends next frame with no texture.
+// Resources, SystemInfo. An Android device: isEditor is false. There is no network: a WWW ends next frame with an error and no texture.
 using System;
 using System.IO;
 
@@ -39,6 +39,8 @@ namespace UnityEngine
 		public WWW(string url) { EngineHost.s_PendingWww.Add(this); }
 
 		public Texture2D texture { get { return null; } }
+
+		public string error { get { return m_Done ? "no network" : null; } }
 	}
 
 	public static class Debug

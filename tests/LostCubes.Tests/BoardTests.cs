@@ -17,6 +17,9 @@ namespace LostCubes.Tests
 	//   the V bomb (column 8 rows 1-4, 7,5 7,6), the surround bomb (2,3 3,3 4,3 5,4, 6,5 6,6) and the colour
 	//   bomb (row 1, 0-7); a strawberry HBomb with two strawberries and a lemon VBomb in row 6 (the chain);
 	//   a peach HBomb and a grape VBomb at 5,2 6,2 (the combo).
+	// - BoardBlastGel: apples and mangos only, walls over columns 0-2 (nothing drops into 0,1 1,1 2,1); three mangos
+	//   in row 1 over a DoubleGel at 1,1 with a mango surround bomb below (1,2 2,2 3,2); a colour bomb and an apple
+	//   surround bomb at 7,2 8,2; a mango HBomb and surround bomb at 4,5 5,5 over a DoubleGel at 5,6.
 	// Fruits and bombs score 60 (CubesConfig.xml); GameConfig's multiplier is x1 for 3, x1.5 for 4, x3 for 8.
 	public class BoardTests
 	{
@@ -235,6 +238,18 @@ namespace LostCubes.Tests
 		}
 
 		[Fact]
+		public void ASurroundBombBlastsTheGelOfAnEmptyTileNextToIt()
+		{
+			ToMap(7);
+			Play(7, "BoardBlastGel");
+
+			Move("0,1", "1,1", "2,1");
+			Assert.Equal(" --.", Board()[1, 1]);	// DoubleGel -> Gel, and nothing drops in
+			Move("1,2", "2,2", "3,2");
+			Assert.Equal(" -- ", Board()[1, 1]);
+		}
+
+		[Fact]
 		public void APathOfEightMakesAColorBombThatFiresEveryCubeOfItsColour()
 		{
 			ToMap(7);
@@ -264,6 +279,26 @@ namespace LostCubes.Tests
 			foreach (int x in new[] { 0, 1, 2, 3, 4, 5, 7, 8 })
 				Assert.Equal(Column(before, x, 3), Column(after, x, 3));
 			Assert.Equal(before[1, 0], after[2, 0]);		// row 1 fell into the cleared row
+		}
+
+		[Fact]
+		public void AGrandCrossBlastsTheTilesNextToItOnce()
+		{
+			ToMap(7);
+			Play(7, "BoardBlastGel");
+
+			Move("4,5", "5,5");		// an HBomb and a surround bomb: the cross and the 3 x 3 about 5,5
+			Assert.EndsWith(".", Board()[6, 5]);		// DoubleGel -> Gel
+		}
+
+		[Fact]
+		public void AColourBombWithASurroundBombOfItsNeighboursColourFiresASecondColourOfTheBoard()
+		{
+			ToMap(7);
+			Play(7, "BoardBlastGel");
+
+			Move("7,2", "8,2");		// apples, then the only other colour: mangos (which never drop in)
+			Assert.DoesNotContain(Board().Cast<string>(), c => c.Contains("Ma") || c[2] == 'M');
 		}
 
 		[Fact]

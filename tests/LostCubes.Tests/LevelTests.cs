@@ -183,12 +183,12 @@ namespace LostCubes.Tests
 		[Fact]
 		public void TheMapsTopAndBottomButtonsOpenTheirPopups()
 		{
-			ToMap(2);
+			ToMap(2, user => user.paintOne = true);	// a save that owns the paint charm, which the shop doesn't sell
 			foreach (var button in new[] { ("ButtonOption", "OPTION"), ("ButtonMoreTicket", "GET_TICKET"),
 				("GoldPanel/Button", "GET_GOLD"), ("ShopPanel/Button", "SHOP"), ("MailPanel/Button", "FEEDBACK") })
 			{
 				Game.Tap(button.Item1);
-				Game.Wait(1f);
+				WaitFor(() => Game.FindLive("ButtonClose") is GameObject close && close.transform.FindChild("Anim").animation.IsPlaying("ScaleIN"));
 				Assert.Equal(button.Item2, TopPopup());
 				Game.Tap("ButtonClose");
 				WaitFor(() => PopupManager.inst.IsClean());

@@ -37,6 +37,18 @@ namespace LostCubes.Tests
 		}
 
 		[Fact]
+		public void AnUnreadableSaveIsReplacedByTheDefaultPlayer()
+		{
+			string dir = Start();
+			File.WriteAllText(Path.Combine(dir, "UserInfo.xml"), "<UserInfo><gold>43");
+
+			Start(dir);
+			Assert.Contains("popup WELCOME", Game.Look());
+			Assert.True(Saved().GetLevelUnlocked(1));
+			Assert.False(Saved().GetLevelUnlocked(2));
+		}
+
+		[Fact]
 		public void AnOlderSaveGetsTheMissingLevelsAndEveryLevelBeforeItsLastOpenOneUnlocked()
 		{
 			string dir = Start();

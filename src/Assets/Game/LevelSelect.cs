@@ -149,7 +149,7 @@ public class LevelSelect : BaseScene
 		TimeSpan t = Main.inst.userInfo.UpdateTicket();
 		if(t!=TimeSpan.Zero && Main.inst.userInfo.ticket<=GameConfig.inst.TicketSlot)
 		{
-			timeText.text = t.Minutes.ToString("00")+":"+(t.Seconds+1).ToString("00");
+			timeText.text = (t.Minutes+(t.Seconds+1)/60).ToString("00")+":"+((t.Seconds+1)%60).ToString("00");
 			timeText.Commit();
 		}
 		

@@ -98,7 +98,7 @@ public class AudioManager : MonoBehaviour {
 		{
 			audioSource.clip = clip;
 			audioSource.loop = loop;
-			audioSource.volume = 1;
+			audioSource.volume = GameSetting.inst.soundOn ? 1 : 0;
 			if(audioSource.enabled){
 				audioSource.Play();
 			}
@@ -153,22 +153,22 @@ public class AudioManager : MonoBehaviour {
 				if(isHappySfx){
 					//happy will dim all others which are !happyperp.sfx(anti parp/boing bounce)
 					if(!this.isHappySfx(key.clip) && !isClipSfx(key.clip,CUBE_SFX.EXCITED)){
-						if(key.volume != SFX_DIM_VOLUME){
+						if(key.volume > SFX_DIM_VOLUME){
 							key.volume = SFX_DIM_VOLUME;
 						}
 					}
 				}else{
 					//if candy is not happy
 					if(isClipSfx(key.clip,CUBE_SFX.IDLE)){	//idle dim all others
-						if(key.volume != SFX_DIM_VOLUME){
+						if(key.volume > SFX_DIM_VOLUME){
 							key.volume = SFX_DIM_VOLUME;
 						}
 					}else if(isClipSfx(clip,CUBE_SFX.IDLE)){	//idle dim all others
 						//if this is idle, but is not the same cube as key, we dim
-						if(!isClipSfx(key.clip,CUBE_SFX.IDLE) && audioSource.volume!=SFX_DIM_VOLUME){
+						if(!isClipSfx(key.clip,CUBE_SFX.IDLE) && audioSource.volume>SFX_DIM_VOLUME){
 							audioSource.volume = SFX_DIM_VOLUME;
 						}
-					}else if(this.isHappySfx(key.clip) && !isHappySfx && audioSource.volume!=SFX_DIM_VOLUME && !isClipSfx(clip,CUBE_SFX.EXCITED)){
+					}else if(this.isHappySfx(key.clip) && !isHappySfx && audioSource.volume>SFX_DIM_VOLUME && !isClipSfx(clip,CUBE_SFX.EXCITED)){
 						//keys clip is currently happy, and isHappySfx is false means not happy
 						audioSource.volume = SFX_DIM_VOLUME;
 					}

@@ -327,7 +327,7 @@ public class SocialManager : MonoBehaviour
 		fbBaseUser.loadPicStatus = FBPicLoadStatus.LOADING;
 		var www = new WWW(imgPath);
  		yield return www;
-		if (www.texture != null) {
+		if (www.error == null) {
   			fbBaseUser.Pic = www.texture;
 			fbBaseUser.loadPicStatus = FBPicLoadStatus.SUCCESS;
 		}

@@ -338,6 +338,7 @@ public class SceneManager : MonoBehaviour
 
 		if(newButton != null &&newButton.ProcessInput(pressed , hold , released , ray))
 		{
+			newButton.disabled = true;
 			StartCoroutine(LoadSceneDone());
 		}
 		else if(boardNode != null && boardNode.ProcessInput(pressed , hold , released , ray))

@@ -94,13 +94,21 @@ public static class XML
 		}
 	}
 
-	// typeName names the class and the root element alike ("UserInfo", "LevelData", ...)
+	// typeName names the class and the root element alike ("UserInfo", "LevelData", ...);
+	// a document that can't be read gives null, as the callers check
 	public static object DeserializeObject(string text, string typeName)
 	{
 		Type type = typeof(XML).Assembly.GetType(typeName);
 		using (StringReader reader = new StringReader(text))
 		{
-			return GetSerializer(type, typeName).Deserialize(reader);
+			try
+			{
+				return GetSerializer(type, typeName).Deserialize(reader);
+			}
+			catch (InvalidOperationException)
+			{
+				return null;
+			}
 		}
 	}
 }

@@ -107,7 +107,7 @@ public class SFXManager : MonoBehaviour {
 			if(!t.FindChild("Boom").GetComponent<tk2dAnimatedSprite>().IsPlaying("run")) {
 				if(t.FindChild("Streak1") != null &&
 					t.FindChild("Streak1").FindChild("Sprite").animation.isPlaying)
-					break;
+					continue;
 
 				desStreaks.Add(t);
 				streakFxPool.Despawn(t);

@@ -86,10 +86,12 @@ public class Switch : Button {
 
 	private void On() {
 		switchState = SWITCH_STATE.ON;
+		transform.localPosition = new Vector3(42, 0, -1);
 		OnStateUp();
 	}
 	private void Off() {
 		switchState = SWITCH_STATE.OFF;
+		transform.localPosition = new Vector3(-42, 0, -1);
 		OnStateUp();
 	}
 
@@ -126,7 +128,7 @@ public class Switch : Button {
 		if(sprite != null) {
 			if((_isIntersectRay = sprite.collider.bounds.IntersectRay(ray))) {
 				if(state != CLICK_STATE.DOWN) {
-					if(pressed || holdTouch) {
+					if((pressed || holdTouch) && state != CLICK_STATE.DISABLED) {
 						if(finishedChanging) {
 						state = CLICK_STATE.DOWN;
 						OnStateDown();

@@ -190,9 +190,9 @@ public class Transition : MonoBehaviour {
 	}
 	
 	void Update() {
+		_active = false;
 		if (nodes != null && nodes.Count > 0) {
 			timer += Time.deltaTime;
-			_active = false;
 			
 			foreach (TransitionNode node in nodes) {
 				if (node.startTime >= 0f && timer >= node.startTime) {
@@ -203,7 +203,7 @@ public class Transition : MonoBehaviour {
 						destroyNodes.Add(node);
 					}
 					
-					_active = (node != null) && (!node.finished);
+					_active |= (node != null) && (!node.finished);
 				}
 			}
 			

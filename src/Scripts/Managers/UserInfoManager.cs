@@ -71,9 +71,10 @@ public class UserInfoManager
         if (xmlData != string.Empty)
         {
             userInfo = XML.DeserializeObject(xmlData, "UserInfo") as UserInfo;
-            userInfo.Init();
-
             isDataReady = (userInfo != null);
+
+            if (isDataReady)
+                userInfo.Init();
 
             return isDataReady;
         }

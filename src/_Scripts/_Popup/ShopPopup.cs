@@ -97,7 +97,7 @@ public class ShopPopup : BasePopup {
 
 		}
 		
-		if (Main.inst.userInfo.paintOne)
+		if (Main.inst.userInfo.paintOne && buttonBuyPaint != null)
 		{
 			buttonBuyPaint.disabled = true;		
 		}

@@ -252,6 +252,7 @@ public class SummaryFailPopup : BasePopup {
 				SceneManager.inst.PushMessageData(msgData);
 
 				SceneManager.inst.LoadScene("LevelSelect",true);
+				return true;
 		}
 		return false;
 	}

@@ -53,7 +53,8 @@ public class TransitionNode
 				}
 				else
 				{
-					_targetParent = GameObject.Find(xmlNode.InnerText).transform;
+					GameObject parentObj = GameObject.Find(xmlNode.InnerText);
+					_targetParent = parentObj != null ? parentObj.transform : null;
 					if(_targetParent == null)
 						Utils.LogError("Target parent not found:" + xmlNode.InnerText + ": " + XMLFile);
 				}
@@ -261,7 +262,7 @@ public class TransitionNode
 	void InitNumber(GameObject obj)
 	{
 		_textSprite = obj.GetComponent<tk2dTextMesh>();
-		if(_textSprite == null) Utils.LogError("NUMBER node:" + tag + " has no valid sprite: " + _XMLFile); 
+		if(_textSprite == null) { Utils.LogError("NUMBER node:" + tag + " has no valid sprite: " + _XMLFile); return; }
 
 		int numberStart = int.Parse(_textSprite.text.Replace(",", string.Empty));
 		_start = new Vector4(numberStart, 0, 0, 0);
@@ -276,7 +277,7 @@ public class TransitionNode
 			break;
 
 		case TRANS_TYPE.ROTATION:
-			_start = obj.transform.localRotation.eulerAngles;
+			_start = obj.transform.eulerAngles;
 			break;
 			
 		case TRANS_TYPE.SCALE:
@@ -581,7 +582,10 @@ public class TransitionNode
 					continue;
 
 				if(targetNode.node == null)
+				{
 					Utils.LogError("target node invalid:" + targetNode.tag + ": " + _XMLFile);
+					continue;
+				}
 				if(targetNode.resetLoop)
 				{
 					if(targetNode.node.debug)

@@ -56,7 +56,7 @@ public class ClickItem : AnimatedSprite {
 						OnStateHold();
 					}
 				} else {
-					if(pressed || holdTouch) {
+					if((pressed || holdTouch) && state != CLICK_STATE.DISABLED) {
 						state = CLICK_STATE.DOWN;
 						OnStateDown();	
 					}

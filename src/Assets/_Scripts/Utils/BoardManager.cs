@@ -42,7 +42,7 @@ namespace GameScene.Utils.Board
 						GenericBoardTileData currentTile = boardData.TileList[(int)tile.PositionInBoard.y + y][(int)tile.PositionInBoard.x + x];
 						if (currentTile is NormalBoardTile)
 						{
-							if (AllBlastListForCheck.Contains (currentTile) || currentTile.LayerCubeData [(int)TileLayer.Mid] == null)
+							if (AllBlastListForCheck.Contains (currentTile))
 								continue;
 							
 							if (currentTile is NormalBoardTile) {

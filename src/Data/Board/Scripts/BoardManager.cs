@@ -55,7 +55,7 @@ namespace GameScene.Utils.Board
                 {
                     for (var j = -1; j <= 1; j++)
                     {
-                        if (i == 0 || (j == 0 && (i != 0 || j != 0)))
+                        if ((i == 0 || j == 0) && (i != 0 || j != 0))
                         {
                             Vector2 checkPath = new Vector2((int)tile.PositionInBoard.x + i, (int)tile.PositionInBoard.y + j);
                             if (checkPath.x >= 0 && checkPath.x < 9 && checkPath.y >= 0 && checkPath.y < 9)
@@ -181,7 +181,7 @@ namespace GameScene.Utils.Board
                 {
                     for (var j = -1; j <= 1; j++)
                     {
-                        if (i == 0 || (j == 0 && (i != 0 || j != 0)))
+                        if ((i == 0 || j == 0) && (i != 0 || j != 0))
                         {
                             Vector2 checkPath = new Vector2((int)tile.PositionInBoard.x + i, (int)tile.PositionInBoard.y + j);
                             if (checkPath.x >= 0 && checkPath.x < 9 && checkPath.y >= 0 && checkPath.y < 9)
@@ -221,7 +221,7 @@ namespace GameScene.Utils.Board
                 {
                     for (var j = -1; j <= 1; j++)
                     {
-                        if (i == 0 || (j == 0 && (i != 0 || j != 0)))
+                        if ((i == 0 || j == 0) && (i != 0 || j != 0))
                         {
                             Vector2 checkPath = new Vector2((int)tile.PositionInBoard.x + i, (int)tile.PositionInBoard.y + j);
                             if (checkPath.x >= 0 && checkPath.x < 9 && checkPath.y >= 0 && checkPath.y < 9)
@@ -403,7 +403,8 @@ namespace GameScene.Utils.Board
                     ResetShowHint();
                 }
                 StartTileBlast = TempStartTileBlast;
-                StartTileBlast = new BombNoneSequenceData();
+                if (StartTileBlast == null)
+                    StartTileBlast = new BombNoneSequenceData();
                 BombSequencePool = TempBombSequencePool;
 
                 TilePathBombSequenceList = TileBlastList.ToList();

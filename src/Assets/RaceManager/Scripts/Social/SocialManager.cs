@@ -22,6 +22,16 @@ public class ServerUserManager : MonoBehaviour
 		SocialManager.GraphFriendsRequestFailed += graphFriendsRequestFailedEvent;
 	}
 	
+	void OnDestroy ()
+	{
+		SocialManager.SessionOpenSuccess -= sessionOpenedEvent;
+		SocialManager.SessionOpenFailed -= loginFailedEvent;
+		SocialManager.GraphMeRequestSuccess -= graphMeRequestCompletedEvent;
+		SocialManager.GraphMeRequestFailed -= graphMeRequestFailedEvent;
+		SocialManager.GraphFriendsRequestSuccess -= graphFriendsRequestCompletedEvent;
+		SocialManager.GraphFriendsRequestFailed -= graphFriendsRequestFailedEvent;
+	}
+
 	// Update is called once per frame
 	void Update () 
 	{

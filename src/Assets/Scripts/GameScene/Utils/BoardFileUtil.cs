@@ -30,7 +30,13 @@ namespace GameScene.Utils.Board
 				if (xmlDoc != null)
 				{
 					boardData = ConvertXmlDocToBoardData(xmlDoc);
-					boardData.GenerateCubePool();
+					if (boardData != null)
+						boardData.GenerateCubePool();
+				}
+				else
+				{
+					ErrorMessage = "Board file not found: " + filepath;
+					return null;
 				}
 
 				return boardData;

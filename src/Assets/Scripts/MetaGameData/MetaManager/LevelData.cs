@@ -26,11 +26,11 @@ public class LevelData
     
     public void DebugGenerateDefault(int _id) {
         id = _id;
-        name = "Level" + (_id+1);
+        name = "Level" + _id;
         scoreTarget = new List<int>();
         objective = OBJECTIVE.DestroyGel;
         constraint = CONSTRAINT.MoveCount;
-        boardName = "Board" + (_id+1).ToString("00");
+        boardName = "Board" + _id.ToString("00");
         targetType = new List<TARGET_TYPE>();
         targetType.Add(TARGET_TYPE.BeachBall);
         targetNumber = new List<int>();

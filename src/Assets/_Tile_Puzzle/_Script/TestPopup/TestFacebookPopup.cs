@@ -35,6 +35,30 @@ public class TestFacebookPopup : BasePopup
         SocialManager.DialogRequestFailed       += ShowErrorMessage;
 	}
 
+	private void OnDestroy()
+	{
+        SocialManager.SessionOpenSuccess    -= ShowSessionOpenedMessage;
+        SocialManager.SessionOpenFailed     -= ShowErrorMessage;
+
+        SocialManager.GraphMeRequestSuccess -= ShowMyProfile;
+        SocialManager.GraphMeRequestFailed  -= ShowErrorMessage;
+
+        SocialManager.GraphFriendsRequestSuccess    -= ShowFriendList;
+        SocialManager.GraphFriendsRequestFailed     -= ShowErrorMessage;
+
+        SocialManager.PostCompletedLevelSuccess -= ShowCompletedLevel;
+        SocialManager.PostCompletedLevelFailed  -= ShowErrorMessage;
+
+        SocialManager.PostGaveTicketSuccess     -= ShowGaveTicket;
+        SocialManager.PostGaveTicketFailed      -= ShowErrorMessage;
+
+        SocialManager.PostGavePassportSuccess   -= ShowGavePassport;
+        SocialManager.PostGavePassportFailed    -= ShowErrorMessage;
+
+        SocialManager.DialogRequestSuccess      -= ShowRequestUrl;
+        SocialManager.DialogRequestFailed       -= ShowErrorMessage;
+	}
+
 	private void Start()
 	{
         node = transform.FindChild("TransformNode");

@@ -443,7 +443,7 @@ namespace GameScene.Utils.Board
                             GenericBoardTileData currentTile = boardData.TileList[(int)tile.PositionInBoard.y + j][(int)tile.PositionInBoard.x + i];
                             if (currentTile is NormalBoardTile)
                             {
-                                if (AllBlastListForCheck.Contains(currentTile))
+                                if (AllBlastListForCheck.Contains(currentTile) || i == 0 || j == 0)
                                     continue;
                                 if (currentTile is NormalBoardTile)
                                 {
@@ -817,7 +817,7 @@ namespace GameScene.Utils.Board
                         cubeType = UnityEngine.Random.Range(0, (int)CubeType.Mango + 1);
                         if (count < 100)
                         {
-                            var tempCubeList = CubeManager.inst.cubeList.FindAll(item => (int)CubeManager.ChangeBombTypeToNormal(item.Type) == currentType);
+                            var tempCubeList = CubeManager.inst.cubeList.FindAll(item => (int)CubeManager.ChangeBombTypeToNormal(item.Type) == cubeType);
                             
                             if (tempCubeList.Count == 0)
                             { 

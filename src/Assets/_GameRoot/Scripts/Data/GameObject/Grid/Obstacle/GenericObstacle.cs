@@ -106,6 +106,7 @@ namespace GameScene.Data.GameObject.Obstacle
                 List<object> obstacleData = new List<object>();
                 obstacleData.Add(this.Score);
                 obstacleData.Add(this.PositionInBoard);
+                message.Data = obstacleData;
                 this.OutputMessageList.Add(message);
             }
         }
@@ -122,10 +123,11 @@ namespace GameScene.Data.GameObject.Obstacle
                 MessageData message = new MessageData();
                 message.From = MessageDefinition.OBSTACLE_OBJECT;
                 message.To = MessageDefinition.BOARD_MANAGER;
-                message.EventType = (int)ObstacleEventType.DirectDestroy;
+                message.EventType = (int)ObstacleEventType.InDirectDestroy;
                 List<object> obstacleData = new List<object>();
                 obstacleData.Add(this.ScoreFromExplosionRadius);
                 obstacleData.Add(this.PositionInBoard);
+                message.Data = obstacleData;
                 this.OutputMessageList.Add(message);
             }
         }

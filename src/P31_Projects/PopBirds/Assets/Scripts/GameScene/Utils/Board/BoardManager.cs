@@ -14,7 +14,8 @@ namespace GameScene.Utils.Board
         void DestroyBombInList(Vector2 pos)
         {
             StartTileBlast = TempStartTileBlast;
-            StartTileBlast = new BombNoneSequenceData();
+            if (StartTileBlast == null)
+                StartTileBlast = new BombNoneSequenceData();
 
             BombSequencePool = TempBombSequencePool;
 

@@ -432,7 +432,7 @@ namespace GameScene.Utils.Board
                                             hint_list.Add(candidate);
                                             continue;
                                         }
-                                        if (neighbour_type >= CubeType.AppleHBomb && neighbour_type < CubeType.MangoSurroundBomb)
+                                        if (neighbour_type >= CubeType.AppleHBomb && neighbour_type <= CubeType.MangoSurroundBomb)
                                         {
                                             if (CubeManager.CheckBombSameType(neighbour_type, firstNode_type))
                                             {
@@ -453,7 +453,7 @@ namespace GameScene.Utils.Board
                                     hint_list.Add(candidate);
                                     continue;
                                 }
-                                if (neighbour_type >= CubeType.AppleHBomb && neighbour_type < CubeType.MangoSurroundBomb)
+                                if (neighbour_type >= CubeType.AppleHBomb && neighbour_type <= CubeType.MangoSurroundBomb)
                                 {
                                     if (CubeManager.CheckBombSameType(neighbour_type, firstNode_type))
                                     {
@@ -507,7 +507,7 @@ namespace GameScene.Utils.Board
                                         hint_list.Add(candidate);
                                     }
                                 }
-                                else if (neighbour_type >= CubeType.AppleHBomb && neighbour_type < CubeType.MangoSurroundBomb)
+                                else if (neighbour_type >= CubeType.AppleHBomb && neighbour_type <= CubeType.MangoSurroundBomb)
                                 {
                                     if (!hint_list.Contains(candidate) &&
                                         CubeManager.CheckBombSameType(neighbour_type, firstNode_type))
