@@ -241,7 +241,7 @@ namespace GameScene.Utils.Board
                                             if (normalTile.LayerCubeData[(int)TileLayer.Mid] != null)
                                             {
                                                 int cubeType = (int)normalTile.LayerCubeData[(int)TileLayer.Mid].Type;
-                                                if ((cubeType >= 30) && (cubeType <= 35))
+                                                if ((cubeType >= (int)CubeType.Block) && (cubeType <= (int)CubeType.Chocolate))
                                                 {
                                                     continue;
                                                 }
@@ -538,7 +538,7 @@ namespace GameScene.Utils.Board
                                         if (normalTile.LayerCubeData[(int)TileLayer.Mid] != null)
                                         {
                                             int cubeType = (int)normalTile.LayerCubeData[(int)TileLayer.Mid].Type;
-                                            if ((cubeType >= 30) && (cubeType <= 35))
+                                            if ((cubeType >= (int)CubeType.Block) && (cubeType <= (int)CubeType.Chocolate))
                                             {
                                                 continue;
                                             }

@@ -72,7 +72,7 @@ namespace GameScene.Utils.Board
                             else if (targetTile.LayerCubeData[(int)tileL].Type == CubeType.ColorBomb && BombSequencePool.ContainsKey(targetTile.PositionInBoard))
                             {
                                 IBombSequence bombSequence = BombSequencePool[targetTile.PositionInBoard];
-                                SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.SPARK, targetTransform.position.x, targetTransform.position.y, 0.4f);
+                                SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.SPARK, targetTransform.position.x, targetTransform.position.y, MAXRESET_COUNT);
                                 foreach (GenericBoardTileData d in bombSequence.TileList)
                                 {
                                     if (d is NormalBoardTile)

@@ -505,7 +505,7 @@ namespace GameScene.Utils.Board
                                 {
                                     continue;
                                 }
-                                if ((int)layeritem == 0 && pathitem.LayerCubeData[(int)layeritem].Type == CubeType.Cage)
+                                if (layeritem == TileLayer.Top && pathitem.LayerCubeData[(int)layeritem].Type == CubeType.Cage)
                                 {
                                     SFXManager.inst.PlayIceBreak(trans.position.x, trans.position.y);
                                 }
@@ -622,7 +622,7 @@ namespace GameScene.Utils.Board
                 }
 
                 MessageData tempMessageData = new MessageData();
-                tempMessageData.EventType = 0;
+                tempMessageData.EventType = (int)MESSGAE_EVENT_TYPE.CREATE_CUBE;
                 tempMessageData.Data = new List<object>();
 
                 tempMessageData.Data.Add(PathList[PathList.Count - 1].PositionInBoard);

@@ -233,7 +233,7 @@ namespace GameScene.Utils.Board
                                         yTarget = (int) posInScence.y +
                                                   (int)
                                                   (normalBoardTile.LayerCubeData[(int) TileLayer.Mid].TILE_HEIGHT *
-                                                   .88f);
+                                                   shareScale);
                                     }
                                     if (normalBoardTile.PortalData != null)
                                     {
@@ -260,7 +260,7 @@ namespace GameScene.Utils.Board
                             }
                         }
                     }
-                    if ((int) Main.inst.currentLevelData.objective == 0)
+                    if (Main.inst.currentLevelData.objective == LevelData.OBJECTIVE.DestroyGel)
                     {
                         JellyCount = jellyCount;
                         if (JellyCount > JellyMaxCount)

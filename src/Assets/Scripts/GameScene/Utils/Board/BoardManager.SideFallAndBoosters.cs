@@ -455,7 +455,7 @@ namespace GameScene.Utils.Board
 					  ctile.LayerCubeData[1] != null && cubeType != -1
 					  )
 					{
-						if((int)ctile.LayerCubeData[1].Type<7 || (int)ctile.LayerCubeData[1].Type>28)
+						if(ctile.LayerCubeData[1].Type<CubeType.AppleHBomb || ctile.LayerCubeData[1].Type>CubeType.ColorBomb)
 						{
 							if((int)ctile.LayerCubeData[1].Type != cubeType)
 							{
@@ -747,14 +747,14 @@ namespace GameScene.Utils.Board
 
 		private void ReplaceBombBooster(BoosterTypeDef booster)
 		{
-			if(!boardData.TileList.Exists(row => row.Exists(t => t is NormalBoardTile && t.LayerCubeData[1] != null && t.LayerCubeData[0] == null && (int)t.LayerCubeData[1].Type <= 6))) return;
+			if(!boardData.TileList.Exists(row => row.Exists(t => t is NormalBoardTile && t.LayerCubeData[1] != null && t.LayerCubeData[0] == null && t.LayerCubeData[1].Type <= CubeType.Mango))) return;
 			UnityEngine.Random.seed = System.DateTime.Now.Second;
 			var posX = UnityEngine.Random.Range(0,9);
 			var posY = UnityEngine.Random.Range(0,9);
 			while(!(boardData.TileList[posY][posX] is NormalBoardTile)
 			      || ((NormalBoardTile)boardData.TileList[posY][posX]).LayerCubeData[1] == null
 			      || ((NormalBoardTile)boardData.TileList[posY][posX]).LayerCubeData[0] != null
-			      || (int)((NormalBoardTile)boardData.TileList[posY][posX]).LayerCubeData[1].Type > 6)
+			      || ((NormalBoardTile)boardData.TileList[posY][posX]).LayerCubeData[1].Type > CubeType.Mango)
 			{
 				posX = UnityEngine.Random.Range(0,9);
 				posY = UnityEngine.Random.Range(0,9);
@@ -790,7 +790,7 @@ namespace GameScene.Utils.Board
 							var cC = t.LayerCubeData[1];
 							if(cC != null)
 							{								
-								if((int)cC.Type >= 30 && (int)cC.Type <= 35 || t.LayerCubeData[0] != null)
+								if(cC.Type >= CubeType.Block && cC.Type <= CubeType.Chocolate || t.LayerCubeData[0] != null)
 								{			
 									var smashT = t.TileSceneObject.transform;
 									foreach(TileLayer ltype in System.Enum.GetValues(typeof(TileLayer)))
@@ -805,7 +805,7 @@ namespace GameScene.Utils.Board
 											if(t.LayerCubeData[0] == null)
 											{
 												var ccc = CubeManager.inst.cubeConfigList[t.LayerCubeData[(int)ltype].Type];
-												if((int)cC.Type >= 30 && (int)cC.Type <= 33)
+												if(cC.Type >= CubeType.Block && cC.Type <= CubeType.Block4)
 												{
 													cC.Type = CubeType.Block;
 												}	

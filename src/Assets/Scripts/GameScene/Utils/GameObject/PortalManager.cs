@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using GameScene.Data;
 using GameScene.Data.Board;
 using GameScene.Data.GameObject.Portal;
+using GameScene.Utils.Board;
 using UnityEngine;
 
 namespace GameScene.Utils.GameObject
@@ -70,7 +71,7 @@ namespace GameScene.Utils.GameObject
                         MessageData message = new MessageData();
                         message.From = (int)Main.APP_STATE.GameScene + (int)GameModule.ModuleUtil.ModuleType.BOARD;
                         message.To = (int)Main.APP_STATE.GameScene + (int)GameModule.ModuleUtil.ModuleType.GAME_CONTROLLER;
-                        message.EventType = 1;
+                        message.EventType = (int)MESSGAE_EVENT_TYPE.PORTAL_RE_CREATE;
                         List<object> objs = new List<object>();
                         objs.Add(nbt.PositionInBoard);
                         objs.Add(cubeType);

@@ -33,8 +33,8 @@ namespace GameScene.Data.GameObject.Portal
             set
             {
                 _boardPosition = value;
-				float board_x = _boardPosition.x*80f+STARTLOCATION_X;
-				float board_y = STARTLOCATION_Y-_boardPosition.y*80f;
+				float board_x = _boardPosition.x*TILE_WIDTH+STARTLOCATION_X;
+				float board_y = STARTLOCATION_Y-_boardPosition.y*TILE_HEIGHT;
                 PositionInScene = new Vector3(board_x, board_y, 0);
 				PositionInScene += new Vector3(0,0,5);
             }
