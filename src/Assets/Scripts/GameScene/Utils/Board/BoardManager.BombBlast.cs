@@ -28,10 +28,9 @@ namespace GameScene.Utils.Board
                 {
                     if (tile is BombSequenceData)
                     {
-                        int type = (int)tile.Type;
                         if (!tile.IsPlayOriginTileEffectDone)
                         {
-                            if (type >= (int)CubeType.CrossBomb)
+                            if (tile.Type >= CubeType.CrossBomb)
                             {
                                 NormalBoardTile basetile = (NormalBoardTile)tile.OriginateTile;
                                 Transform t_tile = basetile.TileSceneObject.transform;
@@ -247,7 +246,7 @@ namespace GameScene.Utils.Board
                                                 }
                                             }
 
-                                            if ((int)layer == (int)TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage && hasTile)
+                                            if (layer == TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage && hasTile)
                                             {
                                                 Transform t_normalTile = normalTile.TileSceneObject.transform;
                                                 SFXManager.inst.PlayIceBreak(t_normalTile.position.x, t_normalTile.position.y);
@@ -305,7 +304,7 @@ namespace GameScene.Utils.Board
                                                 }
                                             }
 
-                                            if ((int)layer == (int)TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage)
+                                            if (layer == TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage)
                                             {
                                                 SFXManager.inst.PlayIceBreak(t_normalTile.position.x, t_normalTile.position.y);
                                             }
@@ -342,10 +341,9 @@ namespace GameScene.Utils.Board
                     }
                     else
                     {
-                        int type = (int)tile.Type;
                         if (!tile.IsPlayOriginTileEffectDone)
                         {
-                            if (type >= (int)CubeType.CrossBomb)
+                            if (tile.Type >= CubeType.CrossBomb)
                             {
 
                                 NormalBoardTile basetile = (NormalBoardTile)tile.OriginateTile;
@@ -485,7 +483,7 @@ namespace GameScene.Utils.Board
                                                                 {
                                                                     if (genericTile is NormalBoardTile)
                                                                         if (!PathList.Contains(genericTile))
-                                                                            SFXManager.inst.PlaySparkEffect((NormalBoardTile)normalTile, (NormalBoardTile)genericTile);
+                                                                            SFXManager.inst.PlaySparkEffect(normalTile, (NormalBoardTile)genericTile);
                                                                 }
                                                             }
                                                         }
@@ -544,7 +542,7 @@ namespace GameScene.Utils.Board
                                             }
                                         }
 
-                                        if ((int)layer == (int)TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage && hasTile)
+                                        if (layer == TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage && hasTile)
                                         {
                                             Transform t_normalTile = normalTile.TileSceneObject.transform;
                                             SFXManager.inst.PlayIceBreak(t_normalTile.position.x, t_normalTile.position.y);
@@ -599,7 +597,7 @@ namespace GameScene.Utils.Board
                                             chocolateMakerCount = 1;
                                         }
 
-                                        if ((int)layer == (int)TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage)
+                                        if (layer == TileLayer.Top && normalTile.LayerCubeData[(int)layer].Type == CubeType.Cage)
                                         {
                                             SFXManager.inst.PlayIceBreak(t_normalTile.position.x, t_normalTile.position.y);
                                         }

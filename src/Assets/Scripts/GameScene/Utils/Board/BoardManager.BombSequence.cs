@@ -59,7 +59,7 @@ namespace GameScene.Utils.Board
 								} else {
 									var cubeConfig = CubeManager.inst.cubeConfigList [currentTile.LayerCubeData [(int)TileLayer.Mid].Type];
 									if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains (currentTile)) {
-										if ((int)currentTile.LayerCubeData [(int)TileLayer.Mid].Type <= (int)CubeType.Mango) {
+										if (currentTile.LayerCubeData [(int)TileLayer.Mid].Type <= CubeType.Mango) {
 
 											TileNoneScoreList.Add (currentTile);
 

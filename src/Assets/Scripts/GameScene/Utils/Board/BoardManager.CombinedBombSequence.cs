@@ -61,7 +61,7 @@ namespace GameScene.Utils.Board
                                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[1].Type];
                                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
                                             {
-                                                if ((int)item.LayerCubeData[1].Type <= (int)CubeType.Mango)
+                                                if (item.LayerCubeData[1].Type <= CubeType.Mango)
                                                     TileNoneScoreList.Add(item);
                                                 AllBlastListForCheck.Add(item);
                                                 sequence.TileList.Add(item);
@@ -464,7 +464,7 @@ namespace GameScene.Utils.Board
                                         CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[1].Type];
                                         if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
                                         {
-                                            if ((int)item.LayerCubeData[1].Type <= (int)CubeType.Mango)
+                                            if (item.LayerCubeData[1].Type <= CubeType.Mango)
                                                 TileNoneScoreList.Add(item);
                                             canRemoveTile.Add(item);
                                         }
@@ -595,7 +595,7 @@ namespace GameScene.Utils.Board
                                     {
                                         
                                         AllBlastListForCheck.Add(normalTile);
-                                        if ((int)normalTile.LayerCubeData[1].Type <= (int)CubeType.Mango)
+                                        if (normalTile.LayerCubeData[1].Type <= CubeType.Mango)
                                         {
                                             int random = UnityEngine.Random.Range(0, 2);
                                             

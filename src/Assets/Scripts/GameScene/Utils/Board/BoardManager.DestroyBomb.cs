@@ -38,7 +38,7 @@ namespace GameScene.Utils.Board
                     {
                         cube_config = CubeManager.inst.cubeConfigList[targetTile.LayerCubeData[(int)tileL].Type];
 
-                        if ((int)targetTile.LayerCubeData[(int)tileL].Type > (int)CubeType.Mango)
+                        if (targetTile.LayerCubeData[(int)tileL].Type > CubeType.Mango)
                         {
                             if (cube_config.CombineScore > 0)
                                 SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.SCORE, targetTile.TileSceneObject.transform.position.x, targetTile.TileSceneObject.transform.position.y, cube_config.CombineScore.ToString());

@@ -641,17 +641,17 @@ namespace GameScene.Utils.Board
                     if (length.x != 0 && length.y != 0)
                     {
                         FlurryBombLogEvent("CreateSBomb");
-                        tempMessageData.Data.Add((CubeType)(int)Enum.Parse(typeof(CubeType), cubeStr + "SurroundBomb"));
+                        tempMessageData.Data.Add((CubeType)Enum.Parse(typeof(CubeType), cubeStr + "SurroundBomb"));
                     }
                     else if (length.x == 0)
                     {
                         FlurryBombLogEvent("CreateVBomb");
-                        tempMessageData.Data.Add((CubeType)(int)Enum.Parse(typeof(CubeType), cubeStr + "VBomb"));
+                        tempMessageData.Data.Add((CubeType)Enum.Parse(typeof(CubeType), cubeStr + "VBomb"));
                     }
                     else
                     {
                         FlurryBombLogEvent("CreateHBomb");
-                        tempMessageData.Data.Add((CubeType)(int)Enum.Parse(typeof(CubeType), cubeStr + "HBomb"));
+                        tempMessageData.Data.Add((CubeType)Enum.Parse(typeof(CubeType), cubeStr + "HBomb"));
                     }
 
                     AudioManager.inst.PlayBoardSfx(BOARD_SFX.COMBINE2);
@@ -659,7 +659,7 @@ namespace GameScene.Utils.Board
                 else if (PathList.Count >= NoOfCubeComboColorBomb)
                 {
                     FlurryBombLogEvent("CreateCBomb");
-                    tempMessageData.Data.Add((CubeType)(int)Enum.Parse(typeof(CubeType), "ColorBomb"));
+                    tempMessageData.Data.Add(CubeType.ColorBomb);
 
                     AudioManager.inst.PlayBoardSfx(BOARD_SFX.COMBINE3);
                 }

@@ -215,7 +215,7 @@ namespace GameScene.Utils.Board
                         }
                         if (PathList.Count > 1)
                         {
-                            int increaseComboBoardSFX = (int)BOARD_SFX.SFX_COMBO_1X + (int)PathList.Count - 1;
+                            int increaseComboBoardSFX = (int)BOARD_SFX.SFX_COMBO_1X + PathList.Count - 1;
                             if (increaseComboBoardSFX > (int)BOARD_SFX.SFX_COMBO_5X)
                             {
                                 increaseComboBoardSFX = (int)BOARD_SFX.SFX_COMBO_5X;

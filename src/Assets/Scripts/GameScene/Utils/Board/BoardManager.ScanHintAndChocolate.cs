@@ -86,8 +86,8 @@ namespace GameScene.Utils.Board
                                                 findobj.LayerCubeData[(int) TileLayer.Mid];
                                             ((NormalBoardTile) boardData.TileList[y][x])
                                                 .LayerCubeData[(int)
-                                                               TileLayer.Mid].SetBoardPosition((int) x,
-                                                                                                (int) y);
+                                                               TileLayer.Mid].SetBoardPosition(x,
+                                                                                                y);
                                             findobj.LayerCubeData[(int) TileLayer.Mid] = null;
                                             isUpdateHintLastMove = false;
                                             currentHintCount = 0;
@@ -182,7 +182,6 @@ namespace GameScene.Utils.Board
                                                                 if (config.DestroySwap != string.Empty)
                                                                 {
                                                                     CubeType type = (CubeType)
-                                                                                    (int)
                                                                                     System.Enum.Parse(typeof (CubeType),
                                                                                                       config.
                                                                                                           DestroySwap);
@@ -210,7 +209,6 @@ namespace GameScene.Utils.Board
                                                     if (config.DestroySwap != string.Empty)
                                                     {
                                                         CubeType type = (CubeType)
-                                                                        (int)
                                                                         System.Enum.Parse(typeof (CubeType),
                                                                                           config.DestroySwap);
                                                         CubeManager.inst.SpawnCubeInTile(type, normalBoardTile);

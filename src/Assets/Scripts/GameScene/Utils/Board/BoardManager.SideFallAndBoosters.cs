@@ -54,8 +54,7 @@ namespace GameScene.Utils.Board
 									}
 									else if(boardData.TileList[i][boardPosX] is EmpthyBlockBoardTile)
 									{
-										var upperEmpthyBlockBoardTile = (EmpthyBlockBoardTile)boardData.TileList[i][boardPosX];
-										upperTile = upperEmpthyBlockBoardTile;
+										upperTile = boardData.TileList[i][boardPosX];
 									}
 								}
 							}
@@ -103,8 +102,7 @@ namespace GameScene.Utils.Board
 								}
 							}else if(boardData.TileList[boardPosY][boardPosX-1] is EmpthyBlockBoardTile)
 							{
-								var emTmpRT = (EmpthyBlockBoardTile)boardData.TileList[boardPosY][boardPosX-1];
-								rightTile = emTmpRT;
+								rightTile = boardData.TileList[boardPosY][boardPosX-1];
 							}else if(boardData.TileList[boardPosY][boardPosX-1] is EmpthyBoardTile)
 							{
 								if(boardPosY>0)
@@ -114,8 +112,7 @@ namespace GameScene.Utils.Board
 										var tmpRT = (NormalBoardTile)boardData.TileList[boardPosY-1][boardPosX-1];
 										if(tmpRT.LayerCubeData[0] != null && tmpRT.LayerCubeData[1] != null)//check is normal(cant move) board
 										{
-											var tileNormalTtem = boardData.TileList[boardPosY-1][boardPosX-1];
-											rightTile = tileNormalTtem;
+											rightTile = boardData.TileList[boardPosY-1][boardPosX-1];
 										}
 									}
 								}
@@ -158,8 +155,7 @@ namespace GameScene.Utils.Board
 								}
 							}else if(boardData.TileList[boardPosY][boardPosX+1] is EmpthyBlockBoardTile)
 							{
-								var emTmpLT = (EmpthyBlockBoardTile)boardData.TileList[boardPosY][boardPosX+1];
-								leftTile = emTmpLT;
+								leftTile = boardData.TileList[boardPosY][boardPosX+1];
 							}else if(boardData.TileList[boardPosY][boardPosX+1] is EmpthyBoardTile)
 							{
 								if(boardPosY>0)
@@ -169,8 +165,7 @@ namespace GameScene.Utils.Board
 										var tmpRT = (NormalBoardTile)boardData.TileList[boardPosY-1][boardPosX+1];
 										if(tmpRT.LayerCubeData[0] != null && tmpRT.LayerCubeData[1] != null)//check is normal(cant move) board
 										{
-											var tileNormalTtem = boardData.TileList[boardPosY-1][boardPosX+1];
-											leftTile = tileNormalTtem;
+											leftTile = boardData.TileList[boardPosY-1][boardPosX+1];
 										}
 									}
 								}
@@ -194,8 +189,7 @@ namespace GameScene.Utils.Board
 											var leftMoveTile = (NormalBoardTile)boardData.TileList[tilePosY][tilePosX];
 											if(leftMoveTile.LayerCubeData[1] == null)
 											{
-												var moveList = leftMoveTile;
-												return moveList;
+												return leftMoveTile;
 											}
 										}
 									}
@@ -208,8 +202,7 @@ namespace GameScene.Utils.Board
 											var rightMoveTile = (NormalBoardTile)boardData.TileList[tilePosY][tilePosX];
 											if(rightMoveTile.LayerCubeData[1] == null)
 											{
-												var moveList = rightMoveTile;
-												return moveList;
+												return rightMoveTile;
 											}
 										}
 									}
@@ -227,8 +220,7 @@ namespace GameScene.Utils.Board
 												var leftMoveTile = (NormalBoardTile)boardData.TileList[tilePosY][tilePosX];
 												if(leftMoveTile.LayerCubeData[1] == null)
 												{
-													var moveList = leftMoveTile;
-													return moveList;
+													return leftMoveTile;
 												}
 											}
 										}
@@ -241,8 +233,7 @@ namespace GameScene.Utils.Board
 												var rightMoveTile = (NormalBoardTile)boardData.TileList[tilePosY][tilePosX];
 												if(rightMoveTile.LayerCubeData[1] == null)
 												{
-													var moveList = rightMoveTile;
-													return moveList;
+													return rightMoveTile;
 												}
 											}
 										}
@@ -257,10 +248,9 @@ namespace GameScene.Utils.Board
 									{
 										if( boardData.TileList[(int)dist.y][(int)dist.x] is NormalBoardTile)
 										{
-											var tmpTLRC = (NormalBoardTile)boardData.TileList[(int)dist.y][(int)dist.x];
-											if(tmpTLRC.LayerCubeData[1] == null)
+											var upTile = (NormalBoardTile)boardData.TileList[(int)dist.y][(int)dist.x];
+											if(upTile.LayerCubeData[1] == null)
 											{
-												var upTile = tmpTLRC;
 												if(CheckUsUpperTileIsBlockCube((int)dist.x,(int)dist.y))
 												{
 													return upTile;
@@ -274,10 +264,9 @@ namespace GameScene.Utils.Board
 									{
 										if( boardData.TileList[(int)dist.y][(int)dist.x] is NormalBoardTile)
 										{
-											var tmpTLRC = (NormalBoardTile)boardData.TileList[(int)dist.y][(int)dist.x];
-											if(tmpTLRC.LayerCubeData[1] == null)
+											var upTile = (NormalBoardTile)boardData.TileList[(int)dist.y][(int)dist.x];
+											if(upTile.LayerCubeData[1] == null)
 											{
-												var upTile = tmpTLRC;
 												if(CheckUsUpperTileIsBlockCube((int)dist.x,(int)dist.y))
 												{
 													return upTile;

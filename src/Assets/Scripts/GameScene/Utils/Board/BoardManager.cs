@@ -568,7 +568,7 @@ namespace GameScene.Utils.Board
                     {
                         if (boardData.TileList[y][x] as NormalBoardTile != null)
                             if ((boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1] != null)
-                                if ((int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type >= (int)CubeType.AppleHBomb && (int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type <= (int)CubeType.ColorBomb)
+                                if ((boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type >= CubeType.AppleHBomb && (boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type <= CubeType.ColorBomb)
                                 {
                                     TempBombSequencePool = null;
                                     int cubeType = -1;
@@ -598,7 +598,7 @@ namespace GameScene.Utils.Board
                     {
                         if (boardData.TileList[y][x] as NormalBoardTile != null)
                             if ((boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1] != null)
-                                if ((int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type >= (int)CubeType.AppleHBomb && (int)(boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type <= (int)CubeType.ColorBomb)
+                                if ((boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type >= CubeType.AppleHBomb && (boardData.TileList[y][x] as NormalBoardTile).LayerCubeData[1].Type <= CubeType.ColorBomb)
                                 {
                                     GUIManager.inst.UnSelectAllBooster();
 
