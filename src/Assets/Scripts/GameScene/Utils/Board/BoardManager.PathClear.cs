@@ -261,8 +261,6 @@ namespace GameScene.Utils.Board
                 int xCount = boardData.TileList.Count;
                 for (int x = 0; x < boardData.TileList[0].Count; x++)
                 {
-                    List<Transition> translist = new List<Transition>();
-                    List<Vector3> posList = new List<Vector3>();
                     for (int y = xCount - 1; y >= 0; y--)
                     {
                         if (boardData.TileList[y][x] is NormalBoardTile)

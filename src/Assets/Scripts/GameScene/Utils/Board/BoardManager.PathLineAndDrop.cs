@@ -239,7 +239,6 @@ namespace GameScene.Utils.Board
         {
             if (PathList != null)
             {
-                var totalSize = PathList.Count - 1;
                 var index = -1;
                 for (int i = 0; i < PathList.Count; i++)
                 {
@@ -331,7 +330,6 @@ namespace GameScene.Utils.Board
                         var spawnCubeType = startTile.LayerCubeData[(int)TileLayer.Mid].Type;
                         var originCubeType = startTile.LayerCubeData[(int)TileLayer.Mid].Type;
                         var currentCubeType = currentTile.LayerCubeData[(int)TileLayer.Mid].Type;
-                        var countCube = 1;
 
                         var distance = Mathf.Pow(lastTile.PositionInBoard.x - currentTile.PositionInBoard.x, 2) + Mathf.Pow(lastTile.PositionInBoard.y - currentTile.PositionInBoard.y, 2);
                         if (distance > 2)
@@ -481,7 +479,6 @@ namespace GameScene.Utils.Board
         private void DropCubeFromPoolToBoard()
         {
             bool isDrop = false;
-            int counter = 0;
             List<List<int>>  dropNumColPointList = new List<List<int>>();
 
             for (int x = 0; x < boardData.TileList[0].Count; x++)
@@ -525,7 +522,6 @@ namespace GameScene.Utils.Board
 
             if (isDrop)
             {
-                System.Random newColor = new System.Random(6546546);
                 int randomdropNumColPoint = UnityEngine.Random.Range(0, dropNumColPointList.Count);
                 while (dropNumColPointList[randomdropNumColPoint].Count <= 0)
                 {
@@ -571,7 +567,6 @@ namespace GameScene.Utils.Board
                             isUpdateHintLastMove = false;
                             if (cube.SceneObject != null)
                             {
-                                Vector3 dropFromPos = cube.PositionInScene;
                                 cube.PositionInBoard = new Vector2(x, yPoint);
                             }
 

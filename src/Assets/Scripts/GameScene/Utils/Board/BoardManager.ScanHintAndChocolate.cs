@@ -23,8 +23,6 @@ namespace GameScene.Utils.Board
                 int count = boardData.TileList.Count;
                 for (int x = 0; x < boardData.TileList[0].Count; x++)
                 {
-                    List<Transition> transitionList = new List<Transition>();
-                    List<Vector3> postionTargetList = new List<Vector3>();
                     for (int y = count - 1; y >= 0; y--)
                     {
                         if (boardData.TileList[y][x] is NormalBoardTile)
@@ -124,14 +122,12 @@ namespace GameScene.Utils.Board
                                         if (data.EventType == (int) EventType.WarpCube) {
 
                                             List<System.Object> linkTypeValue = data.Data;
-                                            string linkName = linkTypeValue[0].ToString();
                                             int linkType = System.Convert.ToInt32(linkTypeValue[1]);
                                             Vector2 linkPosition = (Vector2) linkTypeValue[2];
                                             CubeType cubeType = (CubeType) linkTypeValue[3];
 
                                             if (PortalManager.GetPortalOutPosition(linkType).HasValue)
                                             {
-                                                var pos = PortalManager.GetPortalOutPosition(linkType).Value;
                                                 if (PortalManager.WarpCubeOut(boardData.TileList, linkType, cubeType))
                                                 {
                                                     boardMessageData.AddRange(PortalManager.OutputMessageList);
@@ -171,9 +167,6 @@ namespace GameScene.Utils.Board
                                                             boardData.TileList[(int) pos.y][(int) pos.x] is
                                                                 NormalBoardTile)
                                                         {
-                                                            NormalBoardTile effectTile = (NormalBoardTile) boardData.TileList[(int) pos.y][(int) pos.x];
-                                                            Transform pos1 = effectTile.TileSceneObject;
-
                                                             CubeManager.inst.DeSpawnCube(cube_w_layer);
 
                                                             if (normalBoardTile.LayerCubeData[(int) layer] == cube_w_layer)
@@ -196,7 +189,6 @@ namespace GameScene.Utils.Board
                                             }
                                             else if (data.EventType == (int)EventType.RemoveCube)
                                             {
-                                                Transform pos1 = normalBoardTile.TileSceneObject;
                                                 if ((int) layer == (int) TileLayer.Top)
                                                     canDestroy = false;
 
@@ -744,8 +736,6 @@ namespace GameScene.Utils.Board
                         ScanBoardBoundary(x, y);
                         NormalTileCount++;
                         Vector3 pos = new Vector3(data.PositionInScene.x, data.PositionInScene.y, 0);
-                        int posX = (int)data.PositionInScene.x;
-                        int posY = (int) data.PositionInScene.y;
 
                         Transform TileSceneObject =
                             tilePool.Spawn(TilePrefab[0], pos, Quaternion.identity).transform;

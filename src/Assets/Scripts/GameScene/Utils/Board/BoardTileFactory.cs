@@ -14,7 +14,6 @@ namespace GameScene.Utils.Board
         public static GenericBoardTileData InitBoardTileFromSymbol(string symbol, int positionX, 
             int positionY, List<BoardData.CubeChance> cubeChanceList)
         {
-            bool isNormalBoard = false;
 
             string[] symbolComponent = symbol.Split(',');
             
@@ -90,7 +89,6 @@ namespace GameScene.Utils.Board
                     {
                         try
                         {
-                        	GenericCube cube;
                         	CubeType t;
 							if (objectType.Name.ToLowerInvariant() == "randomcube")
 							{								
@@ -107,7 +105,7 @@ namespace GameScene.Utils.Board
 							CubeManager.inst.SpawnCubeInTile(t, result);
 							
                         }
-                        catch (ArgumentException ae)
+                        catch (ArgumentException)
                         {
                             Debug.LogError(objectType.Name + " is not a member of the enumeration.");
                         }
