@@ -104,10 +104,10 @@ namespace GameScene.Utils.Board
 			data = data.Replace("\t", String.Empty);
 			// Change Line string to '/n'
 			string[] lines = data.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-			foreach (var temp in lines)
+			foreach (var line in lines)
 			{
 				List<string> lineList = new List<string>();
-				string[] blocks = temp.Split(new char[] { '|' });
+				string[] blocks = line.Split(new char[] { '|' });
 				if (blocks.Length > 0)
 				{
 					foreach (var blockName in blocks)

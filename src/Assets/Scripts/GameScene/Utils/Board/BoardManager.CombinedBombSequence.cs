@@ -646,7 +646,7 @@ namespace GameScene.Utils.Board
                 sequence.OriginateTile = tile;
                 AllBlastListForCheck.AddRange(PathList);
                 AllBlastListForCheck.Add(tile);
-                Dictionary<int, IBombSequence> arrCookieColor = new Dictionary<int, IBombSequence>();
+                Dictionary<int, IBombSequence> colorSequences = new Dictionary<int, IBombSequence>();
                 for (int i = 0; i < boardData.TileList.Count; i++)
                 {
                     for (int j = 0; j < boardData.TileList[i].Count; j++)
@@ -669,18 +669,18 @@ namespace GameScene.Utils.Board
                                         if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(normalTile) && !PathList.Contains(normalTile))
                                         {
                                             key = (int)normalTile.LayerCubeData[2].Type;
-                                            if (!arrCookieColor.Keys.Contains(key))
+                                            if (!colorSequences.Keys.Contains(key))
                                             {
                                                 BombNoneSequenceData temp = new BombNoneSequenceData();
                                                 temp.OriginateTile = tile;
                                                 temp.TileList.Add(normalTile);
                                                 temp.TileRaduisList.Add(GetRadianceBlast(normalTile));
                                                 temp.Type = CubeType.ColorBomb;
-                                                arrCookieColor.Add(key, temp);
+                                                colorSequences.Add(key, temp);
                                             }
                                             else
                                             {
-                                                var temp = arrCookieColor[key];
+                                                var temp = colorSequences[key];
                                                 temp.TileList.Add(normalTile);
                                                 temp.TileRaduisList.Add(GetRadianceBlast(normalTile));
                                             }
@@ -697,18 +697,18 @@ namespace GameScene.Utils.Board
                                     if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(normalTile) && !PathList.Contains(normalTile))
                                     {
                                         key = (int)CubeManager.ChangeBombTypeToNormal(normalTile.LayerCubeData[1].Type);
-                                        if (!arrCookieColor.Keys.Contains(key))
+                                        if (!colorSequences.Keys.Contains(key))
                                         {
                                             BombNoneSequenceData temp = new BombNoneSequenceData();
                                             temp.OriginateTile = tile;
                                             temp.TileList.Add(normalTile);
                                             temp.TileRaduisList.Add(GetRadianceBlast(normalTile));
                                             temp.Type = CubeType.ColorBomb;
-                                            arrCookieColor.Add(key, temp);
+                                            colorSequences.Add(key, temp);
                                         }
                                         else
                                         {
-                                            var temp = arrCookieColor[key];
+                                            var temp = colorSequences[key];
                                             temp.TileList.Add(normalTile);
                                             temp.TileRaduisList.Add(GetRadianceBlast(normalTile));
                                         }
@@ -720,11 +720,11 @@ namespace GameScene.Utils.Board
                         }
                     }
                 }
-                foreach (var key in arrCookieColor.Keys)
+                foreach (var key in colorSequences.Keys)
                 {
                     float position = (key+1) * -10f;
                     Vector2 positionInBoard = new Vector2(position,position);
-                    var temp  = arrCookieColor[key];
+                    var temp  = colorSequences[key];
                     NormalBoardTile tileinfo = new NormalBoardTile();
                     tileinfo.LayerCubeData = new GenericCube[3];
                     GenericCube colorCube = new GenericCube();

@@ -53,7 +53,7 @@ namespace GameScene.Utils.Board
                             else
                                 TileNoneScoreList.Remove(targetTile);
 
-                        int type_score = (int)targetTile.LayerCubeData[(int)tileL].Type;
+                        int cubeType = (int)targetTile.LayerCubeData[(int)tileL].Type;
 
                         if (targetTile.LayerCubeData[(int)tileL].Type == CubeType.Chocolate)
                         {
@@ -61,7 +61,7 @@ namespace GameScene.Utils.Board
                             chocolateMakerCount = 1;
                         }
 
-                        if (type_score >= (int)CubeType.AppleHBomb)
+                        if (cubeType >= (int)CubeType.AppleHBomb)
                         {
                             if (targetTile.LayerCubeData[(int)tileL].Type.ToString().Contains("SurroundBomb"))
                                 SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.SURROUND, targetTransform.position.x, targetTransform.position.y, 1f);
@@ -87,7 +87,7 @@ namespace GameScene.Utils.Board
                         }
                         else
                         {
-                            SFXManager.inst.PlayFruitFX(type_score, targetTransform.position.x, targetTransform.position.y);
+                            SFXManager.inst.PlayFruitFX(cubeType, targetTransform.position.x, targetTransform.position.y);
                         }
 
                         targetCube.Destroy();

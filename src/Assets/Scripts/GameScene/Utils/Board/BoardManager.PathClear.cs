@@ -538,16 +538,16 @@ namespace GameScene.Utils.Board
                     SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.SCORE_NORMAL, ((NormalBoardTile)PathList[tempCountFx]).TileSceneObject.transform.position.x, PathList[tempCountFx].TileSceneObject.transform.position.y, textFxScore.ToString());
                 }
 
-                var goodListTile = TileDrawRadiantList.Except(PathList).ToList();
+                var radianceTiles = TileDrawRadiantList.Except(PathList).ToList();
 
-                var textFxScore2 = 0;
+                var radianceScore = 0;
                 if (!isRemoveingCubeBooster)
                 {
-                    foreach (GenericBoardTileData radanceitem in goodListTile)
+                    foreach (GenericBoardTileData radanceitem in radianceTiles)
                     {
                         if (radanceitem is NormalBoardTile)
                         {
-                            textFxScore2 = 0;
+                            radianceScore = 0;
                             var trans = radanceitem.TileSceneObject.transform;
                             var cubeType = (int)((NormalBoardTile)radanceitem).LayerCubeData[(int)TileLayer.Mid].Type;
                             foreach (TileLayer layeritem in System.Enum.GetValues(typeof(TileLayer)))
@@ -567,15 +567,15 @@ namespace GameScene.Utils.Board
 
                                     SFXManager.inst.PlaySpriteFX(SPRITE_FX_TYPE.SPARKLE, trans.position.x, trans.position.y);
                                     CubeConfig config = CubeManager.inst.cubeConfigList[radanceitem.LayerCubeData[(int)TileLayer.Mid].Type];
-                                    textFxScore2 += config.CombineScore;
+                                    radianceScore += config.CombineScore;
                                     layerItem.Destroy();
                                 }
 
                             }
-                            if (textFxScore2 != 0)
+                            if (radianceScore != 0)
                             {
-                                SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.WHAT, trans.position.x, trans.position.y, textFxScore2.ToString());
-                                Score += textFxScore2;
+                                SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.WHAT, trans.position.x, trans.position.y, radianceScore.ToString());
+                                Score += radianceScore;
                             }
                         }
                     }

@@ -32,21 +32,21 @@ namespace GameScene.Utils.Board
 								{									
 									if(boardData.TileList[i][boardPosX] is NormalBoardTile)
 									{
-										var tmpCT = (NormalBoardTile)boardData.TileList[i][boardPosX];
-										if(tmpCT.LayerCubeData[1] != null )
+										var columnTile = (NormalBoardTile)boardData.TileList[i][boardPosX];
+										if(columnTile.LayerCubeData[1] != null )
 										{			
-											var currentCubeConfig = CubeManager.inst.cubeConfigList[tmpCT.LayerCubeData[1].Type];
+											var currentCubeConfig = CubeManager.inst.cubeConfigList[columnTile.LayerCubeData[1].Type];
 											//if cant move, break;
 											if(!currentCubeConfig.IsMovable)
 											{
-												upperTile = tmpCT;
+												upperTile = columnTile;
 												i = cubeDropPointDictionary[boardPosX];
-											}else if(tmpCT.LayerCubeData[0] != null)
+											}else if(columnTile.LayerCubeData[0] != null)
 											{
-												var currentCubeConfigL0 = CubeManager.inst.cubeConfigList[tmpCT.LayerCubeData[0].Type];
+												var currentCubeConfigL0 = CubeManager.inst.cubeConfigList[columnTile.LayerCubeData[0].Type];
 												if(!currentCubeConfigL0.IsMovable)
 												{		
-													upperTile = tmpCT;
+													upperTile = columnTile;
 													i = cubeDropPointDictionary[boardPosX];
 												}
 											}
@@ -65,17 +65,17 @@ namespace GameScene.Utils.Board
 						}
 
 						//Find Tile on the left and right side side
-						GenericBoardTileData rightTile = null;
+						GenericBoardTileData leftTile = null;
 						if(boardPosX != 0)
 						{
-							var rpIndex = -1;
+							var leftDropPoint = -1;
 							if(cubeDropPointDictionary.ContainsKey(boardPosX-1))
 							{
-								rpIndex = cubeDropPointDictionary[boardPosX-1];
-								var cdpX = cubeDropPointDictionary[boardPosX];
-								if( ( (cdpX > rpIndex || rpIndex == -1) ) )
+								leftDropPoint = cubeDropPointDictionary[boardPosX-1];
+								var dropPoint = cubeDropPointDictionary[boardPosX];
+								if( ( (dropPoint > leftDropPoint || leftDropPoint == -1) ) )
 								{
-									if(boardPosY>0 && boardPosY == cdpX)
+									if(boardPosY>0 && boardPosY == dropPoint)
 									{
 										boardPosY--;
 									}
@@ -83,53 +83,53 @@ namespace GameScene.Utils.Board
 							}
 							if(boardData.TileList[boardPosY][boardPosX-1] is NormalBoardTile)
 							{								
-								var tmpRT = (NormalBoardTile)boardData.TileList[boardPosY][boardPosX-1];
-								if(tmpRT.LayerCubeData[1] != null )
+								var leftNeighbour = (NormalBoardTile)boardData.TileList[boardPosY][boardPosX-1];
+								if(leftNeighbour.LayerCubeData[1] != null )
 								{
-									var currentCubeConfig = CubeManager.inst.cubeConfigList[tmpRT.LayerCubeData[1].Type];
+									var currentCubeConfig = CubeManager.inst.cubeConfigList[leftNeighbour.LayerCubeData[1].Type];
 									//if cant move
 									if(!currentCubeConfig.IsMovable)
 									{
-										rightTile = tmpRT;
-									}else if(tmpRT.LayerCubeData[0] != null)
+										leftTile = leftNeighbour;
+									}else if(leftNeighbour.LayerCubeData[0] != null)
 									{
-										var currentCubeConfigL0 = CubeManager.inst.cubeConfigList[tmpRT.LayerCubeData[0].Type];
+										var currentCubeConfigL0 = CubeManager.inst.cubeConfigList[leftNeighbour.LayerCubeData[0].Type];
 										if(!currentCubeConfigL0.IsMovable)
 										{
-											rightTile = tmpRT;
+											leftTile = leftNeighbour;
 										}
 									}
 								}
 							}else if(boardData.TileList[boardPosY][boardPosX-1] is EmpthyBlockBoardTile)
 							{
-								rightTile = boardData.TileList[boardPosY][boardPosX-1];
+								leftTile = boardData.TileList[boardPosY][boardPosX-1];
 							}else if(boardData.TileList[boardPosY][boardPosX-1] is EmpthyBoardTile)
 							{
 								if(boardPosY>0)
 								{
 									if(boardData.TileList[boardPosY-1][boardPosX-1] is NormalBoardTile)
 									{								
-										var tmpRT = (NormalBoardTile)boardData.TileList[boardPosY-1][boardPosX-1];
-										if(tmpRT.LayerCubeData[0] != null && tmpRT.LayerCubeData[1] != null)//check is normal(cant move) board
+										var leftNeighbour = (NormalBoardTile)boardData.TileList[boardPosY-1][boardPosX-1];
+										if(leftNeighbour.LayerCubeData[0] != null && leftNeighbour.LayerCubeData[1] != null)//check is normal(cant move) board
 										{
-											rightTile = boardData.TileList[boardPosY-1][boardPosX-1];
+											leftTile = boardData.TileList[boardPosY-1][boardPosX-1];
 										}
 									}
 								}
 							}
 						}
 
-						GenericBoardTileData leftTile = null;
+						GenericBoardTileData rightTile = null;
 						if(boardPosX != 8)
 						{
-							var lpIndex = -1;
+							var rightDropPoint = -1;
 							if(cubeDropPointDictionary.ContainsKey(boardPosX+1))
 							{
-								lpIndex = cubeDropPointDictionary[boardPosX+1];
-								var cdpX = cubeDropPointDictionary[boardPosX];
-								if( ((cdpX > lpIndex || lpIndex == -1) ) )
+								rightDropPoint = cubeDropPointDictionary[boardPosX+1];
+								var dropPoint = cubeDropPointDictionary[boardPosX];
+								if( ((dropPoint > rightDropPoint || rightDropPoint == -1) ) )
 								{									
-									if(boardPosY>0 && boardPosY == cdpX )
+									if(boardPosY>0 && boardPosY == dropPoint )
 									{
 										boardPosY--;
 									}
@@ -137,35 +137,35 @@ namespace GameScene.Utils.Board
 							}
 							if(boardData.TileList[boardPosY][boardPosX+1] is NormalBoardTile)
 							{
-								var tmpLT = (NormalBoardTile)boardData.TileList[boardPosY][boardPosX+1];
-								if(tmpLT.LayerCubeData[1] != null)
+								var rightNeighbour = (NormalBoardTile)boardData.TileList[boardPosY][boardPosX+1];
+								if(rightNeighbour.LayerCubeData[1] != null)
 								{
-									var currentCubeConfig = CubeManager.inst.cubeConfigList[tmpLT.LayerCubeData[1].Type];
+									var currentCubeConfig = CubeManager.inst.cubeConfigList[rightNeighbour.LayerCubeData[1].Type];
 									if(!currentCubeConfig.IsMovable)
 									{
-										leftTile = tmpLT;
-									}else if(tmpLT.LayerCubeData[0] != null)
+										rightTile = rightNeighbour;
+									}else if(rightNeighbour.LayerCubeData[0] != null)
 									{
-										var currentCubeConfigL0 = CubeManager.inst.cubeConfigList[tmpLT.LayerCubeData[0].Type];
+										var currentCubeConfigL0 = CubeManager.inst.cubeConfigList[rightNeighbour.LayerCubeData[0].Type];
 										if(!currentCubeConfigL0.IsMovable)
 										{
-											leftTile = tmpLT;
+											rightTile = rightNeighbour;
 										}
 									}	
 								}
 							}else if(boardData.TileList[boardPosY][boardPosX+1] is EmpthyBlockBoardTile)
 							{
-								leftTile = boardData.TileList[boardPosY][boardPosX+1];
+								rightTile = boardData.TileList[boardPosY][boardPosX+1];
 							}else if(boardData.TileList[boardPosY][boardPosX+1] is EmpthyBoardTile)
 							{
 								if(boardPosY>0)
 								{
 									if(boardData.TileList[boardPosY-1][boardPosX+1] is NormalBoardTile)
 									{								
-										var tmpRT = (NormalBoardTile)boardData.TileList[boardPosY-1][boardPosX+1];
-										if(tmpRT.LayerCubeData[0] != null && tmpRT.LayerCubeData[1] != null)//check is normal(cant move) board
+										var rightNeighbour = (NormalBoardTile)boardData.TileList[boardPosY-1][boardPosX+1];
+										if(rightNeighbour.LayerCubeData[0] != null && rightNeighbour.LayerCubeData[1] != null)//check is normal(cant move) board
 										{
-											leftTile = boardData.TileList[boardPosY-1][boardPosX+1];
+											rightTile = boardData.TileList[boardPosY-1][boardPosX+1];
 										}
 									}
 								}
@@ -180,7 +180,7 @@ namespace GameScene.Utils.Board
 								var topYPosition = cubeButtomPointDictionary[boardPosX];
 								if(boardPosY == 0 || upperTile == null)//No Y drop point, but still need change x exchange position
 								{
-									if(rightTile != null && leftTile == null)
+									if(leftTile != null && rightTile == null)
 									{
 										var tilePosX = (int)currentTile.PositionInBoard.x - 1;
 										var tilePosY = (int)currentTile.PositionInBoard.y + 1;
@@ -193,7 +193,7 @@ namespace GameScene.Utils.Board
 											}
 										}
 									}
-									if(leftTile != null && rightTile == null)
+									if(rightTile != null && leftTile == null)
 									{
 										var tilePosX = (int)currentTile.PositionInBoard.x + 1;
 										var tilePosY = (int)currentTile.PositionInBoard.y + 1;
@@ -206,12 +206,12 @@ namespace GameScene.Utils.Board
 											}
 										}
 									}
-									if(rightTile != null && leftTile != null)
+									if(leftTile != null && rightTile != null)
 									{
 										UnityEngine.Random.seed = System.DateTime.Now.Second;
 										var rnd = UnityEngine.Random.Range(0,2);
 										var tilePosY = (int)currentTile.PositionInBoard.y + 1;
-										if( isFallToLeftSide ) // Move to rightTile tile
+										if( isFallToLeftSide ) // Move to leftTile tile
 										{
 											var tilePosX = (int)currentTile.PositionInBoard.x - 1;
 											isFallToLeftSide = false;
@@ -224,7 +224,7 @@ namespace GameScene.Utils.Board
 												}
 											}
 										}
-										if( !isFallToLeftSide) //Move to leftTile
+										if( !isFallToLeftSide) //Move to rightTile
 										{
 											var tilePosX = (int)currentTile.PositionInBoard.x + 1;
 											isFallToLeftSide = true;
@@ -298,17 +298,17 @@ namespace GameScene.Utils.Board
 						{
 							if(boardData.TileList[j][boardPosX] is NormalBoardTile)
 							{
-								var tmpCT = (NormalBoardTile)boardData.TileList[j][boardPosX];
-								if(tmpCT.LayerCubeData[1] != null)
+								var columnTile = (NormalBoardTile)boardData.TileList[j][boardPosX];
+								if(columnTile.LayerCubeData[1] != null)
 								{			
-									var currentCubeConfig = CubeManager.inst.cubeConfigList[tmpCT.LayerCubeData[1].Type];
+									var currentCubeConfig = CubeManager.inst.cubeConfigList[columnTile.LayerCubeData[1].Type];
 									if(!currentCubeConfig.IsMovable)
 									{
 										return true;
 									}
-									else if(tmpCT.LayerCubeData[0] != null)
+									else if(columnTile.LayerCubeData[0] != null)
 									{
-										var currentCubeConfigL0 = CubeManager.inst.cubeConfigList[tmpCT.LayerCubeData[0].Type];
+										var currentCubeConfigL0 = CubeManager.inst.cubeConfigList[columnTile.LayerCubeData[0].Type];
 										if(!currentCubeConfigL0.IsMovable)
 										{		
 											return true;					
@@ -378,14 +378,14 @@ namespace GameScene.Utils.Board
 			CubeManager.inst.SpawnCubeInTileForPortal(cubeType,outTile,80);
 			
 			var distanceY = outTile.LayerCubeData[1].SceneObject.position.y - tile.LayerCubeData[1].PositionInScene.y;
-			var distyY = PhysicsUtil.GetTimeFromDistance(distanceY);
-			var te = tile.LayerCubeData[1].PositionInScene;
+			var time = PhysicsUtil.GetTimeFromDistance(distanceY);
+			var targetPosition = tile.LayerCubeData[1].PositionInScene;
 			if(outTile.LayerCubeData[1].SceneObject != null)
 			{
-				var tranform = outTile.LayerCubeData[1].SceneObject.gameObject.GetComponent<Transition>();
-				if(!AnimationDriver.IsMoving(tranform))
+				var transition = outTile.LayerCubeData[1].SceneObject.gameObject.GetComponent<Transition>();
+				if(!AnimationDriver.IsMoving(transition))
 				{
-					AnimationDriver.SetupMovingSprite(tranform,te,distyY,MathUtils.EaseInSine);
+					AnimationDriver.SetupMovingSprite(transition,targetPosition,time,MathUtils.EaseInSine);
 				}
 			}
 		}
@@ -394,19 +394,19 @@ namespace GameScene.Utils.Board
 		{
 			if(!isDelayForBombSequence)
 			{
-				foreach(MessageData bmd in boardMessageData)
+				foreach(MessageData message in boardMessageData)
 				{
-					if((int)bmd.EventType == (int)MESSGAE_EVENT_TYPE.CREATE_CUBE)
+					if(message.EventType == (int)MESSGAE_EVENT_TYPE.CREATE_CUBE)
 					{
-						var target = (NormalBoardTile)boardData.TileList[(int)((Vector2)bmd.Data[0]).y][(int)((Vector2)bmd.Data[0]).x];
-						CubeManager.inst.SpawnCubeInTile((CubeType)(int)bmd.Data[1],target);		
+						var target = (NormalBoardTile)boardData.TileList[(int)((Vector2)message.Data[0]).y][(int)((Vector2)message.Data[0]).x];
+						CubeManager.inst.SpawnCubeInTile((CubeType)message.Data[1],target);		
 					}
 					
-					if((int)bmd.From == (int)BoardDefinitions.MESSAGE_QUERY_SOURCE.BOARD_MANAGER && (int)bmd.EventType == (int)MESSGAE_EVENT_TYPE.PORTAL_RE_CREATE)
+					if(message.From == (int)BoardDefinitions.MESSAGE_QUERY_SOURCE.BOARD_MANAGER && message.EventType == (int)MESSGAE_EVENT_TYPE.PORTAL_RE_CREATE)
 					{
-						var tile = bmd.Data[0] as Vector2?;
-						var cubeType = (CubeType)(int)bmd.Data[1];
-						var outNumber = System.Convert.ToInt32(bmd.Data[2]);//portal: 0,1,2,3
+						var tile = message.Data[0] as Vector2?;
+						var cubeType = (CubeType)message.Data[1];
+						var outNumber = System.Convert.ToInt32(message.Data[2]);//portal: 0,1,2,3
 						var posX = (int)tile.Value.x;
 						var posY = (int)tile.Value.y;
 						
@@ -416,8 +416,8 @@ namespace GameScene.Utils.Board
 							var outTilePosition = PortalManager.GetPortalInPosition(outNumber);
 							if(outTilePosition != null)
 							{
-								var otVlue = outTilePosition.Value;
-								var outTile = (NormalBoardTile)boardData.TileList[(int)otVlue.y][(int)otVlue.x];
+								var outPosition = outTilePosition.Value;
+								var outTile = (NormalBoardTile)boardData.TileList[(int)outPosition.y][(int)outPosition.x];
 								if(outTile.LayerCubeData[1] != null)
 								{
 									CubeManager.inst.DeSpawnCube(outTile.LayerCubeData[1]);
@@ -775,40 +775,40 @@ namespace GameScene.Utils.Board
 					{
 						if(boardData.TileList[j][i] is NormalBoardTile)
 						{
-							var t = (NormalBoardTile)boardData.TileList[j][i];
-							var cC = t.LayerCubeData[1];
-							if(cC != null)
+							var tile = (NormalBoardTile)boardData.TileList[j][i];
+							var cube = tile.LayerCubeData[1];
+							if(cube != null)
 							{								
-								if(cC.Type >= CubeType.Block && cC.Type <= CubeType.Chocolate || t.LayerCubeData[0] != null)
+								if(cube.Type >= CubeType.Block && cube.Type <= CubeType.Chocolate || tile.LayerCubeData[0] != null)
 								{			
-									var smashT = t.TileSceneObject.transform;
+									var smashT = tile.TileSceneObject.transform;
 									foreach(TileLayer ltype in System.Enum.GetValues(typeof(TileLayer)))
 									{
-										var layerCube = t.LayerCubeData[(int)ltype];
+										var layerCube = tile.LayerCubeData[(int)ltype];
 										if(layerCube == null)
 										{
 											continue;
 										}
 										if(ltype == TileLayer.Mid)
 										{
-											if(t.LayerCubeData[0] == null)
+											if(tile.LayerCubeData[0] == null)
 											{
-												var ccc = CubeManager.inst.cubeConfigList[t.LayerCubeData[(int)ltype].Type];
-												if(cC.Type >= CubeType.Block && cC.Type <= CubeType.Block4)
+												var config = CubeManager.inst.cubeConfigList[tile.LayerCubeData[(int)ltype].Type];
+												if(cube.Type >= CubeType.Block && cube.Type <= CubeType.Block4)
 												{
-													cC.Type = CubeType.Block;
+													cube.Type = CubeType.Block;
 												}	
-												if(ccc.CombineScore > 0)
+												if(config.CombineScore > 0)
 												{
-													SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.ADD_SCORE,t.TileSceneObject.transform.position.x,t.TileSceneObject.transform.position.y,ccc.CombineScore.ToString());
+													SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.ADD_SCORE,tile.TileSceneObject.transform.position.x,tile.TileSceneObject.transform.position.y,config.CombineScore.ToString());
 												}
-												Score += ccc.CombineScore;
+												Score += config.CombineScore;
 												layerCube.Destroy();
 											}
 										}
 										else if(ltype == TileLayer.Top)
 										{			
-											if(t.LayerCubeData[(int)ltype].Type == CubeType.Cage)
+											if(tile.LayerCubeData[(int)ltype].Type == CubeType.Cage)
 											{
 												SFXManager.inst.PlayIceBreak(smashT.position.x,smashT.position.y);
 												layerCube.Destroy() ;

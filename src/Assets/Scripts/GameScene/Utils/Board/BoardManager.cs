@@ -689,17 +689,17 @@ namespace GameScene.Utils.Board
             return -1;
         }
 
-        private List<int> testRecursive(List<int> tmpData)
+        private List<int> CountUpToFive(List<int> numbers)
         {
-            if (tmpData == null)
-                tmpData = new List<int>();
+            if (numbers == null)
+                numbers = new List<int>();
 
-            tmpData.Add(tmpData.Count + 1);
+            numbers.Add(numbers.Count + 1);
 
-            if (tmpData.Count < 5)
-                return testRecursive(tmpData);
+            if (numbers.Count < 5)
+                return CountUpToFive(numbers);
             else
-                return tmpData;
+                return numbers;
         }
 
         private bool CheckIsBombInside(NormalBoardTile tile)

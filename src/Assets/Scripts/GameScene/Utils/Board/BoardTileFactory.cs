@@ -89,20 +89,20 @@ namespace GameScene.Utils.Board
                     {
                         try
                         {
-                        	CubeType t;
+                        	CubeType cubeType;
 							if (objectType.Name.ToLowerInvariant() == "randomcube")
 							{								
 								int count = boardCubeChanceList.Count;
 								int rand = UnityEngine.Random.Range(0, count);
 								if(rand >= count) rand = count - 1;
-								t = boardCubeChanceList[rand];
+								cubeType = boardCubeChanceList[rand];
 							}
 							else 
 							{
-								t = (CubeType) Enum.Parse(typeof (CubeType), objectType.Name);
+								cubeType = (CubeType) Enum.Parse(typeof (CubeType), objectType.Name);
 							}
 						
-							CubeManager.inst.SpawnCubeInTile(t, result);
+							CubeManager.inst.SpawnCubeInTile(cubeType, result);
 							
                         }
                         catch (ArgumentException)
