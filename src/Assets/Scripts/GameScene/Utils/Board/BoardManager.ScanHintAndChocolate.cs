@@ -219,7 +219,7 @@ namespace GameScene.Utils.Board
                                     {
                                         int yPosition = cubeDropPointDictionary[x];
                                         Vector2 posInScence =
-                                            (Vector2) boardData.TileList[yPosition][x].PositionInScene;
+                                            boardData.TileList[yPosition][x].PositionInScene;
                                         yTarget = (int) posInScence.y +
                                                   (int)
                                                   (normalBoardTile.LayerCubeData[(int) TileLayer.Mid].TILE_HEIGHT *
@@ -227,7 +227,7 @@ namespace GameScene.Utils.Board
                                     }
                                     if (normalBoardTile.PortalData != null)
                                     {
-                                        Vector2 posInScence = (Vector2) normalBoardTile.PositionInScene;
+                                        Vector2 posInScence = normalBoardTile.PositionInScene;
                                         yTarget = posInScence.y + 40;
                                     }
                                     if (normalBoardTile.LayerCubeData[(int) TileLayer.Mid].SceneObject.localPosition

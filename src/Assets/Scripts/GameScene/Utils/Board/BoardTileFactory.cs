@@ -14,7 +14,6 @@ namespace GameScene.Utils.Board
         public static GenericBoardTileData InitBoardTileFromSymbol(string symbol, int positionX, 
             int positionY, List<BoardData.CubeChance> cubeChanceList)
         {
-
             string[] symbolComponent = symbol.Split(',');
             
             foreach (string componentSymbol in symbolComponent)
@@ -28,27 +27,19 @@ namespace GameScene.Utils.Board
                         switch (BoardSymbolUtil.BoardSymbolDictionary[componentSymbol].Name.ToLowerInvariant())
                         {
                             case "normalboardtile":
-                                GenericBoardTileData tileDataResult = new NormalBoardTile();
-                                tileDataResult = GenerateNormalBoardTileComponent(symbolComponent, positionX, 
+                                return GenerateNormalBoardTileComponent(symbolComponent, positionX, 
                                                                                   positionY, cubeChanceList);
-                                return tileDataResult;
 
                             case "empthyboardtile":
-                                GenericBoardTileData tileDataResultEmpty = new EmpthyBoardTile();
-                                tileDataResultEmpty = GenerateEmpthyBoardTileComponent(symbolComponent, positionX,
+                                return GenerateEmpthyBoardTileComponent(symbolComponent, positionX,
                                                                                  positionY);
-                                return tileDataResultEmpty;
                             case "empthyblockboardtile":
-                                GenericBoardTileData tileDataResultEmptyBlock = new EmpthyBlockBoardTile();
-                                tileDataResultEmptyBlock = GenerateEmpthyBlockBoardTileComponent(symbolComponent, positionX,
+                                return GenerateEmpthyBlockBoardTileComponent(symbolComponent, positionX,
                                                                                  positionY);
-                                return tileDataResultEmptyBlock;
 
                             default:
-                                GenericBoardTileData defaultTileDataResult = new NormalBoardTile();
-                                defaultTileDataResult = GenerateNormalBoardTileComponent(symbolComponent, positionX,
+                                return GenerateNormalBoardTileComponent(symbolComponent, positionX,
                                                                                          positionY, cubeChanceList);
-                                return defaultTileDataResult;
                         }
                     }
                 }
