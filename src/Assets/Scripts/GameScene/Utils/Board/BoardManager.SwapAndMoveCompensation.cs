@@ -44,19 +44,19 @@ namespace GameScene.Utils.Board
 
         public bool ProcessMoveCompensation()
         {
-            if (!isProcessMoveConsation)
+            if (!isProcessMoveCompensation)
             {
                 StartCoroutine(CreateBombMoveCompensation());
             }
 
-            return isProcessMoveConsation;
+            return isProcessMoveCompensation;
         }
 
         private IEnumerator CreateBombMoveCompensation()
         {
             while (GameConstraint > 0)
             {
-                isProcessMoveConsation = true;
+                isProcessMoveCompensation = true;
                 UnityEngine.Random.seed = System.DateTime.Now.Second;
                 int x = UnityEngine.Random.Range(0, 9);
                 int y = UnityEngine.Random.Range(0, 9);
@@ -94,7 +94,7 @@ namespace GameScene.Utils.Board
 					yield return new WaitForSeconds(0.2f);
                 }
             }
-            isProcessMoveConsation = false;
+            isProcessMoveCompensation = false;
         }
         #endregion
 

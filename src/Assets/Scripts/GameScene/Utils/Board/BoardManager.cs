@@ -108,7 +108,7 @@ namespace GameScene.Utils.Board
         private bool isSpawnChocolate;
         private int chocolateMakerCount;
         private bool isAlreadyShowHint;
-        private bool isProcessMoveConsation;
+        private bool isProcessMoveCompensation;
         private bool isRemoveingCubeBooster;
         private bool isSwapingCubeBooster;
         private bool isShuffleBoardBooster;
@@ -557,7 +557,7 @@ namespace GameScene.Utils.Board
 
         public bool ProcessFinalizeSequence()
         {
-            if (isProcessMoveConsation)
+            if (isProcessMoveCompensation)
                 return false;
 
             if (ProcessBombList.Count == 0 && !isDelayForBombSequence)
