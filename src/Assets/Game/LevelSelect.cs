@@ -123,7 +123,7 @@ public class LevelSelect : BaseScene
 
 		if(!Application.isEditor)
 		{
-			float dpi = (float)Screen.width/Screen.dpi;
+			float dpi = Screen.width/Screen.dpi;
 			float offset = (6 - dpi)*0.3f;
 			ZoomDefault+=offset;
 			ZoomMax+=offset;
@@ -855,15 +855,15 @@ public class LevelSelect : BaseScene
 
 	public override bool MessageReciever(MessageData data)
 	{
-		if(data.EventType == 0) //show GUI
+		if(data.EventType == (int)LEVEL_SELECT_EVENT_TYPE.SHOW_GUI)
 		{
 			SetShowGUI(true);
 		}
-		else if(data.EventType == 1) 
+		else if(data.EventType == (int)LEVEL_SELECT_EVENT_TYPE.HIDE_GUI)
 		{
 			SetShowGUI(false);
 		}
-		else if(data.EventType==(uint) MessageData.MSG_TO_SCENE_EVENT)//not popup
+		else if(data.EventType==MessageData.MSG_TO_SCENE_EVENT)//not popup
 		{
 			UnlockNewChapterByPassport(Main.inst.userInfo.levelId);
 		}

@@ -34,7 +34,7 @@ public class FailConfirmPopup : BasePopup {
         titleText.text = theTitle;
         titleText.Commit();
 
-        if ((int)failType == (int)FailType.QUIT) {
+        if (failType == FailType.QUIT) {
             node.FindChild("Panel1").FindChild("Icon").renderer.enabled = false;
 			buttonPlayOn.transform.localPosition = new Vector3(0f, buttonPlayOn.transform.localPosition.y, -0.1f);
         }
@@ -157,7 +157,7 @@ public class FailConfirmPopup : BasePopup {
 
     public override bool ProcessInput(bool pressed, bool hold, bool released, Ray ray) {
 		if ( buttonPlayOn != null && buttonPlayOn.ProcessInput( pressed, hold, released, ray )) {
-            if ((int)failType == (int)FailType.QUIT) {
+            if (failType == FailType.QUIT) {
                 PopupManager.inst.DespawnPopup(this, false, false);
                 MessageData s = new MessageData();
                 s.To = (int)GameScene.SceneID.Battle;
@@ -185,7 +185,7 @@ public class FailConfirmPopup : BasePopup {
             cp.Add("LevelNumber", Main.inst.userInfo.levelId.ToString());
             
             
-            if ( (int) failType == (int) FailType.QUIT) {
+            if ( failType == FailType.QUIT) {
                 FlurryUtility.logEventWithParameters("EndGameQuit", cp, false);
             } else {
                 FlurryUtility.logEventWithParameters("EndGameFail", cp, false);
@@ -200,7 +200,7 @@ public class FailConfirmPopup : BasePopup {
 			SceneManager.inst.PushMessageData(m);
 
             PopupManager.inst.DespawnPopup(this, false, true);
-            PopupManager.inst.SpawnPopup(POPUP_TYPE.DEBRIEF, (int)failType == (int)FailType.QUIT ? "Quit" : "Fail", null);
+            PopupManager.inst.SpawnPopup(POPUP_TYPE.DEBRIEF, failType == FailType.QUIT ? "Quit" : "Fail", null);
 		}
 
         return false;

@@ -407,7 +407,7 @@ namespace GameScene
 
         public override bool MessageReciever(MessageData data)
         {
-            if (data.To == (int)MessageDefinition.GAMESCENE_MANAGER)// 1==sender, this==reciver ==> wait for reciver process data
+            if (data.To == MessageDefinition.GAMESCENE_MANAGER)// 1==sender, this==reciver ==> wait for reciver process data
             {
                 switch (data.EventType)
                 {

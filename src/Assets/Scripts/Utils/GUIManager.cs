@@ -244,7 +244,7 @@ public partial class GUIManager : MonoBehaviour {
 					CheckBlinkingBarByMove( move );
 				}
 				
-				percent = (float)GameScene.GameSceeneManager.GameConstraint / (float)Main.inst.currentLevelData.objConfig;
+				percent = GameScene.GameSceeneManager.GameConstraint / Main.inst.currentLevelData.objConfig;
 				
 				if(percent > 1) {
 					percent = 1;

@@ -30,7 +30,7 @@ public class BriefMessagePopup : BasePopup {
 			case LevelData.OBJECTIVE.ReachScore:
 				int levelHiscore = Main.inst.userInfo.GetLevelHiscore (ld.id);
 				string targetScore = (levelHiscore > ld.scoreTarget[0]) ? levelHiscore.ToString ("#,0") : ld.scoreTarget[0].ToString ("#,0");
-				if ((int)ld.constraint == 0)
+				if (ld.constraint == LevelData.CONSTRAINT.MoveCount)
 					text1.text = Localization.res.InfoMoveScoreBriefing.Replace ("{0}", targetScore).ToUpper ();
 				else
 					text1.text = Localization.res.InfoTimeScoreBriefing.Replace ("{0}", targetScore).ToUpper ();

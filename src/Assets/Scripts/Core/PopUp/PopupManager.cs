@@ -67,7 +67,7 @@ public class PopupManager : MessageHandler {
 		
 		trans.parent = SceneManager.inst.currentScene.transform;
 		trans.transform.localScale = Vector3.one;
-		if ((float)Screen.width/(float)Screen.height > 0.667)
+		if ((float)Screen.width/Screen.height > 0.667)
 		{
 			float scale = Screen.height/(960 * Main.APP_SCALE);
 			trans.transform.localScale = new Vector3(scale, scale, 1);
@@ -158,10 +158,10 @@ public class PopupManager : MessageHandler {
 			switch (data.EventType)
 			{
 			case (int)MessageEventType.POPUP_SPAWN:
-				SpawnPopup((POPUP_TYPE)(int)data.Data[0]);
+				SpawnPopup((POPUP_TYPE)data.Data[0]);
 				break;
 			case (int)MessageEventType.POPUP_SPECIAL_SPAWN:
-				SpawnSpecialPopup((POPUP_TYPE)(int)data.Data[0]);
+				SpawnSpecialPopup((POPUP_TYPE)data.Data[0]);
 				break;
             case (int)MessageEventType.POPUP_CLEAR:
 				DespawnAllPopup();
