@@ -52,23 +52,23 @@ public class BriefPopup : BasePopup {
 		objective.Commit();
 
         Transform starGroup = node.FindChild("StarGrp");
-        tk2dSprite targetThing = buttonInfo.GetComponentInChildren<tk2dSprite>();
+        tk2dSprite helperSprite = buttonInfo.GetComponentInChildren<tk2dSprite>();
 
         switch (Main.inst.currentLevelData.objective) {
             case LevelData.OBJECTIVE.DestroyGel:
-                targetThing.SetSprite("Helper_Clear");
+                helperSprite.SetSprite("Helper_Clear");
                 break;
 
             case LevelData.OBJECTIVE.DropToBottom:
-                targetThing.SetSprite("Helper_Bringdown");
+                helperSprite.SetSprite("Helper_Bringdown");
                 break;
 
             case LevelData.OBJECTIVE.ReachScore:
-                targetThing.SetSprite("Helper_Score");
+                helperSprite.SetSprite("Helper_Score");
                 break;
         }
 
-        int target_score = Main.inst.userInfo.GetLevelHiscore(curData.id);
+        int hiscore = Main.inst.userInfo.GetLevelHiscore(curData.id);
         int star = Main.inst.userInfo.GetLevelStar(curData.id);
 
         for (int i = 1; i <= star; i++) {
@@ -76,12 +76,11 @@ public class BriefPopup : BasePopup {
             thisStar.Play("enable");
         }
 
-        tk2dTextMesh star_thing = node.FindChild("TargetScore").gameObject.GetComponent<tk2dTextMesh>();
-        star_thing.text = target_score > curData.scoreTarget[0] ? target_score.ToString("#,0") : curData.scoreTarget[0].ToString("#,0");
-        star_thing.Commit(); 
+        tk2dTextMesh targetScoreText = node.FindChild("TargetScore").gameObject.GetComponent<tk2dTextMesh>();
+        targetScoreText.text = hiscore > curData.scoreTarget[0] ? hiscore.ToString("#,0") : curData.scoreTarget[0].ToString("#,0");
+        targetScoreText.Commit(); 
 		
-        LevelData cur = Main.inst.currentLevelData;
-        List<BoosterTypeDef> boostTypes = BoosterManager.inst.GetAvailableBooster(cur.objective, cur.constraint, BoosterUsageTypeDef.StartGame);
+        List<BoosterTypeDef> boostTypes = BoosterManager.inst.GetAvailableBooster(curData.objective, curData.constraint, BoosterUsageTypeDef.StartGame);
 
         boosterButtonList = new List<BoosterButton>();
 

@@ -48,9 +48,9 @@ public class FailConfirmPopup : BasePopup {
 
         Transform objScore = node.FindChild("Objective1");
 
-        tk2dTextMesh testText = objScore.FindChild("Text").GetComponent<tk2dTextMesh>();
-        testText.text = GameSceeneManager.Score.ToString("#,0") + " / " + curData.scoreTarget[0].ToString("#,0");
-        testText.Commit();
+        tk2dTextMesh scoreText = objScore.FindChild("Text").GetComponent<tk2dTextMesh>();
+        scoreText.text = GameSceeneManager.Score.ToString("#,0") + " / " + curData.scoreTarget[0].ToString("#,0");
+        scoreText.Commit();
 
         tk2dAnimatedSprite tickButton = objScore.FindChild("CheckBox").GetComponent<tk2dAnimatedSprite>();
         if (GameSceeneManager.Score >= curData.scoreTarget[0]) {
@@ -159,11 +159,11 @@ public class FailConfirmPopup : BasePopup {
 		if ( buttonPlayOn != null && buttonPlayOn.ProcessInput( pressed, hold, released, ray )) {
             if (failType == FailType.QUIT) {
                 PopupManager.inst.DespawnPopup(this, false, false);
-                MessageData s = new MessageData();
-                s.To = (int)GameScene.SceneID.Battle;
-                s.From = (int)GameScene.SceneID.HUD;
-                s.EventType = (int)GameScene.Utils.Messaging.EventType.NewMatchRequest;
-                SceneManager.inst.PushMessageData(s);
+                MessageData message = new MessageData();
+                message.To = (int)GameScene.SceneID.Battle;
+                message.From = (int)GameScene.SceneID.HUD;
+                message.EventType = (int)GameScene.Utils.Messaging.EventType.NewMatchRequest;
+                SceneManager.inst.PushMessageData(message);
             } else {
                 BoosterManager.inst.SelectInGameBooster(boosterType);
                 if (boosterType == BoosterTypeDef.FiveMoreMove) {
@@ -180,24 +180,24 @@ public class FailConfirmPopup : BasePopup {
 
 		if ( buttonEnd != null && buttonEnd.ProcessInput( pressed, hold, released, ray )) {
 
-            Dictionary<string, string> cp = new Dictionary<string,string>();
+            Dictionary<string, string> evtParams = new Dictionary<string,string>();
 
-            cp.Add("LevelNumber", Main.inst.userInfo.levelId.ToString());
+            evtParams.Add("LevelNumber", Main.inst.userInfo.levelId.ToString());
             
             
             if ( failType == FailType.QUIT) {
-                FlurryUtility.logEventWithParameters("EndGameQuit", cp, false);
+                FlurryUtility.logEventWithParameters("EndGameQuit", evtParams, false);
             } else {
-                FlurryUtility.logEventWithParameters("EndGameFail", cp, false);
+                FlurryUtility.logEventWithParameters("EndGameFail", evtParams, false);
             }
             
-            MessageData m = new MessageData();
-			m.To = (int)GameScene.SceneID.Battle;
-			m.From = (int)GameScene.SceneID.HUD;
+            MessageData message = new MessageData();
+			message.To = (int)GameScene.SceneID.Battle;
+			message.From = (int)GameScene.SceneID.HUD;
 
-			m.EventType = (int)GameScene.Utils.Messaging.EventType.EndMatchRequest;
+			message.EventType = (int)GameScene.Utils.Messaging.EventType.EndMatchRequest;
             
-			SceneManager.inst.PushMessageData(m);
+			SceneManager.inst.PushMessageData(message);
 
             PopupManager.inst.DespawnPopup(this, false, true);
             PopupManager.inst.SpawnPopup(POPUP_TYPE.DEBRIEF, failType == FailType.QUIT ? "Quit" : "Fail", null);

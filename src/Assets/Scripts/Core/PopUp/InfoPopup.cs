@@ -20,42 +20,42 @@ public class InfoPopup : BasePopup
 
         var text_1 = string.Empty;
         var text_2 = string.Empty;
-        var text_Ob = node.FindChild("Objective").gameObject.GetComponent<tk2dAnimatedSprite>();
+        var objective = node.FindChild("Objective").gameObject.GetComponent<tk2dAnimatedSprite>();
 
         switch (level.objective)
         {
             case LevelData.OBJECTIVE.DestroyGel:
                 text_1 = Localization.res.InfoSand.ToUpper();
                 text_2 = Localization.res.InfoSandDetail.ToUpper();
-                text_Ob.Play("sand");
+                objective.Play("sand");
                 break;
             case LevelData.OBJECTIVE.DropToBottom:
                 text_1 = Localization.res.InfoBringDown.ToUpper();
                 text_2 = Localization.res.InfoBringDownDetail.ToUpper();
-                text_Ob.Play(Main.inst.currentLevelData.targetType[0].ToString());
+                objective.Play(Main.inst.currentLevelData.targetType[0].ToString());
                 break;
             case LevelData.OBJECTIVE.DestroyCube:
                 text_1 = Localization.res.InfoOrder.ToUpper();
                 text_2 = Localization.res.InfoOrdereDetail.ToUpper();
-                text_Ob.Play(Main.inst.currentLevelData.targetType[0].ToString());
+                objective.Play(Main.inst.currentLevelData.targetType[0].ToString());
                 break;
             case LevelData.OBJECTIVE.ReachScore:
                 //find current hiscore
                 var userHs = Main.inst.userInfo.GetLevelHiscore(level.id);
                 //get target score
-                var star3 = userHs > level.scoreTarget[0] ? userHs.ToString("#,0") : level.scoreTarget[0].ToString("#,0");
+                var targetScore = userHs > level.scoreTarget[0] ? userHs.ToString("#,0") : level.scoreTarget[0].ToString("#,0");
 
                 if (level.constraint == LevelData.CONSTRAINT.MoveCount)
                 {
                     text_1 = Localization.res.InfoMoveScore.ToUpper();
-                    text_2 = Localization.res.InfoMoveScoreDetail.Replace("{0}", star3).ToUpper();
+                    text_2 = Localization.res.InfoMoveScoreDetail.Replace("{0}", targetScore).ToUpper();
                 }
                 else
                 {
                     text_1 = Localization.res.InfoTimeScore.ToUpper();
-                    text_2 = Localization.res.InfoTimeScoreDetail.Replace("{0}", star3).ToUpper();
+                    text_2 = Localization.res.InfoTimeScoreDetail.Replace("{0}", targetScore).ToUpper();
                 }
-                text_Ob.Play("star");
+                objective.Play("star");
                 break;
             default:
                 break;

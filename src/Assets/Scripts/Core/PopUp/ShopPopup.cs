@@ -42,12 +42,12 @@ public class ShopPopup : BasePopup {
 		tk2dTextMesh title = node.FindChild("PanelTitle").FindChild("Title").gameObject.GetComponent<tk2dTextMesh>();
 		title.text = Localization.res.ShopTitle.ToUpper();
 		title.Commit();
-		tk2dTextMesh txt1 = node.FindChild("Panel1").FindChild("Text").gameObject.GetComponent<tk2dTextMesh>();
-		txt1.text = Localization.res.ShopLife.ToUpper();
-		txt1.Commit();
-		tk2dTextMesh txt2 = node.FindChild("Panel2").FindChild("Text").gameObject.GetComponent<tk2dTextMesh>();
-		txt2.text = Localization.res.ShopFreezeTime.ToUpper();
-		txt2.Commit();
+		tk2dTextMesh lifeText = node.FindChild("Panel1").FindChild("Text").gameObject.GetComponent<tk2dTextMesh>();
+		lifeText.text = Localization.res.ShopLife.ToUpper();
+		lifeText.Commit();
+		tk2dTextMesh freezeTimeText = node.FindChild("Panel2").FindChild("Text").gameObject.GetComponent<tk2dTextMesh>();
+		freezeTimeText.text = Localization.res.ShopFreezeTime.ToUpper();
+		freezeTimeText.Commit();
 		DisplayUpdate();
 		btnList.Add(buttonClose);
 		btnList.Add(buttonBuyHeart);

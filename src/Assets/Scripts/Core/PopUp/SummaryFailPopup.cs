@@ -67,12 +67,12 @@ public class SummaryFailPopup : BasePopup {
                     break;
                 case LevelData.OBJECTIVE.DropToBottom:
                     evtParams.Add("ScoreObtained", boardManager.Score.ToString());
-                    string ew0 = string.Empty;
+                    string cocktailStatus = string.Empty;
                     for (int i = 0; i < Main.inst.currentLevelData.targetNumber.Count; i++)
                     {
-                        ew0 += "[" + boardManager.GameTarget[i] + "-" + Main.inst.currentLevelData.targetNumber[i] + "]";
+                        cocktailStatus += "[" + boardManager.GameTarget[i] + "-" + Main.inst.currentLevelData.targetNumber[i] + "]";
                     }
-                    evtParams.Add("CocktailStatus", ew0);
+                    evtParams.Add("CocktailStatus", cocktailStatus);
                     FlurryUtility.logEventWithParameters("CocktailFail", evtParams);
                     break;
                 case LevelData.OBJECTIVE.ReachScore:
@@ -118,12 +118,12 @@ public class SummaryFailPopup : BasePopup {
                 break;
 			case LevelData.OBJECTIVE.DropToBottom:
                         evtParams.Add("ScoreObtained", boardManager.Score.ToString());
-                        string ew0 = string.Empty;
+                        string cocktailStatus = string.Empty;
                         for (int i = 0; i < Main.inst.currentLevelData.targetNumber.Count; i++)
                         {
-                            ew0 += "[" + boardManager.GameTarget[i] + "-" + Main.inst.currentLevelData.targetNumber[i] + "]";
+                            cocktailStatus += "[" + boardManager.GameTarget[i] + "-" + Main.inst.currentLevelData.targetNumber[i] + "]";
                         }
-                        evtParams.Add("CocktailStatus", ew0);
+                        evtParams.Add("CocktailStatus", cocktailStatus);
                 if (GameScene.GameSceeneManager.Score >= Main.inst.currentLevelData.scoreTarget[0])
                 {
                     des = Localization.res.FailBringDown.ToUpper();
@@ -144,12 +144,12 @@ public class SummaryFailPopup : BasePopup {
                 break;
                 case LevelData.OBJECTIVE.DestroyCube:
                         evtParams.Add("ScoreObtained", boardManager.Score.ToString());
-                        string ew1 = string.Empty;
+                        string orderStatus = string.Empty;
                         for (int i = 0; i < Main.inst.currentLevelData.targetNumber.Count; i++)
                         {
-                            ew1 += "[" + boardManager.GameTarget[i] + "-" + Main.inst.currentLevelData.targetNumber[i] + "]";
+                            orderStatus += "[" + boardManager.GameTarget[i] + "-" + Main.inst.currentLevelData.targetNumber[i] + "]";
                         }
-                        evtParams.Add("OrderStatus", ew1);
+                        evtParams.Add("OrderStatus", orderStatus);
                         if (GameScene.GameSceeneManager.Score >= Main.inst.currentLevelData.scoreTarget[0])
                         {
                             des = Localization.res.FailOrder.ToUpper();

@@ -42,20 +42,20 @@ public class SummaryWinPopup : BasePopup {
 		text.text = Localization.res.Score.ToUpper() + ":";
 		text.Commit();
 		LevelData level = Main.inst.currentLevelData;
-		int score = 0;
+		int stars = 0;
 		if (GameScene.GameSceeneManager.Score > level.scoreTarget[2])
 		{
-			score = 3;
+			stars = 3;
 		}
 		else if (GameScene.GameSceeneManager.Score > level.scoreTarget[1])
 		{
-			score = 2;
+			stars = 2;
 		}
 		else if (GameScene.GameSceeneManager.Score > level.scoreTarget[0])
 		{
-			score = 1;
+			stars = 1;
 		}
-		for(int i=1; i<=score; ++i)
+		for(int i=1; i<=stars; ++i)
 		{
 			var star = node.FindChild("StarGrp").FindChild("Star" + i).GetComponentInChildren<tk2dSprite>();
 			showList.Add(star.transform);
