@@ -193,7 +193,7 @@ public class LevelSelect : BaseScene
 					//slowing down when moving
 					
 					#region deceleration
-					Vector3 toBorder = (map.localPosition*-1);
+					Vector3 pos = (map.localPosition*-1);
 
 					this.safeBorderDistanceScale = this.SafeBorderDistance*map.localScale.x;
 
@@ -211,7 +211,6 @@ public class LevelSelect : BaseScene
 					moveUpperRightScale.y +=  yMovable*yUpScale;
 					
 					
-					Vector3 pos = toBorder;
 
 					Vector2 velocity = (2*moveVelocity-startMoveVelocity);
 					
@@ -566,8 +565,7 @@ public class LevelSelect : BaseScene
 
 					this.moveVelocity = this.startMoveVelocity = tmpMoveVelocity;
 				
-					float distant = moveVelocity.SqrMagnitude();
-					if(distant > 50000)
+					if(moveVelocity.SqrMagnitude() > 50000)
 					{
 						validClick = false;
 					}
@@ -782,17 +780,17 @@ public class LevelSelect : BaseScene
 	}
 	private void FocusToObject(Transform target, bool doAnimation=false, float movingTime = 2)
 	{
-		Vector3 map = new Vector3(-target.localPosition.x* this.map.localScale.x+halfScreen.x,
+		Vector3 mapPosition = new Vector3(-target.localPosition.x* this.map.localScale.x+halfScreen.x,
 		                                -target.localPosition.y*this.map.localScale.y+halfScreen.y,
 		                                this.map.localPosition.z);
 
 		if(doAnimation)
 		{
-			AnimationDriver.SetupMovingSprite(this.map.GetComponent<Transition>(), map, movingTime);
+			AnimationDriver.SetupMovingSprite(this.map.GetComponent<Transition>(), mapPosition, movingTime);
 		}
 		else
 		{
-			this.map.localPosition = map;
+			this.map.localPosition = mapPosition;
 		}
 	}
 	bool UnlockNewChapterByPassport(int levelId)

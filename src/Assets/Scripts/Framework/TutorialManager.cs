@@ -182,12 +182,12 @@ public class TutorialManager : MonoBehaviour {
 		}
 
 		if (phase.PhaseType == TutorialPhaseType.Info) {
-			Transform inst = (Transform)Instantiate(ButtonNextPrefab, new Vector3(200 * Main.APP_SCALE, 200 * Main.APP_SCALE, 0), Quaternion.identity); 
-			buttonNext = inst.GetComponent<Button>();
+			Transform button = (Transform)Instantiate(ButtonNextPrefab, new Vector3(200 * Main.APP_SCALE, 200 * Main.APP_SCALE, 0), Quaternion.identity); 
+			buttonNext = button.GetComponent<Button>();
 
-			inst.FindChild("Anim").animation.Play("ScaleIN");
-			inst.parent = holder.transform;
-			inst.localScale = Vector3.one;
+			button.FindChild("Anim").animation.Play("ScaleIN");
+			button.parent = holder.transform;
+			button.localScale = Vector3.one;
 		}
 		else if (phase.PhaseType == TutorialPhaseType.Quest) {
 			GameScene.GameSceeneManager.OnTutorial = true;

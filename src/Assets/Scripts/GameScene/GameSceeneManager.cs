@@ -335,8 +335,7 @@ namespace GameScene
                             {
                                 if (boardManager.GameConstraint > 0)
                                 {
-                                    bool result = boardManager.ProcessMoveCompensation();
-                                    if (result) { return; }
+                                    if (boardManager.ProcessMoveCompensation()) { return; }
                                 }
                                 if (EndGameDelay < GameConfig.inst.EndGameDelay)
                                 {
@@ -553,9 +552,8 @@ namespace GameScene
                     }
                     else if (Main.inst.currentLevelData.constraint == LevelData.CONSTRAINT.TimeAttack)
                     {
-                        string time = Mathf.RoundToInt(boardManager.TimeSpent).ToString();
                         dict.Add("ScoreObtained", GameSceeneManager.Score.ToString());
-                        dict.Add("TimeUsed", time);
+                        dict.Add("TimeUsed", Mathf.RoundToInt(boardManager.TimeSpent).ToString());
                         FlurryUtility.logEventWithParameters("TimeSuccess", dict, false);
                     }
                     break;

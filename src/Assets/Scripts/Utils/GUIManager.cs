@@ -181,7 +181,7 @@ public partial class GUIManager : MonoBehaviour {
 
 
 	const int FIVE_MORE_MOVE = 5;
-	const int FIVE_MORE_SECOND = 10;
+	const int TEN_MORE_SECOND = 10;
 
 	
 	public void AddBoardManager(BoardManager bm) {
@@ -301,7 +301,7 @@ public partial class GUIManager : MonoBehaviour {
 			Booster boost = BoosterManager.inst.GetBooster(BoosterTypeDef.TenMoreSecond);
 			if (Main.inst.userInfo.gold >= boost.Cost) {
 				Main.inst.userInfo.gold -= boost.Cost;
-				GameScene.GameSceeneManager.boardManager.GameConstraint += FIVE_MORE_SECOND;
+				GameScene.GameSceeneManager.boardManager.GameConstraint += TEN_MORE_SECOND;
 				FlurryCustomEventManager.inst.LogEventWithFurthestLevelNumberAndCurrentLevelAndPlayersCurrentGold("GetAddTenSeconds");
 			}
 		}
