@@ -123,7 +123,7 @@ public class LevelSelect : BaseScene
 
 		if(!Application.isEditor)
 		{
-			float dpi = (float)Screen.width/Screen.dpi;
+			float dpi = Screen.width/Screen.dpi;
 			float offset = (6 - dpi)*0.3f;
 			ZoomDefault+=offset;
 			ZoomMax+=offset;
@@ -193,7 +193,7 @@ public class LevelSelect : BaseScene
 					//slowing down when moving
 					
 					#region deceleration
-					Vector3 toBorder = (map.localPosition*-1);
+					Vector3 pos = (map.localPosition*-1);
 
 					this.safeBorderDistanceScale = this.SafeBorderDistance*map.localScale.x;
 
@@ -211,7 +211,6 @@ public class LevelSelect : BaseScene
 					moveUpperRightScale.y +=  yMovable*yUpScale;
 					
 					
-					Vector3 pos = toBorder;
 
 					Vector2 velocity = (2*moveVelocity-startMoveVelocity);
 					
@@ -566,8 +565,7 @@ public class LevelSelect : BaseScene
 
 					this.moveVelocity = this.startMoveVelocity = tmpMoveVelocity;
 				
-					float distant = moveVelocity.SqrMagnitude();
-					if(distant > 50000)
+					if(moveVelocity.SqrMagnitude() > 50000)
 					{
 						validClick = false;
 					}
@@ -782,17 +780,17 @@ public class LevelSelect : BaseScene
 	}
 	private void FocusToObject(Transform target, bool doAnimation=false, float movingTime = 2)
 	{
-		Vector3 map = new Vector3(-target.localPosition.x* this.map.localScale.x+halfScreen.x,
+		Vector3 mapPosition = new Vector3(-target.localPosition.x* this.map.localScale.x+halfScreen.x,
 		                                -target.localPosition.y*this.map.localScale.y+halfScreen.y,
 		                                this.map.localPosition.z);
 
 		if(doAnimation)
 		{
-			AnimationDriver.SetupMovingSprite(this.map.GetComponent<Transition>(), map, movingTime);
+			AnimationDriver.SetupMovingSprite(this.map.GetComponent<Transition>(), mapPosition, movingTime);
 		}
 		else
 		{
-			this.map.localPosition = map;
+			this.map.localPosition = mapPosition;
 		}
 	}
 	bool UnlockNewChapterByPassport(int levelId)
@@ -855,15 +853,15 @@ public class LevelSelect : BaseScene
 
 	public override bool MessageReciever(MessageData data)
 	{
-		if(data.EventType == 0) //show GUI
+		if(data.EventType == (int)LEVEL_SELECT_EVENT_TYPE.SHOW_GUI)
 		{
 			SetShowGUI(true);
 		}
-		else if(data.EventType == 1) 
+		else if(data.EventType == (int)LEVEL_SELECT_EVENT_TYPE.HIDE_GUI)
 		{
 			SetShowGUI(false);
 		}
-		else if(data.EventType==(uint) MessageData.MSG_TO_SCENE_EVENT)//not popup
+		else if(data.EventType==MessageData.MSG_TO_SCENE_EVENT)//not popup
 		{
 			UnlockNewChapterByPassport(Main.inst.userInfo.levelId);
 		}

@@ -181,7 +181,7 @@ public partial class GUIManager : MonoBehaviour {
 
 
 	const int FIVE_MORE_MOVE = 5;
-	const int FIVE_MORE_SECOND = 10;
+	const int TEN_MORE_SECOND = 10;
 
 	
 	public void AddBoardManager(BoardManager bm) {
@@ -244,7 +244,7 @@ public partial class GUIManager : MonoBehaviour {
 					CheckBlinkingBarByMove( move );
 				}
 				
-				percent = (float)GameScene.GameSceeneManager.GameConstraint / (float)Main.inst.currentLevelData.objConfig;
+				percent = GameScene.GameSceeneManager.GameConstraint / Main.inst.currentLevelData.objConfig;
 				
 				if(percent > 1) {
 					percent = 1;
@@ -301,7 +301,7 @@ public partial class GUIManager : MonoBehaviour {
 			Booster boost = BoosterManager.inst.GetBooster(BoosterTypeDef.TenMoreSecond);
 			if (Main.inst.userInfo.gold >= boost.Cost) {
 				Main.inst.userInfo.gold -= boost.Cost;
-				GameScene.GameSceeneManager.boardManager.GameConstraint += FIVE_MORE_SECOND;
+				GameScene.GameSceeneManager.boardManager.GameConstraint += TEN_MORE_SECOND;
 				FlurryCustomEventManager.inst.LogEventWithFurthestLevelNumberAndCurrentLevelAndPlayersCurrentGold("GetAddTenSeconds");
 			}
 		}
