@@ -192,8 +192,7 @@ public class SocialManager : MonoBehaviour
 		str = str.Replace("[LevelNo]", levelNo.ToString());
 		str = str.Replace("[StarGained]", starGained.ToString());
 		str = str.Replace("[ScoreGained]", scoreGained.ToString());
-		object obj = str;
-		Dictionary<string, object> properties = new Dictionary<string, object> () { { "level", obj } };
+		Dictionary<string, object> properties = new Dictionary<string, object> () { { "level", str } };
 		FacebookUtility.postActivity("complete", properties, FacebookPostCompletedLevelResultCallback);
 		Debug.Log("SocialManager: FacebookPostCompletedLevelDialog: " + properties["level"]);
 		Debug.Log("SocialManager: XXX completed XXX in Fruit Crush");

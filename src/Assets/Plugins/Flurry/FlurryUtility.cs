@@ -96,7 +96,7 @@ public class FlurryUtility : MonoBehaviour
 		
     static public void displayAdForSpace (string space, FlurryAdPlacement adsPlaceMent, int timeOutMillisec = 1000)
     {
-        FlurryAndroid.displayAd (space, adsPlaceMent, (long)timeOutMillisec);
+        FlurryAndroid.displayAd (space, adsPlaceMent, timeOutMillisec);
     }
 		
     static public void fetchAndDisplayAdForSpace (string space, FlurryAdPlacement adsPlaceMent)

@@ -14,7 +14,7 @@ public class BoosterManager:MonoBehaviour {
 	
 	void Awake() {
  		inst = this;
-		currentBooster = currentBooster = new List<BoosterTypeDef>();
+		currentBooster = new List<BoosterTypeDef>();
 	}
 	
 	public void Init() {
@@ -184,7 +184,7 @@ public class BoosterManager:MonoBehaviour {
 			//Load Data
 			BoosterData objInstance = XML.DeserializeObject(data, "BoosterData") as BoosterData;	
 			XML.CreateUserXML("BoosterData.xml", data);
-			return (objInstance as BoosterData);			
+			return objInstance;			
 		}		
 		return null;
 	}
@@ -210,7 +210,7 @@ public class BoosterManager:MonoBehaviour {
 		if (data != string.Empty) {
 			//Load Data
 			BoosterData objInstance = XML.DeserializeObject(data, "BoosterData") as BoosterData;			
-			return (objInstance as BoosterData);			
+			return objInstance;			
 		}		
 		return null;
 	}

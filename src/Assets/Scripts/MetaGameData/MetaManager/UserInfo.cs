@@ -82,7 +82,7 @@ public class UserInfo
 	
 	public void SetLevelUnlocked ( int id, bool levelUnlocked )
     {
-		bool b = (userLevelData.Find(m => m.levelId == id).unlocked = levelUnlocked);
+		userLevelData.Find(m => m.levelId == id).unlocked = levelUnlocked;
     }
 	
 	public bool SetLevelHiscore ( int id , int score )
@@ -152,8 +152,7 @@ public class UserInfo
 	
 	public void FullfillTicket() {
 		lock(forLock) {
-			int t = moreTicket?GameConfig.inst.ExtraTicketSlot:GameConfig.inst.TicketSlot;
-			ticket = t;
+			ticket = moreTicket?GameConfig.inst.ExtraTicketSlot:GameConfig.inst.TicketSlot;
 			Main.inst.userInfo.lastPlayTime = DateTime.Now.ToFileTime();
 			UserInfoManager.Save();
 		}
