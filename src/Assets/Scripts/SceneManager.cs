@@ -65,7 +65,7 @@ public class SceneManager : MonoBehaviour
 		DPI = Screen.dpi;
 
 		if( DPI == 0)
-			DPI = 163;
+			DPI = Device.PPI_IPHONE;
 
 		initPos = new Vector3(Screen.width * 0.5f , Screen.height * 0.5f , 0);
 
@@ -90,7 +90,7 @@ public class SceneManager : MonoBehaviour
 					camPos.y += Screen.height * 0.5f;
 					camPos.z +=  0.305f;
 
-					float factor = DPI * 1.5f / 326;
+					float factor = DPI * 1.5f / Device.BASE_PPI;
 
 					miniLoader = ((Instantiate(miniLoaderPrefab, camPos , Quaternion.identity) as Transform).GetComponent<tk2dSprite>());
 					miniLoader.transform.localScale = new Vector3(factor , factor , 1);
