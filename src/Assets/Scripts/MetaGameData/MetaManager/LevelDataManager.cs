@@ -64,9 +64,9 @@ public class LevelDataManager {
 		}
 	}
 	
-	public static void SaveLevel(int id) {
-		string data = XML.SerializeObject(levelData[id], "LevelData");
-		XML.CreateUserXML("LevelData/Level" + (id + 1) + ".xml", data);
+	public static void SaveLevel(int index) {
+		string data = XML.SerializeObject(levelData[index], "LevelData");
+		XML.CreateUserXML("LevelData/Level" + (index + 1) + ".xml", data);
 	}
 	
 	public static LevelData LoadLevel(int id) {
@@ -93,9 +93,9 @@ public class LevelDataManager {
 		}
 	}
 	
-	public static LevelData ResetLevelToDefault(int id) {
-		Utils.LogWarning("Reset level data Level" + (id + 1) + " to default");
-		string data = XML.LoadAppBundleXML("LevelData/Level" + (id + 1) + ".xml");
+	public static LevelData ResetLevelToDefault(int index) {
+		Utils.LogWarning("Reset level data Level" + (index + 1) + " to default");
+		string data = XML.LoadAppBundleXML("LevelData/Level" + (index + 1) + ".xml");
 		if (data != string.Empty) {
 			return XML.DeserializeObject(data, "LevelData") as LevelData;
 		}
