@@ -105,10 +105,10 @@ namespace GameScene.Utils.Board
                 
                 sequence.OriginateTile = tile;
                 sequence.Type = currentCubeType;
-                List<GenericBoardTileData> tileUp = new List<GenericBoardTileData>();
-                List<GenericBoardTileData> tileDown = new List<GenericBoardTileData>();
                 List<GenericBoardTileData> tileRight = new List<GenericBoardTileData>();
                 List<GenericBoardTileData> tileLeft = new List<GenericBoardTileData>();
+                List<GenericBoardTileData> tileDown = new List<GenericBoardTileData>();
+                List<GenericBoardTileData> tileUp = new List<GenericBoardTileData>();
                 AllBlastListForCheck.Add(tile);
                 for (int j = (int)tile.PositionInBoard.x; j < 9; j++)
                 {
@@ -125,7 +125,7 @@ namespace GameScene.Utils.Board
 
                                 CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[checkTile.LayerCubeData[2].Type];
                                 if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(checkTile))
-                                    tileUp.Add(checkTile);
+                                    tileRight.Add(checkTile);
                             }
                         }
                         else
@@ -133,7 +133,7 @@ namespace GameScene.Utils.Board
 
                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[checkTile.LayerCubeData[1].Type];
                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(checkTile))
-                                tileUp.Add(checkTile);
+                                tileRight.Add(checkTile);
                             if (cubeConfig.IsBlockBlast)
                                 break;
                         }
@@ -154,7 +154,7 @@ namespace GameScene.Utils.Board
 
                                 CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[checkTile.LayerCubeData[2].Type];
                                 if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(checkTile))
-                                    tileDown.Add(checkTile);
+                                    tileLeft.Add(checkTile);
                             }
                         }
                         else
@@ -162,7 +162,7 @@ namespace GameScene.Utils.Board
 
                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[checkTile.LayerCubeData[1].Type];
                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(checkTile))
-                                tileDown.Add(checkTile);
+                                tileLeft.Add(checkTile);
                             if (cubeConfig.IsBlockBlast)
                                 break;
                         }
@@ -184,7 +184,7 @@ namespace GameScene.Utils.Board
 
                                 CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[2].Type];
                                 if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
-                                    tileRight.Add(item);
+                                    tileDown.Add(item);
                             }
                         }
                         else
@@ -192,7 +192,7 @@ namespace GameScene.Utils.Board
 
                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[1].Type];
                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
-                                tileRight.Add(item);
+                                tileDown.Add(item);
                             if (cubeConfig.IsBlockBlast)
                                 break;
                         }
@@ -214,7 +214,7 @@ namespace GameScene.Utils.Board
 
                                 CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[2].Type];
                                 if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
-                                    tileLeft.Add(item);
+                                    tileUp.Add(item);
                             }
                         }
                         else
@@ -222,7 +222,7 @@ namespace GameScene.Utils.Board
 
                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[1].Type];
                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
-                                tileLeft.Add(item);
+                                tileUp.Add(item);
                             if (cubeConfig.IsBlockBlast)
                                 break;
                         }
@@ -230,17 +230,28 @@ namespace GameScene.Utils.Board
                 }
 
                 List<int> listCount = new List<int>();
+                listCount.Add(tileRight.Count);
+                listCount.Add(tileLeft.Count);
                 listCount.Add(tileUp.Count);
                 listCount.Add(tileDown.Count);
-                listCount.Add(tileLeft.Count);
-                listCount.Add(tileRight.Count);
                 int max = listCount.Max();
                 for (int index = 0; index < max; index++)
                 {
-                    if (index < tileDown.Count)
+                    if (index < tileLeft.Count)
                     {
-                        sequence.TileList.Add(tileDown[index]);
-                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileDown[index]));
+                        sequence.TileList.Add(tileLeft[index]);
+                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileLeft[index]));
+                    }
+                    else
+                    {
+                        sequence.TileList.Add(null);
+                        sequence.TileRaduisList.Add(null);
+                    }
+
+                    if (index < tileRight.Count)
+                    {
+                        sequence.TileList.Add(tileRight[index]);
+                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileRight[index]));
                     }
                     else
                     {
@@ -259,21 +270,10 @@ namespace GameScene.Utils.Board
                         sequence.TileRaduisList.Add(null);
                     }
 
-                    if (index < tileLeft.Count)
+                    if (index < tileDown.Count)
                     {
-                        sequence.TileList.Add(tileLeft[index]);
-                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileLeft[index]));
-                    }
-                    else
-                    {
-                        sequence.TileList.Add(null);
-                        sequence.TileRaduisList.Add(null);
-                    }
-
-                    if (index < tileRight.Count)
-                    {
-                        sequence.TileList.Add(tileRight[index]);
-                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileRight[index]));
+                        sequence.TileList.Add(tileDown[index]);
+                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileDown[index]));
                     }
                     else
                     {
@@ -310,10 +310,10 @@ namespace GameScene.Utils.Board
                 sequence.OriginateTile = tile;
                 sequence.Type = CubeType.GrandCross;
                 sequence.IsDelayForOriginalTile = true;
-                List<GenericBoardTileData> tileUp = new List<GenericBoardTileData>();
-                List<GenericBoardTileData> tileDown = new List<GenericBoardTileData>();
                 List<GenericBoardTileData> tileRight = new List<GenericBoardTileData>();
                 List<GenericBoardTileData> tileLeft = new List<GenericBoardTileData>();
+                List<GenericBoardTileData> tileDown = new List<GenericBoardTileData>();
+                List<GenericBoardTileData> tileUp = new List<GenericBoardTileData>();
                 List<GenericBoardTileData> canRemoveTile = new List<GenericBoardTileData>();
                 AllBlastListForCheck.Add(tile);
                 for (int j = (int)tile.PositionInBoard.x; j < 9; j++)
@@ -331,7 +331,7 @@ namespace GameScene.Utils.Board
 
                                 CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[checkTile.LayerCubeData[2].Type];
                                 if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(checkTile))
-                                    tileUp.Add(checkTile);
+                                    tileRight.Add(checkTile);
                             }
                         }
                         else
@@ -339,7 +339,7 @@ namespace GameScene.Utils.Board
 
                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[checkTile.LayerCubeData[1].Type];
                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(checkTile))
-                                tileUp.Add(checkTile);
+                                tileRight.Add(checkTile);
                             if (cubeConfig.IsBlockBlast)
                                 break;
                         }
@@ -360,7 +360,7 @@ namespace GameScene.Utils.Board
 
                                 CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[checkTile.LayerCubeData[2].Type];
                                 if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(checkTile))
-                                    tileDown.Add(checkTile);
+                                    tileLeft.Add(checkTile);
                             }
                         }
                         else
@@ -368,7 +368,7 @@ namespace GameScene.Utils.Board
 
                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[checkTile.LayerCubeData[1].Type];
                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(checkTile))
-                                tileDown.Add(checkTile);
+                                tileLeft.Add(checkTile);
                             if (cubeConfig.IsBlockBlast)
                                 break;
                         }
@@ -390,7 +390,7 @@ namespace GameScene.Utils.Board
 
                                 CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[2].Type];
                                 if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
-                                    tileRight.Add(item);
+                                    tileDown.Add(item);
                             }
                         }
                         else
@@ -398,7 +398,7 @@ namespace GameScene.Utils.Board
 
                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[1].Type];
                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
-                                tileRight.Add(item);
+                                tileDown.Add(item);
                             if (cubeConfig.IsBlockBlast)
                                 break;
                         }
@@ -420,7 +420,7 @@ namespace GameScene.Utils.Board
 
                                 CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[2].Type];
                                 if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
-                                    tileLeft.Add(item);
+                                    tileUp.Add(item);
                             }
                         }
                         else
@@ -428,7 +428,7 @@ namespace GameScene.Utils.Board
 
                             CubeConfig cubeConfig = CubeManager.inst.cubeConfigList[item.LayerCubeData[1].Type];
                             if (cubeConfig.IsDesBlast && !AllBlastListForCheck.Contains(item))
-                                tileLeft.Add(item);
+                                tileUp.Add(item);
                             if (cubeConfig.IsBlockBlast)
                                 break;
                         }
@@ -477,17 +477,29 @@ namespace GameScene.Utils.Board
                 }
 
                 List<int> listCount = new List<int>();
+                listCount.Add(tileRight.Count);
+                listCount.Add(tileLeft.Count);
                 listCount.Add(tileUp.Count);
                 listCount.Add(tileDown.Count);
-                listCount.Add(tileLeft.Count);
-                listCount.Add(tileRight.Count);
                 int max = listCount.Max();
                 for (int index = 0; index < max; index++)
                 {
-                    if (index < tileDown.Count)
+                    if (index < tileLeft.Count)
                     {
-                        sequence.TileList.Add(tileDown[index]);
-                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileDown[index]));
+                        sequence.TileList.Add(tileLeft[index]);
+                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileLeft[index]));
+
+                    }
+                    else
+                    {
+                        sequence.TileList.Add(null);
+                        sequence.TileRaduisList.Add(null);
+                    }
+
+                    if (index < tileRight.Count)
+                    {
+                        sequence.TileList.Add(tileRight[index]);
+                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileRight[index]));
 
                     }
                     else
@@ -508,22 +520,10 @@ namespace GameScene.Utils.Board
                         sequence.TileRaduisList.Add(null);
                     }
 
-                    if (index < tileLeft.Count)
+                    if (index < tileDown.Count)
                     {
-                        sequence.TileList.Add(tileLeft[index]);
-                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileLeft[index]));
-
-                    }
-                    else
-                    {
-                        sequence.TileList.Add(null);
-                        sequence.TileRaduisList.Add(null);
-                    }
-
-                    if (index < tileRight.Count)
-                    {
-                        sequence.TileList.Add(tileRight[index]);
-                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileRight[index]));
+                        sequence.TileList.Add(tileDown[index]);
+                        sequence.TileRaduisList.Add(GetRadianceBlast((NormalBoardTile)tileDown[index]));
 
                     }
                     else
