@@ -24,27 +24,27 @@ namespace GameScene.Utils.Board
                 CurrentState = BoardState.LockInputState;
 
                 int obtainedScore = 0;
-                foreach (IBombSequence tile in ProcessBombList)
+                foreach (IBombSequence sequence in ProcessBombList)
                 {
-                    if (tile is BombSequenceData)
+                    if (sequence is BombSequenceData)
                     {
-                        if (!tile.IsPlayOriginTileEffectDone)
+                        if (!sequence.IsPlayOriginTileEffectDone)
                         {
-                            if (tile.Type >= CubeType.CrossBomb)
+                            if (sequence.Type >= CubeType.CrossBomb)
                             {
-                                NormalBoardTile basetile = (NormalBoardTile)tile.OriginateTile;
+                                NormalBoardTile basetile = (NormalBoardTile)sequence.OriginateTile;
                                 Transform t_tile = basetile.TileSceneObject.transform;
-                                if (tile.Type == CubeType.CrossBomb)
+                                if (sequence.Type == CubeType.CrossBomb)
                                 {
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.ROW, t_tile.position.x, t_tile.position.y);
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.VERTICAL, t_tile.position.x, t_tile.position.y);
-                                    tile.IsPlayOriginTileEffectDone = true;
+                                    sequence.IsPlayOriginTileEffectDone = true;
                                 }
-                                else if (tile.Type == CubeType.GrandCross)
+                                else if (sequence.Type == CubeType.GrandCross)
                                 {
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.XBOMB, t_tile.position.x, t_tile.position.y);
-                                    tile.IsPlayOriginTileEffectDone = true;
-                                    if (tile.IsDelayForOriginalTile)
+                                    sequence.IsPlayOriginTileEffectDone = true;
+                                    if (sequence.IsDelayForOriginalTile)
                                     {
                                         isDelayForBombSequence = true;
                                         currentBombSequenceCount = 0.0f;
@@ -53,11 +53,11 @@ namespace GameScene.Utils.Board
                                         break;
                                     }
                                 }
-                                else if (tile.Type == CubeType.LargeSurroundBomb)
+                                else if (sequence.Type == CubeType.LargeSurroundBomb)
                                 {
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.LARGE_XBOMB, t_tile.position.x, t_tile.position.y);
-                                    tile.IsPlayOriginTileEffectDone = true;
-                                    if (tile.IsDelayForOriginalTile)
+                                    sequence.IsPlayOriginTileEffectDone = true;
+                                    if (sequence.IsDelayForOriginalTile)
                                     {
                                         isDelayForBombSequence = true;
                                         currentBombSequenceCount = 0.0f;
@@ -67,10 +67,10 @@ namespace GameScene.Utils.Board
                                     }
                                 }
                             }
-                            else if (tile.Type.ToString().Contains("SurroundBomb"))
+                            else if (sequence.Type.ToString().Contains("SurroundBomb"))
                             {
-                                tile.IsPlayOriginTileEffectDone = true;
-                                if (tile.IsDelayForOriginalTile)
+                                sequence.IsPlayOriginTileEffectDone = true;
+                                if (sequence.IsDelayForOriginalTile)
                                 {
                                     isDelayForBombSequence = true;
                                     currentBombSequenceCount = 0.0f;
@@ -79,10 +79,10 @@ namespace GameScene.Utils.Board
                                     break;
                                 }
                             }
-                            else if (tile.Type.ToString().Contains("ColorBomb"))
+                            else if (sequence.Type.ToString().Contains("ColorBomb"))
                             {
-                                tile.IsPlayOriginTileEffectDone = true;
-                                if (tile.IsDelayForOriginalTile)
+                                sequence.IsPlayOriginTileEffectDone = true;
+                                if (sequence.IsDelayForOriginalTile)
                                 {
                                     isDelayForBombSequence = true;
                                     currentBombSequenceCount = 0.0f;
@@ -91,33 +91,33 @@ namespace GameScene.Utils.Board
                                     break;
                                 }
                             }
-                            tile.IsPlayOriginTileEffectDone = true;
+                            sequence.IsPlayOriginTileEffectDone = true;
                         }
 
-                        if (!tile.IsPlayEffectTileDone)
+                        if (!sequence.IsPlayEffectTileDone)
                         {
-                            if (tile.Type == CubeType.GrandCross)
+                            if (sequence.Type == CubeType.GrandCross)
                             {
                             }
-                            else if (tile.Type == CubeType.CrossColor)
+                            else if (sequence.Type == CubeType.CrossColor)
                             {
-                                foreach (GenericBoardTileData genericTile in tile.EffectTile)
+                                foreach (GenericBoardTileData genericTile in sequence.EffectTile)
                                 {
                                     if (genericTile.LayerCubeData[(int)TileLayer.Mid] != null)
-                                        SFXManager.inst.PlaySparkEffect((NormalBoardTile)tile.OriginateTile, (NormalBoardTile)genericTile);
+                                        SFXManager.inst.PlaySparkEffect((NormalBoardTile)sequence.OriginateTile, (NormalBoardTile)genericTile);
                                 }
                             }
-                            tile.IsPlayEffectTileDone = true;
+                            sequence.IsPlayEffectTileDone = true;
                         }
 
-                        if (tile.IsPlayOriginTileEffectDone && tile.IsPlayEffectTileDone)
+                        if (sequence.IsPlayOriginTileEffectDone && sequence.IsPlayEffectTileDone)
                         {
-                            for (int index = 0; index < tile.TileList.Count; index++)
+                            for (int index = 0; index < sequence.TileList.Count; index++)
                             {
                                 obtainedScore = 0;
-                                if (tile.TileList[index] is NormalBoardTile)
+                                if (sequence.TileList[index] is NormalBoardTile)
                                 {
-                                    NormalBoardTile normalTile = (NormalBoardTile)tile.TileList[index];
+                                    NormalBoardTile normalTile = (NormalBoardTile)sequence.TileList[index];
 
                                     bool hasTile = false;
 
@@ -200,7 +200,7 @@ namespace GameScene.Utils.Board
                                                         }
                                                         else if (normalTile.LayerCubeData[(int)layer].Type == CubeType.ColorBomb)
                                                         {
-                                                            Transform t_normaltile = tile.OriginateTile.TileSceneObject.transform;
+                                                            Transform t_normaltile = sequence.OriginateTile.TileSceneObject.transform;
                                                             SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.RAINBOW, t_normaltile.position.x, t_normaltile.position.y, MAXRESET_COUNT);
                                                             if (_newCrossBombList.Count > 0)
                                                             {
@@ -209,7 +209,7 @@ namespace GameScene.Utils.Board
                                                                 {
                                                                     if (genericTile is NormalBoardTile)
                                                                         if (!PathList.Contains(genericTile))
-                                                                            SFXManager.inst.PlaySparkEffect((NormalBoardTile)tile.OriginateTile, (NormalBoardTile)genericTile);
+                                                                            SFXManager.inst.PlaySparkEffect((NormalBoardTile)sequence.OriginateTile, (NormalBoardTile)genericTile);
                                                                 }
                                                             }
                                                         }
@@ -260,18 +260,18 @@ namespace GameScene.Utils.Board
 
                                     if (obtainedScore != 0)
                                     {
-                                        if (hasTile) SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.DIGIT, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.x, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.y, obtainedScore.ToString());
+                                        if (hasTile) SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.DIGIT, ((NormalBoardTile)sequence.TileList[index]).TileSceneObject.transform.position.x, ((NormalBoardTile)sequence.TileList[index]).TileSceneObject.transform.position.y, obtainedScore.ToString());
 
                                         Score += obtainedScore;
                                     }
                                 }
 
                                 //may be danger
-                                if (tile.TileRaduisList[index] != null)
+                                if (sequence.TileRaduisList[index] != null)
                                 {
-                                    for (int index2 = 0; index2 < tile.TileRaduisList[index].Count; index2++)
+                                    for (int index2 = 0; index2 < sequence.TileRaduisList[index].Count; index2++)
                                     {
-                                        NormalBoardTile normalTile = (NormalBoardTile)tile.TileRaduisList[index][index2];
+                                        NormalBoardTile normalTile = (NormalBoardTile)sequence.TileRaduisList[index][index2];
 
                                         Transform t_normalTile = normalTile.TileSceneObject.transform;
                                         if (normalTile.LayerCubeData[(int)TileLayer.Mid] != null)
@@ -314,7 +314,7 @@ namespace GameScene.Utils.Board
                                     }
                                 }
 
-                                if (index == tile.BombStep - 1)
+                                if (index == sequence.BombStep - 1)
                                 {
                                     isDelayForBombSequence = true;
                                     break;
@@ -322,39 +322,39 @@ namespace GameScene.Utils.Board
                             }
 
                             //update tilelist
-                            for (int i = 1; i <= tile.BombStep; i++)
+                            for (int i = 1; i <= sequence.BombStep; i++)
                             {
-                                if (tile.TileList.Count != 0)
+                                if (sequence.TileList.Count != 0)
                                 {
                                     isDelayForBombSequence = true;
                                     currentBombSequenceCount = 0.0f;
                                     isDelayAfterDestroyPathLine = true;
                                     currentDelayCount = 0.0f;
 
-                                    tile.TileList.RemoveAt(0);
-                                    tile.TileRaduisList.RemoveAt(0);
+                                    sequence.TileList.RemoveAt(0);
+                                    sequence.TileRaduisList.RemoveAt(0);
                                 }
                             }
 
-                            tile.UpdateModifierStep();
+                            sequence.UpdateModifierStep();
                         }
                     }
                     else
                     {
-                        if (!tile.IsPlayOriginTileEffectDone)
+                        if (!sequence.IsPlayOriginTileEffectDone)
                         {
-                            if (tile.Type >= CubeType.CrossBomb)
+                            if (sequence.Type >= CubeType.CrossBomb)
                             {
 
-                                NormalBoardTile basetile = (NormalBoardTile)tile.OriginateTile;
+                                NormalBoardTile basetile = (NormalBoardTile)sequence.OriginateTile;
                                 Transform t_tile = basetile.TileSceneObject.transform;
-                                if (tile.Type == CubeType.CrossBomb)
+                                if (sequence.Type == CubeType.CrossBomb)
                                 {
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.ROW, t_tile.position.x, t_tile.position.y);
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.VERTICAL, t_tile.position.x, t_tile.position.y);
-                                    tile.IsPlayOriginTileEffectDone = true;
+                                    sequence.IsPlayOriginTileEffectDone = true;
 
-                                    if (tile.IsDelayForOriginalTile)
+                                    if (sequence.IsDelayForOriginalTile)
                                     {
                                         isDelayForBombSequence = true;
                                         currentBombSequenceCount = 0.0f;
@@ -363,13 +363,13 @@ namespace GameScene.Utils.Board
                                         break;
                                     }
                                 }
-                                else if (tile.Type == CubeType.GrandCross)
+                                else if (sequence.Type == CubeType.GrandCross)
                                 {
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.ROW, t_tile.position.x, t_tile.position.y);
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.VERTICAL, t_tile.position.x, t_tile.position.y);
                                     SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.LARGESURROUNDBOMB, t_tile.position.x, t_tile.position.y);
-                                    tile.IsPlayOriginTileEffectDone = true;
-                                    if (tile.IsDelayForOriginalTile)
+                                    sequence.IsPlayOriginTileEffectDone = true;
+                                    if (sequence.IsDelayForOriginalTile)
                                     {
                                         isDelayForBombSequence = true;
                                         currentBombSequenceCount = 0.0f;
@@ -379,10 +379,10 @@ namespace GameScene.Utils.Board
                                     }
                                 }
                             }
-                            else if (tile.Type.ToString().Contains("ColorBomb"))
+                            else if (sequence.Type.ToString().Contains("ColorBomb"))
                             {
-                                tile.IsPlayOriginTileEffectDone = true;
-                                if (tile.IsDelayForOriginalTile)
+                                sequence.IsPlayOriginTileEffectDone = true;
+                                if (sequence.IsDelayForOriginalTile)
                                 {
                                     isDelayForBombSequence = true;
                                     currentBombSequenceCount = 0.0f;
@@ -391,23 +391,23 @@ namespace GameScene.Utils.Board
                                     break;
                                 }
                             }
-                            tile.IsPlayOriginTileEffectDone = true;
+                            sequence.IsPlayOriginTileEffectDone = true;
                         }
 
-                        if (!tile.IsPlayEffectTileDone)
+                        if (!sequence.IsPlayEffectTileDone)
                         {
-                            if (tile.Type == CubeType.GrandCross)
+                            if (sequence.Type == CubeType.GrandCross)
                             {
                             }
-                            tile.IsPlayEffectTileDone = true;
+                            sequence.IsPlayEffectTileDone = true;
                         }
 
-                        for (int index = 0; index < tile.TileList.Count; index++)
+                        for (int index = 0; index < sequence.TileList.Count; index++)
                         {
                             obtainedScore = 0;
-                            if (tile.TileList[index] is NormalBoardTile)
+                            if (sequence.TileList[index] is NormalBoardTile)
                             {
-                                NormalBoardTile normalTile = (NormalBoardTile)tile.TileList[index];
+                                NormalBoardTile normalTile = (NormalBoardTile)sequence.TileList[index];
 
                                 bool hasTile = false;
 
@@ -490,7 +490,7 @@ namespace GameScene.Utils.Board
                                                     }
                                                     else if (normalTile.LayerCubeData[(int)layer].Type == CubeType.ColorBomb)
                                                     {
-                                                        Transform t_normaltile = tile.OriginateTile.TileSceneObject.transform;
+                                                        Transform t_normaltile = sequence.OriginateTile.TileSceneObject.transform;
                                                         SFXManager.inst.PlayStreakFX(STREAK_FX_TYPE.RAINBOW, t_normaltile.position.x, t_normaltile.position.y, MAXRESET_COUNT);
                                                         if (_newCrossBombList.Count > 0)
                                                         {
@@ -499,7 +499,7 @@ namespace GameScene.Utils.Board
                                                             {
                                                                 if (genericTile is NormalBoardTile)
                                                                     if (!PathList.Contains(genericTile))
-                                                                        SFXManager.inst.PlaySparkEffect((NormalBoardTile)tile.OriginateTile, (NormalBoardTile)genericTile);
+                                                                        SFXManager.inst.PlaySparkEffect((NormalBoardTile)sequence.OriginateTile, (NormalBoardTile)genericTile);
                                                             }
                                                         }
                                                     }
@@ -556,18 +556,18 @@ namespace GameScene.Utils.Board
 
                                 if (obtainedScore != 0)
                                 {
-                                    if (hasTile) SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.DIGIT, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.x, ((NormalBoardTile)tile.TileList[index]).TileSceneObject.transform.position.y, obtainedScore.ToString());
+                                    if (hasTile) SFXManager.inst.PlayTextFX(TEXT_FX_TYPE.DIGIT, ((NormalBoardTile)sequence.TileList[index]).TileSceneObject.transform.position.x, ((NormalBoardTile)sequence.TileList[index]).TileSceneObject.transform.position.y, obtainedScore.ToString());
 
                                     Score += obtainedScore;
                                 }
                             }
 
                             //may be danger
-                            if (tile.TileRaduisList[index] != null)
+                            if (sequence.TileRaduisList[index] != null)
                             {
-                                for (int index2 = 0; index2 < tile.TileRaduisList[index].Count; index2++)
+                                for (int index2 = 0; index2 < sequence.TileRaduisList[index].Count; index2++)
                                 {
-                                    NormalBoardTile normalTile = (NormalBoardTile)tile.TileRaduisList[index][index2];
+                                    NormalBoardTile normalTile = (NormalBoardTile)sequence.TileRaduisList[index][index2];
 
                                     Transform t_normalTile = normalTile.TileSceneObject.transform;
                                     if (normalTile.LayerCubeData[(int)TileLayer.Mid] != null)
@@ -608,8 +608,8 @@ namespace GameScene.Utils.Board
                             }
                         }
 
-                        tile.TileList.Clear();
-                        tile.TileRaduisList.Clear();
+                        sequence.TileList.Clear();
+                        sequence.TileRaduisList.Clear();
                     }
                 }
 
@@ -621,10 +621,10 @@ namespace GameScene.Utils.Board
             }
 
             bool isFinish = true;
-            foreach (IBombSequence tile in ProcessBombList)
+            foreach (IBombSequence sequence in ProcessBombList)
             {
 
-                if (tile.TileList.Count > 0)
+                if (sequence.TileList.Count > 0)
                 {
                     isFinish = false;
                 }
