@@ -671,18 +671,18 @@ namespace GameScene.Utils.Board
                                             key = (int)normalTile.LayerCubeData[2].Type;
                                             if (!colorSequences.Keys.Contains(key))
                                             {
-                                                BombNoneSequenceData temp = new BombNoneSequenceData();
-                                                temp.OriginateTile = tile;
-                                                temp.TileList.Add(normalTile);
-                                                temp.TileRaduisList.Add(GetRadianceBlast(normalTile));
-                                                temp.Type = CubeType.ColorBomb;
-                                                colorSequences.Add(key, temp);
+                                                BombNoneSequenceData colorSequence = new BombNoneSequenceData();
+                                                colorSequence.OriginateTile = tile;
+                                                colorSequence.TileList.Add(normalTile);
+                                                colorSequence.TileRaduisList.Add(GetRadianceBlast(normalTile));
+                                                colorSequence.Type = CubeType.ColorBomb;
+                                                colorSequences.Add(key, colorSequence);
                                             }
                                             else
                                             {
-                                                var temp = colorSequences[key];
-                                                temp.TileList.Add(normalTile);
-                                                temp.TileRaduisList.Add(GetRadianceBlast(normalTile));
+                                                var colorSequence = colorSequences[key];
+                                                colorSequence.TileList.Add(normalTile);
+                                                colorSequence.TileRaduisList.Add(GetRadianceBlast(normalTile));
                                             }
                                             AllBlastListForCheck.Add(normalTile);
                                         }
@@ -699,18 +699,18 @@ namespace GameScene.Utils.Board
                                         key = (int)CubeManager.ChangeBombTypeToNormal(normalTile.LayerCubeData[1].Type);
                                         if (!colorSequences.Keys.Contains(key))
                                         {
-                                            BombNoneSequenceData temp = new BombNoneSequenceData();
-                                            temp.OriginateTile = tile;
-                                            temp.TileList.Add(normalTile);
-                                            temp.TileRaduisList.Add(GetRadianceBlast(normalTile));
-                                            temp.Type = CubeType.ColorBomb;
-                                            colorSequences.Add(key, temp);
+                                            BombNoneSequenceData colorSequence = new BombNoneSequenceData();
+                                            colorSequence.OriginateTile = tile;
+                                            colorSequence.TileList.Add(normalTile);
+                                            colorSequence.TileRaduisList.Add(GetRadianceBlast(normalTile));
+                                            colorSequence.Type = CubeType.ColorBomb;
+                                            colorSequences.Add(key, colorSequence);
                                         }
                                         else
                                         {
-                                            var temp = colorSequences[key];
-                                            temp.TileList.Add(normalTile);
-                                            temp.TileRaduisList.Add(GetRadianceBlast(normalTile));
+                                            var colorSequence = colorSequences[key];
+                                            colorSequence.TileList.Add(normalTile);
+                                            colorSequence.TileRaduisList.Add(GetRadianceBlast(normalTile));
                                         }
                                         AllBlastListForCheck.Add(normalTile);
                                     }
@@ -724,7 +724,7 @@ namespace GameScene.Utils.Board
                 {
                     float position = (key+1) * -10f;
                     Vector2 positionInBoard = new Vector2(position,position);
-                    var temp  = colorSequences[key];
+                    var colorSequence  = colorSequences[key];
                     NormalBoardTile tileinfo = new NormalBoardTile();
                     tileinfo.LayerCubeData = new GenericCube[3];
                     GenericCube colorCube = new GenericCube();
@@ -737,7 +737,7 @@ namespace GameScene.Utils.Board
                         sequence.TileList.Add(null);
                         sequence.TileRaduisList.Add(null);
                     }
-                    if (temp != null)
+                    if (colorSequence != null)
                     {
                         if (TempBombSequencePool == null)
                         {
@@ -747,11 +747,11 @@ namespace GameScene.Utils.Board
 
                         if (!TempBombSequencePool.ContainsKey(positionInBoard))
                         {
-                            if (temp.TileList.Count > 0)
-                                TempBombSequencePool.Add(positionInBoard, temp);
-                            for (int i = 0; i < temp.TileList.Count; i++)
+                            if (colorSequence.TileList.Count > 0)
+                                TempBombSequencePool.Add(positionInBoard, colorSequence);
+                            for (int i = 0; i < colorSequence.TileList.Count; i++)
                             {
-                                var data = temp.TileList[i];
+                                var data = colorSequence.TileList[i];
                                 if (data is NormalBoardTile && !PathList.Contains(data) && CheckIsBombInside((NormalBoardTile)data))
                                     CheckBombCubeSequence((NormalBoardTile)data, (int)currentCubeData.Type);
                             }
