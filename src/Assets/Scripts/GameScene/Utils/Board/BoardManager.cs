@@ -616,17 +616,17 @@ namespace GameScene.Utils.Board
             int x_ = (int)position.x;
             int y_ = (int)position.y;
 
-            Vector2 posTop;
             Vector2 posBottom;
+            Vector2 posTop;
             Vector2 posLeft;
             Vector2 posRight;
             
             if (y_ > 0)
             {
-                posBottom = new Vector2(x_, y_ - 1);
-                if (boardData.TileList[(int)posBottom.y][(int)posBottom.x] != null && boardData.TileList[(int)posBottom.y][(int)posBottom.x] is NormalBoardTile)
+                posTop = new Vector2(x_, y_ - 1);
+                if (boardData.TileList[(int)posTop.y][(int)posTop.x] != null && boardData.TileList[(int)posTop.y][(int)posTop.x] is NormalBoardTile)
                 {
-                    NormalBoardTile tile = (NormalBoardTile)boardData.TileList[(int)posBottom.y][(int)posBottom.x];
+                    NormalBoardTile tile = (NormalBoardTile)boardData.TileList[(int)posTop.y][(int)posTop.x];
                     if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.MangoSurroundBomb)
                         return (int)CubeManager.ChangeBombTypeToNormal(tile.LayerCubeData[1].Type);
                 }
@@ -653,10 +653,10 @@ namespace GameScene.Utils.Board
             }
             if (y_ < 8)
             {
-                posTop = new Vector2(x_, y_ + 1);
-                if (boardData.TileList[(int)posTop.y][(int)posTop.x] != null && boardData.TileList[(int)posTop.y][(int)posTop.x] is NormalBoardTile)
+                posBottom = new Vector2(x_, y_ + 1);
+                if (boardData.TileList[(int)posBottom.y][(int)posBottom.x] != null && boardData.TileList[(int)posBottom.y][(int)posBottom.x] is NormalBoardTile)
                 {
-                    NormalBoardTile tile = (NormalBoardTile)boardData.TileList[(int)posTop.y][(int)posTop.x];
+                    NormalBoardTile tile = (NormalBoardTile)boardData.TileList[(int)posBottom.y][(int)posBottom.x];
                     if (tile.LayerCubeData[1] != null && tile.LayerCubeData[1].Type <= CubeType.MangoSurroundBomb)
                         return (int)CubeManager.ChangeBombTypeToNormal(tile.LayerCubeData[1].Type);
                 }
