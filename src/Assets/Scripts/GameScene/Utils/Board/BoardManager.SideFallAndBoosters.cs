@@ -241,37 +241,37 @@ namespace GameScene.Utils.Board
 								}
 								else if(upperTile != null)//Move to cross tile for origin
 								{
-									var firstCubeUpperXPosition = (int)currentTile.PositionInBoard.x-1;
-									var dist = new Vector2((float)firstCubeUpperXPosition,(float)((int)currentTile.PositionInBoard.y+1));
-									var secondCubeUpperXPosition = (int)currentTile.PositionInBoard.x+1;
+									var leftXPosition = (int)currentTile.PositionInBoard.x-1;
+									var dist = new Vector2((float)leftXPosition,(float)((int)currentTile.PositionInBoard.y+1));
+									var rightXPosition = (int)currentTile.PositionInBoard.x+1;
 									if(dist.x >= 0 && dist.x<9 )
 									{
 										if( boardData.TileList[(int)dist.y][(int)dist.x] is NormalBoardTile)
 										{
-											var upTile = (NormalBoardTile)boardData.TileList[(int)dist.y][(int)dist.x];
-											if(upTile.LayerCubeData[1] == null)
+											var lowerTile = (NormalBoardTile)boardData.TileList[(int)dist.y][(int)dist.x];
+											if(lowerTile.LayerCubeData[1] == null)
 											{
 												if(CheckUsUpperTileIsBlockCube((int)dist.x,(int)dist.y))
 												{
-													return upTile;
+													return lowerTile;
 												}
-												return upTile;
+												return lowerTile;
 											}
 										}
 									}
-									dist = new Vector2((float)secondCubeUpperXPosition,(float)((int)currentTile.PositionInBoard.y+1));
+									dist = new Vector2((float)rightXPosition,(float)((int)currentTile.PositionInBoard.y+1));
 									if(dist.x <= 8  )
 									{
 										if( boardData.TileList[(int)dist.y][(int)dist.x] is NormalBoardTile)
 										{
-											var upTile = (NormalBoardTile)boardData.TileList[(int)dist.y][(int)dist.x];
-											if(upTile.LayerCubeData[1] == null)
+											var lowerTile = (NormalBoardTile)boardData.TileList[(int)dist.y][(int)dist.x];
+											if(lowerTile.LayerCubeData[1] == null)
 											{
 												if(CheckUsUpperTileIsBlockCube((int)dist.x,(int)dist.y))
 												{
-													return upTile;
+													return lowerTile;
 												}
-												return upTile;
+												return lowerTile;
 											}
 										}
 									}
