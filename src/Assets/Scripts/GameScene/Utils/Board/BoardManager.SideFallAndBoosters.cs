@@ -404,24 +404,24 @@ namespace GameScene.Utils.Board
 					
 					if(message.From == (int)BoardDefinitions.MESSAGE_QUERY_SOURCE.BOARD_MANAGER && message.EventType == (int)MESSGAE_EVENT_TYPE.PORTAL_RE_CREATE)
 					{
-						var tile = message.Data[0] as Vector2?;
+						var position = message.Data[0] as Vector2?;
 						var cubeType = (CubeType)message.Data[1];
-						var outNumber = System.Convert.ToInt32(message.Data[2]);//portal: 0,1,2,3
-						var posX = (int)tile.Value.x;
-						var posY = (int)tile.Value.y;
+						var portalPairId = System.Convert.ToInt32(message.Data[2]);//portal: 0,1,2,3
+						var posX = (int)position.Value.x;
+						var posY = (int)position.Value.y;
 						
 						var target = (NormalBoardTile)boardData.TileList[posY][posX];
 						if(target.LayerCubeData[1] == null)
 						{
-							var outTilePosition = PortalManager.GetPortalInPosition(outNumber);
-							if(outTilePosition != null)
+							var inTilePosition = PortalManager.GetPortalInPosition(portalPairId);
+							if(inTilePosition != null)
 							{
-								var outPosition = outTilePosition.Value;
-								var outTile = (NormalBoardTile)boardData.TileList[(int)outPosition.y][(int)outPosition.x];
-								if(outTile.LayerCubeData[1] != null)
+								var inPosition = inTilePosition.Value;
+								var inTile = (NormalBoardTile)boardData.TileList[(int)inPosition.y][(int)inPosition.x];
+								if(inTile.LayerCubeData[1] != null)
 								{
-									CubeManager.inst.DeSpawnCube(outTile.LayerCubeData[1]);
-									outTile.LayerCubeData[1] = null;
+									CubeManager.inst.DeSpawnCube(inTile.LayerCubeData[1]);
+									inTile.LayerCubeData[1] = null;
 									SpawnCubeAtPortalOut(cubeType,target,posX,posY);
 								}
 							}
