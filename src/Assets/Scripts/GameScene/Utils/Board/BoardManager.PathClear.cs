@@ -270,9 +270,9 @@ namespace GameScene.Utils.Board
 
                             if (cube != null && cube.SceneObject != null)
                             {
-                                var translistObject = cube.SceneObject.gameObject.GetComponent<Transition>();
+                                var transition = cube.SceneObject.gameObject.GetComponent<Transition>();
 
-                                if (AnimationDriver.IsMoving(translistObject))
+                                if (AnimationDriver.IsMoving(transition))
                                 {
                                     return true;
                                 }
@@ -414,8 +414,8 @@ namespace GameScene.Utils.Board
                         var cubeType = (int)((NormalBoardTile)pathitem).LayerCubeData[1].Type;
                         foreach (TileLayer layeritem in System.Enum.GetValues(typeof(TileLayer)))
                         {
-                            GenericCube layerItem = pathitem.LayerCubeData[(int)layeritem];
-                            if (layerItem == null)
+                            GenericCube layerCube = pathitem.LayerCubeData[(int)layeritem];
+                            if (layerCube == null)
                             {
                                 continue;
                             }
@@ -488,7 +488,7 @@ namespace GameScene.Utils.Board
                                 }
                                 #endregion
 
-                                layerItem.Destroy();
+                                layerCube.Destroy();
                                 cubeDestroy++;
 
                                 if (BombSequencePool != null && BombSequencePool.ContainsKey(pathitem.PositionInBoard))
@@ -516,7 +516,7 @@ namespace GameScene.Utils.Board
                                 {
                                     TileNoneScoreList.Remove(pathitem);
                                 }
-                                layerItem.Destroy();
+                                layerCube.Destroy();
                             }
                         }
                     }
@@ -552,8 +552,8 @@ namespace GameScene.Utils.Board
                             var cubeType = (int)((NormalBoardTile)radanceitem).LayerCubeData[(int)TileLayer.Mid].Type;
                             foreach (TileLayer layeritem in System.Enum.GetValues(typeof(TileLayer)))
                             {
-                                GenericCube layerItem = radanceitem.LayerCubeData[(int)layeritem];
-                                if (layerItem == null)
+                                GenericCube layerCube = radanceitem.LayerCubeData[(int)layeritem];
+                                if (layerCube == null)
                                 {
                                     continue;
                                 }
@@ -568,7 +568,7 @@ namespace GameScene.Utils.Board
                                     SFXManager.inst.PlaySpriteFX(SPRITE_FX_TYPE.SPARKLE, trans.position.x, trans.position.y);
                                     CubeConfig config = CubeManager.inst.cubeConfigList[radanceitem.LayerCubeData[(int)TileLayer.Mid].Type];
                                     radianceScore += config.CombineScore;
-                                    layerItem.Destroy();
+                                    layerCube.Destroy();
                                 }
 
                             }
@@ -602,10 +602,10 @@ namespace GameScene.Utils.Board
 
             if (PathList.Count >= NoOfCubeCombo)
             {
-                Vector2 length = PathList[PathList.Count - 2].PositionInBoard - PathList[PathList.Count - 1].PositionInBoard;
-                Vector2 offset = PathList[PathList.Count - 1].PositionInBoard;
+                Vector2 lastStep = PathList[PathList.Count - 2].PositionInBoard - PathList[PathList.Count - 1].PositionInBoard;
+                Vector2 lastPosition = PathList[PathList.Count - 1].PositionInBoard;
 
-                GenericCube hitCube = boardData.TileList[(int)offset.y][(int)offset.x].LayerCubeData[(int)TileLayer.Mid];
+                GenericCube hitCube = boardData.TileList[(int)lastPosition.y][(int)lastPosition.x].LayerCubeData[(int)TileLayer.Mid];
 
                 string cubeStr = PathList[PathList.Count - 1].LayerCubeData[(int)TileLayer.Mid].Type.ToString();
 
@@ -636,12 +636,12 @@ namespace GameScene.Utils.Board
                         }
                     }
 
-                    if (length.x != 0 && length.y != 0)
+                    if (lastStep.x != 0 && lastStep.y != 0)
                     {
                         FlurryBombLogEvent("CreateSBomb");
                         tempMessageData.Data.Add((CubeType)Enum.Parse(typeof(CubeType), cubeStr + "SurroundBomb"));
                     }
-                    else if (length.x == 0)
+                    else if (lastStep.x == 0)
                     {
                         FlurryBombLogEvent("CreateVBomb");
                         tempMessageData.Data.Add((CubeType)Enum.Parse(typeof(CubeType), cubeStr + "VBomb"));
