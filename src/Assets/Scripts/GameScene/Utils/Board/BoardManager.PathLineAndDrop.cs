@@ -403,8 +403,7 @@ namespace GameScene.Utils.Board
 
                         if (((NormalBoardTile)tile).LayerCubeData[(int)TileLayer.Mid].Type == CubeType.ColorBomb)
                         {
-                            var beforeLastTile = (NormalBoardTile)PathList[PathList.Count - 1];
-                            var beforeDistance = Mathf.Pow(beforeLastTile.PositionInBoard.x - currentTile.PositionInBoard.x, 2) + Mathf.Pow(beforeLastTile.PositionInBoard.y - currentTile.PositionInBoard.y, 2);
+                            var beforeDistance = Mathf.Pow(lastTile.PositionInBoard.x - currentTile.PositionInBoard.x, 2) + Mathf.Pow(lastTile.PositionInBoard.y - currentTile.PositionInBoard.y, 2);
                             Debug.LogWarning("Distance : " + beforeDistance);
                             if (beforeDistance > 2)
                             {
