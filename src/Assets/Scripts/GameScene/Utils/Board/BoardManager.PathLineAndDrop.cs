@@ -78,7 +78,6 @@ namespace GameScene.Utils.Board
                         if (boardData.TileList[y][x] is NormalBoardTile)
                         {
                             var tile = (NormalBoardTile)boardData.TileList[y][x];
-                            var midLayerCube = tile.LayerCubeData[(int)TileLayer.Mid];
                             if (destroyList.ContainsKey(new Vector2(x, y)))
                             {
                                 if (destroyList[new Vector2(x, y)] <= CubeType.Mango)
@@ -151,7 +150,6 @@ namespace GameScene.Utils.Board
                                 }
                             }
 
-                            Vector3 vlPos = new Vector3(0, 0, 0);
                             float rotate = 0;
                             lineObj.localScale = Vector3.one;
                             if (PathList[i].PositionInBoard.x < PathList[i + 1].PositionInBoard.x)
@@ -489,7 +487,6 @@ namespace GameScene.Utils.Board
                     int yPoint = cubeDropPointDictionary[x];
                     if (yPoint != -1)
                     {
-                        int numPoint = 0;
                         enableDrop = true;
                         for (int y = yPoint; y < 9; y++)
                         {
@@ -501,7 +498,6 @@ namespace GameScene.Utils.Board
                                     {
                                         isDrop = true;
                                         dropNumPointList.Add(y);
-                                        numPoint++;
                                     }
                                 }
                                 else

@@ -177,7 +177,6 @@ namespace GameScene.Utils.Board
 							var currentCubeConfig = CubeManager.inst.cubeConfigList[currentTile.LayerCubeData[1].Type];
 							if(currentTile.LayerCubeData[1].SceneObject !=null && currentCubeConfig.IsMovable)//If current tile contains cube, then check if he has a dropping point 
 							{
-								var topYPosition = cubeButtomPointDictionary[boardPosX];
 								if(boardPosY == 0 || upperTile == null)//No Y drop point, but still need change x exchange position
 								{
 									if(leftTile != null && rightTile == null)
