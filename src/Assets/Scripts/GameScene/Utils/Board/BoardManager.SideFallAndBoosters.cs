@@ -336,18 +336,18 @@ namespace GameScene.Utils.Board
 		{
 			Debug.Log("GenerateAllCubeTranformInScene");
 			UnityEngine.Random.seed = System.DateTime.Now.Second;
-			var cube3Transform =UnityEngine.GameObject.Find("3_Cubes").transform;
-			var cube4Transform =UnityEngine.GameObject.Find("4_Bombs").transform;
-			var cube6Transform =UnityEngine.GameObject.Find("6_Consequence").transform;
+			var cubesTransform =UnityEngine.GameObject.Find("3_Cubes").transform;
+			var bombsTransform =UnityEngine.GameObject.Find("4_Bombs").transform;
+			var consequenceTransform =UnityEngine.GameObject.Find("6_Consequence").transform;
 
 			isInitCube = true;
 
-			cube4Transform.localScale = new Vector3(shareScale,shareScale,1f);
-			cube4Transform.localPosition = new Vector3(offsetX,offsetY-30,20);	
-			cube3Transform.localScale = new Vector3(shareScale,shareScale,1f);
-			cube3Transform.localPosition = new Vector3(offsetX,offsetY-30,20);
-			cube6Transform.localScale = new Vector3(shareScale,shareScale,1f);
-			cube6Transform.localPosition = new Vector3(offsetX,offsetY,-10);
+			bombsTransform.localScale = new Vector3(shareScale,shareScale,1f);
+			bombsTransform.localPosition = new Vector3(offsetX,offsetY-30,20);	
+			cubesTransform.localScale = new Vector3(shareScale,shareScale,1f);
+			cubesTransform.localPosition = new Vector3(offsetX,offsetY-30,20);
+			consequenceTransform.localScale = new Vector3(shareScale,shareScale,1f);
+			consequenceTransform.localPosition = new Vector3(offsetX,offsetY,-10);
 		}
 
 	
