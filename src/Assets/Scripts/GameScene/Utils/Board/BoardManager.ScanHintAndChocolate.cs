@@ -293,8 +293,8 @@ namespace GameScene.Utils.Board
                                     else if (neighbourTilesWithType.Count == 2)
                                     {
                                         bool isBlock = true;
-                                        foreach (NormalBoardTile board in neighbourTilesWithType){
-                                            if (board.LayerCubeData[(int)TileLayer.Mid].Type < CubeType.AppleHBomb || board.LayerCubeData[(int)TileLayer.Mid].Type> CubeType.MangoSurroundBomb)
+                                        foreach (NormalBoardTile tile in neighbourTilesWithType){
+                                            if (tile.LayerCubeData[(int)TileLayer.Mid].Type < CubeType.AppleHBomb || tile.LayerCubeData[(int)TileLayer.Mid].Type> CubeType.MangoSurroundBomb)
                                             {
                                                 isBlock = false;
                                             

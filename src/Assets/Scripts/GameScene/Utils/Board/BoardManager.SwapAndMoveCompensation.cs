@@ -23,15 +23,15 @@ namespace GameScene.Utils.Board
             {
                 ChangingCubeTypeList = new Dictionary<Vector2, CubeType>();
 
-                NormalBoardTile cube_1 = (NormalBoardTile)(boardData.TileList[(int)swapingCube[0].y][(int)swapingCube[0].x]);
-                NormalBoardTile cube_2 = (NormalBoardTile)(boardData.TileList[(int)swapingCube[1].y][(int)swapingCube[1].x]);
+                NormalBoardTile firstTile = (NormalBoardTile)(boardData.TileList[(int)swapingCube[0].y][(int)swapingCube[0].x]);
+                NormalBoardTile secondTile = (NormalBoardTile)(boardData.TileList[(int)swapingCube[1].y][(int)swapingCube[1].x]);
 
-                CubeType temp = cube_1.LayerCubeData[1].Type;
+                CubeType temp = firstTile.LayerCubeData[1].Type;
 
-                ChangingCubeTypeList[cube_1.PositionInBoard] = cube_1.LayerCubeData[1].Type;
-                cube_1.LayerCubeData[1].Type = cube_2.LayerCubeData[1].Type;
-                ChangingCubeTypeList[cube_2.PositionInBoard] = cube_2.LayerCubeData[1].Type;
-                cube_2.LayerCubeData[1].Type = temp;
+                ChangingCubeTypeList[firstTile.PositionInBoard] = firstTile.LayerCubeData[1].Type;
+                firstTile.LayerCubeData[1].Type = secondTile.LayerCubeData[1].Type;
+                ChangingCubeTypeList[secondTile.PositionInBoard] = secondTile.LayerCubeData[1].Type;
+                secondTile.LayerCubeData[1].Type = temp;
                 UpdateChangingCube();
                 this.isSwapingCubeBooster = false;
                 this.swapingCube.Clear();
